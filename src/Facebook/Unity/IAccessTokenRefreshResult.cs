@@ -1,0 +1,10 @@
+namespace Facebook.Unity
+{
+    public interface IAccessTokenRefreshResult : IResult
+    {
+        /// <summary>
+        /// Extends IResult with the refreshed AccessToken.
+        /// </summary>
+        AccessToken AccessToken { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using Shield.InGame.Skill;
+
+namespace Shield.InGame.Skill{
+	/// <summary>
+	/// Holds the buff type that controllers match on when removing icons.
+	/// </summary>
+	public class BuffIcon : MonoBehaviour {
+
+		public SkillType buffType;
+
+		public virtual void Init(SkillType buffType){
+
+		}
+
+	}
+}

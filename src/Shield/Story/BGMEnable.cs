@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class BGMEnable : AutoProcess
+	{
+		public bool enable;
+	}
+}

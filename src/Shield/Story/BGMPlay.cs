@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class BGMPlay : AutoProcess
+	{
+		public string bgmName;
+	}
+}

@@ -1,0 +1,9 @@
+namespace Shield.Story
+{
+	public class BGMPlayAndStop : AutoProcess
+	{
+		public string bgmName;
+
+		public bool playCheck;
+	}
+}

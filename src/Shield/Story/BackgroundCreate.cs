@@ -1,0 +1,9 @@
+namespace Shield.Story
+{
+	public class BackgroundCreate : AutoProcess
+	{
+		public string backgroundName;
+
+		public string appearanceMethod;
+	}
+}

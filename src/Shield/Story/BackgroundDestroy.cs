@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class BackgroundDestroy : AutoProcess
+	{
+		public string appearanceMethod;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class BackgroundEffect : AutoProcess
+	{
+		public string effect;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class BackgroundText : AutoProcess
+	{
+		public Context context;
+	}
+}

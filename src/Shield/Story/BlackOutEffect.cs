@@ -1,0 +1,9 @@
+namespace Shield.Story
+{
+	public class BlackOutEffect : AutoProcess
+	{
+		public string wipe;
+
+		public string effectDirection;
+	}
+}

@@ -1,0 +1,9 @@
+namespace Shield.Story
+{
+	public class TalkBox : AutoProcess
+	{
+		public string position;
+
+		public Context context;
+	}
+}

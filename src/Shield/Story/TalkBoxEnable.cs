@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class TalkBoxEnable : AutoProcess
+	{
+		public bool enable;
+	}
+}

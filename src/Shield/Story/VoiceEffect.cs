@@ -1,0 +1,7 @@
+namespace Shield.Story
+{
+	public class VoiceEffect : AutoProcess
+	{
+		public string voiceEffectName;
+	}
+}

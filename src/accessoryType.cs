@@ -1,0 +1,11 @@
+/// <summary>
+/// ATK is first, so it is the default type.
+/// </summary>
+public enum accessoryType
+{
+	ATK,
+	HP,
+	BATK,
+	CRT,
+	ALL
+}
