@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SHNetwork.Json;
 using Shield.Dump.Runtime;
 using Shield.HSNTable;
 using Shield.InGame.Buff;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using M2DGame;
 using Shield;
 using Shield.Inventory;
 using UniLinq;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CharacterData;
 using Shield;
 using Shield.InGame.Effect;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CharacterData;
 using Shield.InGame.Skill;
 using Shield.InGame.Effect;
 

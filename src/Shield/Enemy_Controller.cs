@@ -5,7 +5,6 @@ using Spine;
 using Shield.InGame.Effect;
 using Shield.InGame.Core;
 using Shield.InGame.Skill;
-using CharacterData;
 
 namespace Shield
 {

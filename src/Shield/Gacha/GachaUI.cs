@@ -1,12 +1,9 @@
-using Boomlagoon.JSON;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using DorbeRia.Framework;
 using UniRx;
 
 using Shield.TimeGacha;

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Common;
-using Common.Path;
-using Common.Struct;
 
 namespace Shield.Inventory
 {

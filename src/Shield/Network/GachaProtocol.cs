@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Objects;
 using UniRx;
 using LitJson;
 using Shield;

@@ -5,7 +5,6 @@ using System.Linq;
 using Shield.InGame.Character;
 using Shield.InGame.Battleparameter;
 using Shield.InGame;
-using DataTable;
 
 namespace Shield.Story
 {

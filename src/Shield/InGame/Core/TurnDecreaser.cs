@@ -1,5 +1,4 @@
 using UnityEngine;
-using SHNetwork.Json;
 
 namespace Shield.InGame.Core
 {
