@@ -190,5 +190,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IAchievement
     {
         string id { get; set; }
+        bool completed { get; }
     }
 }
