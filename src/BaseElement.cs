@@ -101,14 +101,17 @@ public class BaseElement : MonoBehaviour
 			onLongTimePressDelegate(this.gameObject);
 	}
 
-	public void ShowStateLabel(string text, Color color, bool containDisableBoard)
+	/// <summary>
+	/// toCenter puts the label over the disable board, which greys the tile out.
+	/// </summary>
+	public void ShowStateLabel(string text, Color hintColor, bool toCenter)
 	{
 		if (stateLabel != null)
 		{
 			stateLabel.gameObject.SetActive(true);
 			stateLabel.text = text;
-			stateLabel.color = color;
-			if (containDisableBoard)
+			stateLabel.color = hintColor;
+			if (toCenter)
 				DisableItem();
 		}
 	}
@@ -116,7 +119,7 @@ public class BaseElement : MonoBehaviour
 	/// <summary>
 	/// Unlike ShowStateLabel, stateLabel is not null-checked here.
 	/// </summary>
-	public void HideStateLabel(bool containDisableBoard)
+	public void HideStateLabel(bool containDisableBoard = false)
 	{
 		stateLabel.gameObject.SetActive(false);
 		if (containDisableBoard)

@@ -1,6 +1,5 @@
 using Shield;
 using Shield.Network;
-using Shield.DbData;
 
 
 

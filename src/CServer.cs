@@ -8,8 +8,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Text;
 using Shield;
-using Shield.UI;
-using Shield.BattleData;
 using Shield.Dialog;
 using Shield.Network;
 using UniRx;

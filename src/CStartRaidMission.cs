@@ -1,4 +1,3 @@
-using Shield.DbData;
 
 
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Shield.HSNTable;
-using Shield.Dump.Runtime;
+using TurnState = GameData.TurnState;
 using Shield.InGame.Character;
 using Shield.InGame.Effect;
 using Shield.InGame.Item;

@@ -3,7 +3,7 @@ using Shield.StoryLink.Struct;
 using Shield.InGame;
 using Shield.InGame.Character;
 using Shield.InGame.Core;
-using Shield.InGame.Core.Provider;
+using TurnState = GameData.TurnState;
 
 /// <summary>
 /// Picks the enemy the player taps, places the target arrow over it and shows the weaknesses on the

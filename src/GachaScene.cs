@@ -7,10 +7,7 @@ using LitJson;
 using UniRx;
 using Shield.Dialog;
 using Shield.Gacha;
-using Shield.Sound;
 using Shield;
-using Shield.Service;
-using Shield.Shop;
 
 public class GachaScene : BaseScene
 {

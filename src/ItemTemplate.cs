@@ -1,5 +1,4 @@
 using UnityEngine;
-using Shield.Enums;
 using Shield;
 
 public class ItemTemplate : MonoBehaviour {

@@ -1,5 +1,6 @@
 /// <summary>
-/// None is 0 and the default. COUNT equals the number of members before it (11).
+/// None is 0 and the default. COUNT equals the number of members before it (11). No (after
+/// COUNT) means no default locale is configured.
 /// </summary>
 public enum LocaleCode
 {
@@ -14,5 +15,6 @@ public enum LocaleCode
 	tu,
 	po,
 	ge,
-	COUNT
+	COUNT,
+	No
 }

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Shield.Dump.Runtime;
-using Shield.HSNTable;
-using Shield.InGame.Buff;
-using Shield.InGame.Skill.Attack.Skill_Data;
 using Shield.StoryLink.Struct;
-using Shield.Utility.Extend;
 using Shield.InGame.Core;
 
 /// <summary>
@@ -48,8 +43,8 @@ public class Player_Character : Base_Character
         characterLevel = characterData.currentLevel;
         // A missing animation falls back to skill1 for the main skill and skill2 for the break
         // skill.
-        mainSkillAnimation = (characterData.mainSkillAnimation != SkillAnimation.none ? characterData.mainSkillAnimation : SkillAnimation.skill1);
-        breakSkillAnimation = (characterData.breakSkillAnimation != SkillAnimation.none ? characterData.breakSkillAnimation : SkillAnimation.skill2);
+        mainSkillAnimation = (characterData.mainSkillAnimation != SkillAnimation.none ? characterData.mainSkillAnimation : SkillAnimation.skill);
+        breakSkillAnimation = (characterData.breakSkillAnimation != SkillAnimation.none ? characterData.breakSkillAnimation : SkillAnimation.skill_02);
         breakSkillNo = characterData.breakSkillNo;
         mainSkillNo = characterData.mainSkillNo;
         leaderSkillNo = characterData.leaderSkillNo;

@@ -4,6 +4,7 @@
 public enum QuestState
 {
 	story = 0 ,
+	main = story,
 	collect = 1,
 	weekly = 2,
 	another = 3,

@@ -22,6 +22,13 @@ public class Raidboss {
         Cleared
     }
 
+    /// <summary>
+    /// Type under its older name: an ENEMY is a normal (not rare) boss.
+    /// </summary>
+    public static class RaidbossTypes {
+        public const Type ENEMY = Type.Normal;
+    }
+
     public enum RaidPower {
         Normal,
         Power,

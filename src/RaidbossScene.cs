@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using LitJson;
 using Shield;
 using UniRx;
+using Dialog = Shield.Dialog;
+using Story = Shield.Story;
+using StoryLink = Shield.StoryLink;
 
 /// <summary>
 /// Screen for the raid boss event: shows a preview before the start date, the boss list while the

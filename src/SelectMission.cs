@@ -1,6 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using Shield;
+using Dialog = Shield.Dialog;
+using Story = Shield.Story;
+using StoryLink = Shield.StoryLink;
 /// <summary>
 /// Story mission selection: pick an episode, a companion and a deck, then start after the AP and
 /// inventory checks.

@@ -354,7 +354,7 @@ public class SelectStory : MonoBehaviour
 
 		StartCoroutine(MakeChapterObject());
 
-		if( selectedPart.missionState == MissionState.Story ) {
+		if( selectedPart.missionState == Part.MissionState.Story ) {
 			if ( chapterThumbnail.gameObject.activeSelf == false )
 			{ chapterThumbnail.gameObject.SetActive( true ); }
 			if ( eventchapterThumbnail.activeSelf == true )
@@ -392,7 +392,7 @@ public class SelectStory : MonoBehaviour
 	private System.Collections.IEnumerator MakeChapterObject()
 	{
 		IEnumerable<Chapter> chapterList = null;
-		if( makeSelectedPart.missionState == MissionState.Story ) {
+		if( makeSelectedPart.missionState == Part.MissionState.Story ) {
 			chapterList = StoryLinkManager.Instance.GetUnlockedChapterByPartIndex(makeSelectedPart.partIndex);
 		}
 		else {

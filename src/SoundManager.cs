@@ -174,7 +174,7 @@ public class SoundManager : MonoBehaviour {
 	/// For SE, the clip changes only on the given channel and only if that channel is currently
 	/// playing a different clip.
 	/// </summary>
-	public void Change(AudioClip clip, SoundType soundType,int Channel = 0)
+	public void Change(AudioClip clip, SoundType soundType = SoundType.BGM,int Channel = 0)
 	{
 		if(soundType == SoundType.BGM)
 		{
@@ -247,7 +247,7 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 	
-	public void Play(SoundType soundType, int Channel = 0)
+	public void Play(SoundType soundType = SoundType.BGM, int Channel = 0)
 	{
 		if(soundType == SoundType.BGM)
 		{

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Shield.DataEditor;
 using UnityEngine;
 
-using Shield.Multiplay.Attack;
 using Shield.SceneController;
 using Shield.SceneController.Enhance;
 using Shield.Inventory;

@@ -238,7 +238,7 @@ public class TutorialCommon : MonoBehaviour
 	
 	// talkBox can show by two style, one is text only message and the other is image with text.
 	// If image is not null, image talk style will be set.
-	public void ShowTalkBox(string key, string image, bool isSymbolLabel = false)
+	public void ShowTalkBox(string key, string image = null, bool isSymbolLabel = false)
 	{
         // ShowTalkBox can run before Start, so the voice table is built here if it is still
         // missing.
@@ -397,7 +397,7 @@ public class TutorialCommon : MonoBehaviour
 		SwipeObject = null;
 	}
 	
-	public void CreateBackBoard(Vector3 pos, int width, int height)
+	public void CreateBackBoard(Vector3 pos, int width = 0, int height = 0)
 	{
 		// Same reuse rule as the swipe hint; Init, full alpha and touch blocking are reapplied on
 		// every call.

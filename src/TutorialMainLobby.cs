@@ -1,5 +1,4 @@
 using UnityEngine;
-using Shield.Utility;
 using Shield.EnumSet;
 
 /// <summary>

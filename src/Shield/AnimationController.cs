@@ -1,6 +1,7 @@
 using UnityEngine;
 using Shield;
 using Shield.InGame.Effect;
+using CardRank = CharacterData.CardRank;
 
 namespace Shield
 {
@@ -206,7 +207,7 @@ namespace Shield
                 {
                     //pc, enemy 공통
                     if (baseCharacter.characterCategory == Base_Character.CharacterCategory.Player && cardRank == CardRank.None) {
-                        cardRank = TableManager.Instance.GetDataByKey<CharacterData.CharacterData> (baseCharacter.templateId.ToString ()).rank;
+                        cardRank = TableManager.Instance.GetDataByKey<CharacterData> (baseCharacter.templateId.ToString ()).rank;
                     }
 
                     // Any new state resumes a paused or frozen skeleton, whether it was stopped by

@@ -127,7 +127,7 @@ namespace Shield
 						Skill.Skill skill = new Skill.Skill();
 						skill.SkillActive (gameObject, targetObject);
 
-                        List<GameObject> shadowList = characterShadow.GetCharacterList(gameObject, targetObject);
+                        GameObject[] shadowList = characterShadow.GetCharacterList(gameObject, targetObject);
                         characterShadow.CharacterShadowTurnOff(shadowList);
 					}
 					// The state moves to Attacking and damage is worked out in the same frame the

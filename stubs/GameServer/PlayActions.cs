@@ -221,11 +221,12 @@ namespace GameServer
         static int[] QuestPos(string questId)
         {
             int part = 1, chapter = 1, stage = 1;
-            if (questId != null && questId.Length >= 5 && questId.All(char.IsDigit))
+            // Episode ids are PPCCEEE: part, chapter, episode.
+            if (questId != null && questId.Length >= 7 && questId.All(char.IsDigit))
             {
-                part = questId[0] - '0';
-                chapter = int.Parse(questId.Substring(1, 2));
-                stage = int.Parse(questId.Substring(3, 2));
+                part = int.Parse(questId.Substring(0, 2));
+                chapter = int.Parse(questId.Substring(2, 2));
+                stage = int.Parse(questId.Substring(4, 3));
             }
             return new[] { part, chapter, stage };
         }
@@ -274,8 +275,8 @@ namespace GameServer
             if (before == 0)
             {
                 int[] pos = QuestPos(m.questId);
-                string next = m.questId.Length >= 5 && m.questId.All(char.IsDigit)
-                    ? m.questId.Substring(0, 3) + (pos[2] + 1).ToString("00") + m.questId.Substring(5) : null;
+                string next = m.questId.Length >= 7 && m.questId.All(char.IsDigit)
+                    ? m.questId.Substring(0, 4) + (pos[2] + 1).ToString("000") : null;
                 if (next != null && !p.quests.ContainsKey(next))
                 {
                     p.quests[next] = 0;

@@ -137,7 +137,7 @@ namespace GameServer
                 "gameServerUrl", J("host", "", "isSubmission", false),
                 "defaultTimeGachaIntervalInMinutes", TimeGachaMinutes,
                 "limitCharacterInventoryCount", 300, "limitAccessoryInventoryCount", 300,
-                "mainLobbyBannerPaths", new[] { "banner/main_01" }, "mainLobbyFloatingNotice", "Welcome!",
+                "mainLobbyBannerPaths", new[] { J("imagePath", "banner/main_01", "bulletinId", "bulletin-1") }, "mainLobbyFloatingNotice", "Welcome!",
                 "normalGachaBannerPath", "banner/gacha_normal", "rareGachaBannerPath", "banner/gacha_rare",
                 "timeGachaBannerPath", "banner/gacha_time", "shopBannerPath", "banner/shop",
                 "raidbossImagePath", "banner/raidboss", "raidbossPageBulletinId", "bulletin-raid",

@@ -1,5 +1,4 @@
 using Shield.InGame.Effect;
-using Shield.Utility.ResourceLoader;
 using UnityEngine;
 
 namespace Shield.Comic

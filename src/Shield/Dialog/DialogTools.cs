@@ -21,38 +21,38 @@ namespace Shield.Dialog
         /// </summary>
         /// <param name="title">ダイアログのタイトル。</param>
         /// <param name="context">ダイアログの内容。</param>
-        /// <param name="dialogType">ダイアログの種類を指定します。</param>
-        /// <param name="selectOk">「はい」ボタンの処理方法を指定します。</param>
-        /// <param name="selectNo">「いいえ」ボタンの処理方法を指定します。</param>
-        public DialogTools(string title, string context, DialogType dialogType, DialogBase.SelectOK selectOk = null, DialogConfirm.SelectNO selectNo = null)
+        /// <param name="type">ダイアログの種類を指定します。</param>
+        /// <param name="ok">「はい」ボタンの処理方法を指定します。</param>
+        /// <param name="no">「いいえ」ボタンの処理方法を指定します。</param>
+        public DialogTools(string title, string context, DialogType type = DialogType.Alert, DialogBase.SelectOK ok = null, DialogConfirm.SelectNO no = null)
         {
-            // Dispatches on type; ExtendInventory and unknown types create nothing with this
-            // overload.
-            if (dialogType == DialogType.Alert)
+            // Dispatches on type (Alert when only title and context are given); ExtendInventory and
+            // unknown types create nothing with this overload.
+            if (type == DialogType.Alert)
             {
-                this.CreateDialogAlert(title, context, selectOk);
+                this.CreateDialogAlert(title, context, ok);
             }
-            else if (dialogType == DialogType.Confirm)
+            else if (type == DialogType.Confirm)
             {
-                this.CreateDialogConfirm(title, context, selectOk, selectNo);
+                this.CreateDialogConfirm(title, context, ok, no);
             }
-            else if (dialogType == DialogType.SymbolAlert)
+            else if (type == DialogType.SymbolAlert)
             {
-                this.CreateDialogSymbolAlert(title, context, selectOk);
+                this.CreateDialogSymbolAlert(title, context, ok);
             }
-            else if (dialogType == DialogType.SymbolConfirm)
+            else if (type == DialogType.SymbolConfirm)
             {
-                this.CreateDialogSymbolConfirm(title, context, selectOk, selectNo);
+                this.CreateDialogSymbolConfirm(title, context, ok, no);
             }
         }
         /// <summary>
         /// Only ExtendInventory is handled here.
         /// </summary>
-        public DialogTools(string title, string context, DialogType dialogType, Inventory.InventoryType inventoryType)
+        public DialogTools(string dialogTitle, string dialogText, DialogType type, Inventory.InventoryType inventoryType)
         {
-            if(dialogType == DialogType.ExtendInventory)
+            if(type == DialogType.ExtendInventory)
             {
-                this.CreateDialogExtendInventory(title, context, inventoryType);
+                this.CreateDialogExtendInventory(dialogTitle, dialogText, inventoryType);
             }
         }
 

@@ -76,7 +76,7 @@ namespace Shield.Gacha
 					break;
 			}
 			// Resizes the texture widget to the new image, keeping its height.
-			Shield.DimensionsTool.MakeDimensionsOnHeight(speechTexture);
+			DimensionsTool.MakeDimensionsOnHeight(speechTexture);
 		}
 
 		/// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine;
 using UniRx;
 
-using Shield.TimeGacha;
 
 namespace Shield.Gacha
 {

@@ -357,7 +357,7 @@ namespace Shield.GiftBox
 			}
 
 			new Dialog.DialogTools(title: title,
-							description: description,
+							context: description,
 							type: Dialog.DialogType.Alert);
 		}
 

@@ -577,7 +577,7 @@ namespace Shield.Inventory {
 			
 		}
 		
-		public void SortItemList(Sort sort, SortType sortType) {
+		public void SortItemList(Sort sort, SortType sortType = SortType.None) {
 
 			// None falls back to obtain time for sorting, but this.sort is not changed.
 			if(sort == Sort.None) {

@@ -9,6 +9,8 @@ namespace Shield.Inventory
 	{
 		private GameObject selectedBaseCharacterObject = null;
 		private List<GameObject> protectedCharacterList = new List<GameObject>() ;  // 저장된 카드(아군은 잠금카드)
+		// The listener the scene registers through SetSelectionEndDelegate.
+		private SelectionEndDelegate selectItemCallback { get { return this.onSelectionEnd; } }
 		
 		//--------------------------------------------------
 		// 초기 설정

@@ -1,5 +1,3 @@
-using Shield.UniLinqExtentions;
-
 using System.Linq;
 
 using UnityEngine;

@@ -112,7 +112,7 @@ namespace Shield.Inventory
 				// list, even if it cannot be equipped.
 				if (AccountManager.Instance.Account.party.isEquiped(item.characterId)) 
 				{
-					ele.ShowStateLabel(Localization.Get("Using"), BaseElement.skyBlue);
+					ele.ShowStateLabel(Localization.Get("Using"), BaseElement.skyBlue, false);
 					equippedCharacterList.Add(go);
 				}
 				else if( !TableManager.Instance.GetDataByKey<CharacterData>(item.templateId).canEquip )

@@ -8,6 +8,9 @@ namespace Shield.Inventory
 
 		private GameObject										selectedBaseCharacterObject;
 
+		// The listener the scene registers through SetSelectionEndDelegate.
+		private SelectionEndDelegate limitBreakEndDelegate { get { return this.onSelectionEnd; } }
+
 		// Methods
 		private void Awake()
 		{
@@ -54,7 +57,7 @@ namespace Shield.Inventory
 				// Characters in use are only labelled and stay selectable here.
 				if (AccountManager.Instance.Account.party.isEquiped(item.characterId)) 
 				{
-					ele.ShowStateLabel(Localization.Get("Using"), BaseElement.skyBlue);
+					ele.ShowStateLabel(Localization.Get("Using"), BaseElement.skyBlue, false);
 				}
 
 				this.itemList.Add(go);

@@ -16,16 +16,16 @@ namespace Shield.Network
         /// By default a session key, signature and platform are requested and an access key is not.
         /// Every call shown here uses these defaults.
         /// </summary>
-        public void CompleteRequest(Dictionary<string, string> header, WWWForm post, bool sessionKeyNeeded = true, bool accessKeyNeeded = false, bool signatureNeeded = true, bool platformNeeded = true)
+        public void CompleteRequest(Dictionary<string, string> header, WWWForm post, bool useAccessToken = true, bool useUserID = false, bool useSignature = true, bool setHeader = true)
         {
-            CServer.Instance.CompleteRequest(header, post, sessionKeyNeeded, accessKeyNeeded, signatureNeeded, platformNeeded);
+            CServer.Instance.CompleteRequest(header, post, useAccessToken, useUserID, useSignature, setHeader);
         }
         /// <summary>
         /// showLoadingCircle defaults to true, but every protocol call shown passes false.
         /// </summary>
-        public void GetResponse(string action, Dictionary<string, string> postHeader, WWWForm postData, CResponse res, Action<CResponse> callback, bool secure = false, bool showLoadingCircle = true, bool retrying = false, bool forceFake = false)
+        public void GetResponse(string action, Dictionary<string, string> postHeader, WWWForm postData, CResponse res, Action<CResponse> callback, bool secure = false, bool isSaveIdlePayloadObj = true, bool checkDeviceChange = false, bool isFakeCommunication = false)
         {
-            CServer.Instance.GetResponse(action, postHeader, postData, res, callback, secure, showLoadingCircle, retrying, forceFake);
+            CServer.Instance.GetResponse(action, postHeader, postData, res, callback, secure, isSaveIdlePayloadObj, checkDeviceChange, isFakeCommunication);
         }
         /// <summary>
         /// Sends a request from a saved parameter set, passing each field in the same order as the
@@ -44,7 +44,7 @@ namespace Shield.Network
                                          saveResponseParameter.forceFake);
         }
 
-        public void HandleError(List<CError> errors)
+        public static void HandleError(List<CError> errors)
         {
             CServer.Instance.HandleError(errors);
         }

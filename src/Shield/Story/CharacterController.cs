@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using Shield.InGame.Character;
-using Shield.InGame.Battleparameter;
 using Shield.InGame;
 
 namespace Shield.Story

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Shield.InGame.Character.AnimationController;
 using Shield.InGame.Character;
 using System.Collections.Generic;
 using AnimationState = Shield.InGame.Character.AnimationController.AnimationState;

@@ -221,6 +221,14 @@ public class UIProgressBar : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     [SerializeField] float mValue = 1f;
+    float mAlpha = 1f;
+
+    // The alpha of the bar's widgets.
+    public float alpha
+    {
+        get { return mAlpha; }
+        set { mAlpha = value; foreach (UIWidget w in GetComponentsInChildren<UIWidget>(true)) w.alpha = value; }
+    }
 
     // 0..1; a change runs onChange.
     public float value

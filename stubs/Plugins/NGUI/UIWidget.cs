@@ -181,6 +181,9 @@ public class UIWidget : UIRect
         else aspectRatio = mWidth / (float)mHeight;
     }
 
+    // Nothing is drawn: there is no geometry to rebuild.
+    public void MarkAsChanged() { }
+
     // Rounds the position to whole pixels and resets the scale, as NGUI does.
     public virtual void MakePixelPerfect()
     {

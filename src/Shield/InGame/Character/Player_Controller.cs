@@ -5,7 +5,6 @@ using UnityEngine;
 using Shield.InGame.Core;
 using Shield.InGame.Skill;
 using Shield.InGame.Character;
-using Shield.InGame.Animation;
 using Shield.InGame.Effect;
 namespace Shield.InGame.Character {
 	/// <summary>

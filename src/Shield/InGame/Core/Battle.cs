@@ -744,11 +744,11 @@ namespace Shield.InGame.Core
                     }
                 }
 
-                StoryModeState nowMode = GameData.Instance.selectedEpisode.parent.parent.missionState;
+                Shield.StoryLink.Struct.Part.MissionState nowMode = GameData.Instance.selectedEpisode.parent.parent.missionState;
 
-                // latestEpisodeId is saved only in NORMAL mode and only when this was the
+                // latestEpisodeId is saved only in main-story mode and only when this was the
                 // episode's first clear.
-                if (nowMode == StoryModeState.NORMAL)
+                if (nowMode == Shield.StoryLink.Struct.Part.MissionState.Story)
                 {
                     if (prevclear)
                     {

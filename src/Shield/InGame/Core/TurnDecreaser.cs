@@ -1,4 +1,5 @@
 using UnityEngine;
+using TurnState = GameData.TurnState;
 
 namespace Shield.InGame.Core
 {

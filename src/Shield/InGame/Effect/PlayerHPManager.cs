@@ -15,7 +15,7 @@ namespace Shield.InGame.Effect
 		{
 			// Non-player targets must carry an Enemy_Character whose enemyBar has an EnemyBar;
 			// both its HP and break gauges update.
-			if(targetCharacter.characterCategory == Base_Character.CharacterCategory.player)
+			if(targetCharacter.characterCategory == Base_Character.CharacterCategory.Player)
 			{
 				Apply(targetCharacter);
 			}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Shield.InGame.Skill;
+using SkillType = Shield.InGame.Skill.Skill.SkillType;
 
 namespace Shield.InGame.Skill{
 	/// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Shield.InGame.Skill;
+using SkillType = Shield.InGame.Skill.Skill.SkillType;
 
 namespace Shield.InGame.Skill{
 /// <summary>

@@ -307,7 +307,7 @@ public class PercentEffect : BaseEffect
 	/// </summary>
 	public void HPIncrease(List<Base_Character> targetCharacter, SkillData skillData, DamageObject applyValue)
 	{
-		if (targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Character)
+		if (targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Player)
 		{
 			TartgetChangeToUnitedCharacter(targetCharacter);
 		}
@@ -323,7 +323,7 @@ public class PercentEffect : BaseEffect
 
 	public void HPDecrease(List<Base_Character> targetCharacter, SkillData skillData, DamageObject applyValue)
 	{
-		if (targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Character)
+		if (targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Player)
 		{
 			TartgetChangeToUnitedCharacter(targetCharacter);
 		}

@@ -33,13 +33,13 @@ namespace Shield.InGame.Skill
                     Skill skill = new Skill();
                     // Buff elements only take effect on the player's turn, whoever the targets
                     // are; other skills act on their caster's own turn.
-                    if (element.skilldata.skillCategory == (int)SkillCategory.Buff)
+                    if (element.skilldata.skillCategory == (int)Skill.SkillCategroy.Buff)
                     {
                         if (GameData.Instance.turnState == GameData.TurnState.PlayerTurn)
                         {
                             // The side is decided by the first target alone, so a target list must
                             // hold one side only and must not be empty.
-                            if (element.targetCharacters[0].characterCategory == Character_Controller.CharacterTypes.Player)
+                            if (element.targetCharacters[0].characterCategory == Base_Character.CharacterCategory.Player)
                             {
                                 GameData.Instance.playerBuffController.RefreshBuffIcon((Skill.SkillType)element.skilldata.skillType);
                             }
@@ -55,7 +55,7 @@ namespace Shield.InGame.Skill
                     }
                     else
                     {
-                        if (element.character.characterCategory == Character_Controller.CharacterTypes.Player)
+                        if (element.character.characterCategory == Base_Character.CharacterCategory.Player)
                         {
                             if(GameData.Instance.turnState == GameData.TurnState.PlayerTurn)
                             {
@@ -153,7 +153,7 @@ namespace Shield.InGame.Skill
 
             // The icon is added at once, when the element is queued, and the side is chosen from
             // the first target only.
-            if(element.targetCharacters[0].characterCategory == Character_Controller.CharacterTypes.Player)
+            if(element.targetCharacters[0].characterCategory == Base_Character.CharacterCategory.Player)
             {
                 GameData.Instance.playerBuffController.AddBuffIcon((Skill.SkillType)element.skilldata.skillType);
             }

@@ -13,6 +13,17 @@ namespace Shield.StoryLink.Struct
 	/// </summary>
 	public class Part
 	{
+		/// <summary>
+		/// Story parts come from main or side story data, Event parts from event data; Empty is a
+		/// part with no data.
+		/// </summary>
+		public enum MissionState
+		{
+			Story,
+			Event,
+			Empty
+		}
+
 		public LockState			state;
 		public QuestState			questState;
 		public int					partIndex;

@@ -1,0 +1,6 @@
+/// <summary>
+/// The gold gained in a quest, counted up on the result screen.
+/// </summary>
+public class GoldResult : ResultCounter
+{
+}

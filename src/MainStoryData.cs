@@ -1,0 +1,5 @@
+public class MainStoryData : StoryData
+{
+    public int partIndex;
+    public string[] optionalChapters;
+}

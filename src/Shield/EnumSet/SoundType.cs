@@ -1,0 +1,12 @@
+namespace Shield.EnumSet
+{
+    /// <summary>
+    /// SoundManager channels: background music, sound effects and voices.
+    /// </summary>
+    public enum SoundType
+    {
+        BGM,
+        SE,
+        VoiceSE
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shield.Inventory
+{
+    public enum InventoryType
+    {
+        Character,
+        Accessory,
+        Material
+    }
+}
