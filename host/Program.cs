@@ -14,6 +14,11 @@ namespace Host
         public static void RegisterScenes()
         {
             Runner.RegisterScene("SplashScene", typeof(SplashScene));
+            Runner.RegisterScene("Title", typeof(Title));
+            Runner.RegisterScene("BundleScene", typeof(BundleScene));
+            Runner.RegisterScene("LoadTitle", typeof(LoadTitle));
+            Runner.RegisterScene("Loading", typeof(Loading));
+            Runner.RegisterScene("Lobby", typeof(MainLobby));
         }
 
         public static int Main(string[] args)
@@ -24,6 +29,7 @@ namespace Host
             {
                 if (args[i] == "--frames") frames = int.Parse(args[++i]);
                 else if (args[i] == "--settle") settle = int.Parse(args[++i]);
+                else if (args[i] == "--resources") Runner.ResourcesPath = args[++i];
                 else taps.Add(args[i]);
             }
             RegisterScenes();

@@ -25,14 +25,26 @@ namespace GameServer
             if (port == 0 && !string.IsNullOrEmpty(env)) port = int.Parse(env);
             if (settingsPath == null) settingsPath = FindSettings();
             if (port == 0) port = PortFromSettings(settingsPath);
-            Game.ResourcesDir = settingsPath != null ? Path.GetDirectoryName(Path.GetFullPath(settingsPath)) : null;
+            HttpListener listener = Start(port, settingsPath);
+            Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/ (settings: " + (settingsPath ?? "none") + ", characters " + string.Join(",", Game.CharacterTemplates) + ")");
+            Loop(listener, new Game());
+            return 0;
+        }
 
+        /// <summary>Loads the tables and starts listening on 127.0.0.1:port.</summary>
+        public static HttpListener Start(int port, string settingsPath)
+        {
+            Game.ResourcesDir = settingsPath != null ? Path.GetDirectoryName(Path.GetFullPath(settingsPath)) : null;
             Game.LoadTables();
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/ (settings: " + (settingsPath ?? "none") + ", characters " + string.Join(",", Game.CharacterTemplates) + ")");
-            var game = new Game();
+            return listener;
+        }
+
+        /// <summary>Answers requests until the listener is closed.</summary>
+        public static void Loop(HttpListener listener, Game game)
+        {
             while (listener.IsListening)
             {
                 HttpListenerContext ctx;
@@ -43,7 +55,6 @@ namespace GameServer
                 catch (Exception e) { Console.WriteLine("error: " + e); }
                 finally { try { ctx.Response.Close(); } catch (Exception) { } }
             }
-            return 0;
         }
 
         static string FindSettings()

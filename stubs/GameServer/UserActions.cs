@@ -172,9 +172,9 @@ namespace GameServer
         void RegisterAttendance()
         {
             // Two bonuses run now: a daily one (a day's reward per login day) and a start-up one.
+            // The title asks for the list before login.
             On("attendance/getLoginBonusList", r =>
             {
-                Need(r);
                 return LoginBonuses().Select(b => (object)b).ToList();
             });
             On("attendance/getUserLoginBonus", r =>

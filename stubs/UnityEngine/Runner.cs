@@ -631,6 +631,43 @@ namespace UnityEngine.StandIn
             root.SetActive(true);
         }
 
+        static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
+
+        // Finds a component type by its name or full name in the loaded assemblies.
+        internal static Type FindType(string name)
+        {
+            if (typesByName.TryGetValue(name, out var hit)) return hit;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] all;
+                try { all = a.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types; }
+                foreach (var t in all)
+                    if (t != null && typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name)) return typesByName[name] = t;
+            }
+            Debug.LogError("No component type named " + name);
+            return typesByName[name] = null;
+        }
+
+        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}}; the
+        // null serialized fields are filled as a scene's would be.
+        internal static GameObject BuildPrefab(string name, System.Text.Json.JsonElement spec, GameObject parent)
+        {
+            var go = parent == null ? new GameObject(name, true) : new GameObject(name);
+            if (parent != null) go.tr.SetParent(parent.tr, false);
+            var added = new List<Component>();
+            if (spec.TryGetProperty("components", out var comps))
+                foreach (var c in comps.EnumerateArray())
+                {
+                    var t = FindType(c.GetString());
+                    var comp = t == null ? null : go.GetComponent(t) ?? AddComponent(go, t, false);
+                    if (comp != null) added.Add(comp);
+                }
+            if (spec.TryGetProperty("children", out var children))
+                foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, go);
+            foreach (var c in added) Fill(c, 0);
+            return go;
+        }
+
         // Fills the null serialized fields a scene would have set.
         static void Fill(Component c, int depth)
         {
@@ -644,6 +681,12 @@ namespace UnityEngine.StandIn
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
+                        var named = c.go.tr.Find(f.Name);
+                        if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
+                        {
+                            f.SetValue(c, ft == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(ft));
+                            continue;
+                        }
                         var child = new GameObject(f.Name);
                         child.tr.SetParent(c.go.tr, false);
                         if (ft == typeof(GameObject)) v = child;

@@ -64,6 +64,16 @@ namespace UnityEngine
                 string file = FindFile(path);
                 if (file != null) res = new TextAsset { data = File.ReadAllBytes(file), objName = leaf };
             }
+            if (res == null && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            {
+                // A prefab is a ".prefab" file: JSON naming the components of the object and its children.
+                string file = FindFile(path, ".prefab");
+                if (file != null)
+                {
+                    var go = Engine.BuildPrefab(leaf, System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)).RootElement, null);
+                    res = type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+                }
+            }
             if (res == null)
             {
                 if (type == typeof(TextAsset)) return null;
@@ -75,8 +85,9 @@ namespace UnityEngine
         }
 
         // Resources paths are case-insensitive in Unity; resolve each segment ignoring case.
-        static string FindFile(string path)
+        static string FindFile(string path, params string[] exts)
         {
+            if (exts.Length == 0) exts = TextExts;
             string dir = Runner.ResourcesPath;
             var parts = path.Replace('\\', '/').Split('/', StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || !Directory.Exists(dir)) return null;
@@ -93,10 +104,10 @@ namespace UnityEngine
                 dir = d;
             }
             string leaf = parts[parts.Length - 1];
-            foreach (var ext in TextExts)
+            foreach (var ext in exts)
                 if (File.Exists(Path.Combine(dir, leaf + ext))) return Path.Combine(dir, leaf + ext);
             foreach (var f in Directory.GetFiles(dir))
-                foreach (var ext in TextExts)
+                foreach (var ext in exts)
                     if (string.Equals(Path.GetFileName(f), leaf + ext, StringComparison.OrdinalIgnoreCase)) return f;
             return null;
         }

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine.StandIn;
+
+namespace Shield.Tests
+{
+    /// <summary>
+    /// Runs the game from its start as the host does, against the game server stand-in started in
+    /// this process on a free port (a copy of the Resources points the game's settings at it).
+    /// </summary>
+    public static class Play
+    {
+        static bool started;
+
+        /// <summary>The three taps that take a new player from the title to the created account.</summary>
+        public static readonly string[] NewAccount = { "DialogConfirm.No", "Title.OnTouchToPlay", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
+
+        static void StartServer()
+        {
+            if (started) return;
+            started = true;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string dir = Path.Combine(Path.GetTempPath(), "shield-tests-" + port);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(dir, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "Resources"), file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+            string settings = Path.Combine(dir, "settings.json");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("127.0.0.1:18080", "127.0.0.1:" + port));
+            Runner.ResourcesPath = dir;
+            HttpListener listener = GameServer.Program.Start(port, settings);
+            new Thread(() => GameServer.Program.Loop(listener, new GameServer.Game())) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Starts the game on a fresh engine and sends the taps; runs until `until` holds or the
+        /// frame limit. Returns the game's log.
+        /// </summary>
+        public static string Run(IEnumerable<string> taps, Func<string, bool> until = null, int frames = 6000, bool skipTutorial = true)
+        {
+            StartServer();
+            GameServer.Game.SkipTutorial = skipTutorial;
+            var log = new StringWriter();
+            TextWriter stdout = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                Runner.Reset();
+                Host.Program.RegisterScenes();
+                Host.Program.Run(taps.ToList(), frames, 300, until == null ? null : (Func<bool>)(() => until(log.ToString())));
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+            return log.ToString();
+        }
+    }
+}
