@@ -19,6 +19,18 @@ namespace Host
             Runner.RegisterScene("LoadTitle", typeof(LoadTitle));
             Runner.RegisterScene("Loading", typeof(Loading));
             Runner.RegisterScene("Lobby", typeof(MainLobby));
+
+            // cards and inventory
+
+            // story, mission select and raid
+
+            // battle
+
+            // gacha, shop, gift box, achievements, friends, settings, cheat scene
+
+            // tutorial
+
+            // developer scenes
         }
 
         public static int Main(string[] args)
