@@ -19,6 +19,7 @@ namespace Host
             Runner.RegisterScene("LoadTitle", typeof(LoadTitle));
             Runner.RegisterScene("Loading", typeof(Loading));
             Runner.RegisterScene("Lobby", typeof(MainLobby));
+            Runner.RegisterScene("Information", typeof(InformationScene));
 
             // cards and inventory
 

@@ -11,6 +11,7 @@ namespace GameServer
     public partial class Game
     {
         public static string ResourcesDir;
+        public static bool Maintenance = Environment.GetEnvironmentVariable("GAMESERVER_MAINTENANCE") == "1";
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
 
         // Template keys of the game's tables (characters 1xxxxx, accessories 8xxxxx, materials 6xxxxx, raid bosses 7xxxxx).
@@ -282,7 +283,7 @@ namespace GameServer
 
         string RandomCharacterTemplate() { return CharacterTemplates[rnd.Next(CharacterTemplates.Length)]; }
 
-        /// <summary>Takes the template keys from the game's tables in src/Resources/data when they are there.</summary>
+        /// <summary>Takes the template keys (each row's first key) from the game's tables in src/Resources/data when they are there.</summary>
         public static void LoadTables()
         {
             CharacterTemplates = Keys("CharacterData", "templateId", CharacterTemplates);
@@ -299,9 +300,12 @@ namespace GameServer
             string dir = Path.Combine(ResourcesDir, "data");
             if (!Directory.Exists(dir)) return fallback;
             var ids = new List<string>();
-            foreach (string f in Directory.GetFiles(dir, table + ".*"))
-                foreach (Match m in Regex.Matches(File.ReadAllText(f), "\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
-                    if (!ids.Contains(m.Groups[1].Value)) ids.Add(m.Groups[1].Value);
+            foreach (string f in Directory.GetFiles(dir, table + ".json"))
+            {
+                JsonData rows = JsonMapper.ToObject(File.ReadAllText(f));
+                for (int r = 0; r < rows.Count; r++)
+                    if (rows[r].Keys.Contains(key) && !ids.Contains(rows[r][key].ToString())) ids.Add(rows[r][key].ToString());
+            }
             return ids.Count > 0 ? ids.ToArray() : fallback;
         }
 

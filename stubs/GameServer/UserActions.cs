@@ -144,7 +144,7 @@ namespace GameServer
                 "raidMode", J("startDate", D(DateTime.Today.AddDays(-1)), "endDate", D(DateTime.Today.AddDays(14)), "closeDate", D(DateTime.Today.AddDays(15))),
                 "privacyPolicyUrl", "/web/privacy", "termsOfServiceUrl", "/web/terms", "gachaCharacterListUrl", "/web/gacha",
                 "actOnFundSettlementUrl", "/web/fund", "actOnSpecifiedCommercialTransactionsUrl", "/web/commerce"));
-            On("common/checkMaintenance", r => J("maintenance", false, "content", "",
+            On("common/checkMaintenance", r => J("maintenance", Maintenance, "content", Maintenance ? "Maintenance" : "",
                 "startDate", D(DateTime.Today.AddDays(-2)), "endDate", D(DateTime.Today.AddDays(-1))));
             On("common/getBundleList", r =>
             {

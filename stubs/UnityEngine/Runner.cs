@@ -80,7 +80,8 @@ namespace UnityEngine.StandIn
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
         }
 
-        public static void Reset()
+        // keepPlayerPrefs: a relaunch of the app, whose PlayerPrefs stay on the device.
+        public static void Reset(bool keepPlayerPrefs = false)
         {
             foreach (var g in Engine.roots.ToArray()) Engine.DestroyNow(g);
             foreach (var o in Resources.cache.Values) Engine.DestroyNow(o);
@@ -89,7 +90,7 @@ namespace UnityEngine.StandIn
             Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear();
             Engine.quit = false; Engine.loadedScene = null; Engine.firstScene = null;
             Time.now = Time.unscaledNow = 0f; Time.frames = 0; Time.scale = 1f;
-            PlayerPrefs.prefs.Clear();
+            if (!keepPlayerPrefs) PlayerPrefs.prefs.Clear();
             Random.rng = new System.Random(12345);
             Social.user = new Social.LocalUser();
         }
@@ -626,7 +627,10 @@ namespace UnityEngine.StandIn
                 var c = AddComponent(root, t, false);
                 if (c != null) added.Add(c);
             }
-            foreach (var c in added) Fill(c, 0);
+            // A scene's own objects, where the code needs more than fresh fields: Scenes/<name>.prefab.
+            var spec = Resources.Spec("Scenes/" + name);
+            if (spec.HasValue) Apply(root, spec.Value, added);
+            foreach (var c in added) Fill(c, 0, None(spec));
             loadedScene = name;
             root.SetActive(true);
         }
@@ -655,27 +659,76 @@ namespace UnityEngine.StandIn
             var go = parent == null ? new GameObject(name, true) : new GameObject(name);
             if (parent != null) go.tr.SetParent(parent.tr, false);
             var added = new List<Component>();
+            Apply(go, spec, added);
+            foreach (var c in added) Fill(c, 0, None(spec));
+            return go;
+        }
+
+        // "none": [fields] names the fields that the scene or prefab leaves null for the code to set.
+        static List<string> None(System.Text.Json.JsonElement? spec)
+        {
+            var names = new List<string>();
+            if (spec.HasValue && spec.Value.TryGetProperty("none", out var none))
+                foreach (var n in none.EnumerateArray()) names.Add(n.GetString());
+            return names;
+        }
+
+        // Adds a spec's components and children to go; "arrays": {"field": n} gives an array field
+        // of a component n fresh elements, children named field0, field1... ({"field": {"count": n,
+        // "components": [...], "children": {...}}} builds each element from that spec).
+        static void Apply(GameObject go, System.Text.Json.JsonElement spec, List<Component> added)
+        {
             if (spec.TryGetProperty("components", out var comps))
                 foreach (var c in comps.EnumerateArray())
                 {
                     var t = FindType(c.GetString());
                     var comp = t == null ? null : go.GetComponent(t) ?? AddComponent(go, t, false);
-                    if (comp != null) added.Add(comp);
+                    if (comp != null && !added.Contains(comp)) added.Add(comp);
                 }
             if (spec.TryGetProperty("children", out var children))
                 foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, go);
-            foreach (var c in added) Fill(c, 0);
-            return go;
+            if (!spec.TryGetProperty("arrays", out var arrays)) return;
+            foreach (var a in arrays.EnumerateObject())
+                foreach (var comp in go.comps.ToArray())
+                {
+                    var f = FindField(comp.GetType(), a.Name);
+                    if (f == null || !f.FieldType.IsArray) continue;
+                    var et = f.FieldType.GetElementType();
+                    bool each = a.Value.ValueKind == System.Text.Json.JsonValueKind.Object;
+                    var arr = Array.CreateInstance(et, each ? a.Value.GetProperty("count").GetInt32() : a.Value.GetInt32());
+                    for (int i = 0; i < arr.Length; i++)
+                    {
+                        var child = new GameObject(a.Name + i);
+                        child.tr.SetParent(go.tr, false);
+                        var made = new List<Component>();
+                        if (each) Apply(child, a.Value, made);
+                        Component nc = et == typeof(GameObject) || et == typeof(Transform) ? null : child.GetComponent(et) ?? AddComponent(child, et, false);
+                        if (nc != null && !made.Contains(nc)) made.Add(nc);
+                        foreach (var m in made) Fill(m, 1);
+                        arr.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.tr : (object)nc, i);
+                    }
+                    f.SetValue(comp, arr);
+                }
+        }
+
+        static FieldInfo FindField(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, All | BindingFlags.DeclaredOnly);
+                if (f != null) return f;
+            }
+            return null;
         }
 
         // Fills the null serialized fields a scene would have set.
-        static void Fill(Component c, int depth)
+        static void Fill(Component c, int depth, ICollection<string> none = null)
         {
             for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(All))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    if (f.GetValue(c) != null) continue;
+                    if (f.GetValue(c) != null || (none != null && none.Contains(f.Name))) continue;
                     var ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))

@@ -67,10 +67,10 @@ namespace UnityEngine
             if (res == null && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
                 // A prefab is a ".prefab" file: JSON naming the components of the object and its children.
-                string file = FindFile(path, ".prefab");
-                if (file != null)
+                var spec = Spec(path);
+                if (spec.HasValue)
                 {
-                    var go = Engine.BuildPrefab(leaf, System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)).RootElement, null);
+                    var go = Engine.BuildPrefab(leaf, spec.Value, null);
                     res = type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
                 }
             }
@@ -82,6 +82,14 @@ namespace UnityEngine
             }
             if (res != null) cache[key] = res;
             return res;
+        }
+
+        // The JSON of a ".prefab" file, if there is one at path.
+        internal static System.Text.Json.JsonElement? Spec(string path)
+        {
+            string file = FindFile(path, ".prefab");
+            if (file == null) return null;
+            return System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)).RootElement;
         }
 
         // Resources paths are case-insensitive in Unity; resolve each segment ignoring case.

@@ -1,5 +1,5 @@
 using System.Linq;
-using UnityEngine.StandIn;
+using UnityEngine;
 using Xunit;
 
 namespace Shield.Tests
@@ -7,14 +7,67 @@ namespace Shield.Tests
     [Collection("engine")]
     public class LoginTests
     {
+        static readonly string[] ToInformation = Play.NewAccount.Concat(new[] { "Quickbar.OpenInformation" }).ToArray();
+
         [Fact]
         public void NewAccountReachesTheLobbyWithItsDataFromTheServer()
         {
-            string log = Play.Run(Play.NewAccount, l => l.Contains("GoTo : Lobby"));
-            Assert.Contains("nickname: Tester", log);
+            string log = Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            Assert.Contains("user/createUser", log);
             Assert.Contains("SceneManager.GoTo : BundleScene", log);
+            Assert.Contains("common/getBundleList", log);
             Assert.Contains("SceneManager.GoTo : Lobby", log);
-            Assert.Equal("Tester", AccountManager.Instance.Account.nickname);
+            Assert.Contains("LoadAllData()", log);
+            global::Account account = AccountManager.Instance.Account;
+            Assert.Equal("Tester", account.nickname);
+            Assert.True(account.gold.Value > 0);
+            Assert.Equal(4, account.party.GetMainDeck().Count(c => c != null && !string.IsNullOrEmpty(c.templateId)));
+        }
+
+        [Fact]
+        public void KnownAccountLogsInOnRelaunchWithoutCreatingAnother()
+        {
+            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            string userId = AccountManager.Instance.GetUserID();
+            string log = Play.Run(new[] { "DialogConfirm.No", "Title.OnTouchToPlay" }, l => l.Contains("Loading complete"), relaunch: true);
+            Assert.DoesNotContain("user/createUser", log);
+            Assert.Contains("user/login", log);
+            Assert.Contains("SceneManager.GoTo : Lobby", log);
+            Assert.Equal(userId, AccountManager.Instance.GetUserID());
+        }
+
+        [Fact]
+        public void MaintenanceShowsItsNoticeAndNoLoginIsSent()
+        {
+            GameServer.Game.Maintenance = true;
+            try
+            {
+                string log = Play.Run(new string[0], frames: 600);
+                Assert.Contains("context : Maintenance", log);
+                Assert.NotNull(Object.FindObjectOfType<DialogBase>());
+                Assert.DoesNotContain("user/login", log);
+            }
+            finally
+            {
+                GameServer.Game.Maintenance = false;
+            }
+        }
+
+        [Fact]
+        public void LobbyShowsTheLoginBonusPopup()
+        {
+            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            AttendancePopup popup = Object.FindObjectOfType<AttendancePopup>();
+            Assert.NotNull(popup);
+            Assert.Equal("daily", popup.loginBonusData.loginBonusId);
+        }
+
+        [Fact]
+        public void InformationListsTheServersNotices()
+        {
+            string log = Play.Run(ToInformation, l => l.Contains("GoTo : Information") && l.LastIndexOf("Loading complete") > l.IndexOf("GoTo : Information"));
+            Assert.Contains("common/getInformation", log);
+            Assert.NotNull(Object.FindObjectOfType<InformationElement>());
         }
     }
 }

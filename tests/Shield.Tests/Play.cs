@@ -43,10 +43,11 @@ namespace Shield.Tests
         }
 
         /// <summary>
-        /// Starts the game on a fresh engine and sends the taps; runs until `until` holds or the
-        /// frame limit. Returns the game's log.
+        /// Starts the game on a fresh engine (keeping the PlayerPrefs on a relaunch) and sends the
+        /// taps; runs until `until` holds or the frame limit. Returns the game's log and the
+        /// in-process server's request lines.
         /// </summary>
-        public static string Run(IEnumerable<string> taps, Func<string, bool> until = null, int frames = 6000, bool skipTutorial = true)
+        public static string Run(IEnumerable<string> taps, Func<string, bool> until = null, int frames = 6000, bool skipTutorial = true, bool relaunch = false)
         {
             StartServer();
             GameServer.Game.SkipTutorial = skipTutorial;
@@ -55,7 +56,7 @@ namespace Shield.Tests
             Console.SetOut(log);
             try
             {
-                Runner.Reset();
+                Runner.Reset(relaunch);
                 Host.Program.RegisterScenes();
                 Host.Program.Run(taps.ToList(), frames, 300, until == null ? null : (Func<bool>)(() => until(log.ToString())));
             }
