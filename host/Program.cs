@@ -29,6 +29,14 @@ namespace Host
             // gacha, shop, gift box, achievements, friends, settings, cheat scene
 
             // tutorial
+            Runner.RegisterScene("Storymode", typeof(Shield.Story.StoryCall));
+            Runner.RegisterScene("TutorialGameview", typeof(Shield.InGame.Core.TutorialBattle), typeof(SkillLabelViewer), typeof(HideandSeek));
+            Runner.RegisterScene("TutorialLobby", typeof(TutorialMainLobby));
+            Runner.RegisterScene("TutorialGacha", typeof(TutorialGachaScene));
+            Runner.RegisterScene("TutorialDeckEdit", typeof(TutorialDeckEditScene));
+            Runner.RegisterScene("TutorialEnhancement", typeof(TutorialEnhancement));
+            Runner.RegisterScene("TutorialLimitBreak", typeof(TutorialLimitBreakScene));
+            Runner.RegisterScene("TutorialPanel", typeof(TutorialAchievementScene));
 
             // developer scenes
         }
