@@ -12,6 +12,8 @@ namespace GameServer
     {
         public static string ResourcesDir;
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
+        /// <summary>The tutorial step a new account starts at when the tutorial is not skipped (0: from the start).</summary>
+        public static int TutorialStart;
 
         // Template keys of the game's tables (characters 1xxxxx, accessories 8xxxxx, materials 6xxxxx, raid bosses 7xxxxx).
         public static string[] CharacterTemplates = { "100001", "100002", "100003", "100004", "100005", "100006" };
@@ -162,7 +164,7 @@ namespace GameServer
                 deviceId = Guid.NewGuid().ToString("N"),
                 loginType = loginType,
                 nickname = nickname,
-                tutorialProgress = SkipTutorial ? 7 : 0,
+                tutorialProgress = SkipTutorial ? 7 : TutorialStart,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = p.maxAP;
@@ -293,6 +295,7 @@ namespace GameServer
             AchievementIds = Keys("AchievementTableData", "achievementId", new string[0]);
         }
 
+        // The rows' own keys: the key that starts a row, not the ones nested in it.
         static string[] Keys(string table, string key, string[] fallback)
         {
             if (ResourcesDir == null) return fallback;
@@ -300,7 +303,7 @@ namespace GameServer
             if (!Directory.Exists(dir)) return fallback;
             var ids = new List<string>();
             foreach (string f in Directory.GetFiles(dir, table + ".*"))
-                foreach (Match m in Regex.Matches(File.ReadAllText(f), "\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
+                foreach (Match m in Regex.Matches(File.ReadAllText(f), "(?m)^\\s*\\{\\s*\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
                     if (!ids.Contains(m.Groups[1].Value)) ids.Add(m.Groups[1].Value);
             return ids.Count > 0 ? ids.ToArray() : fallback;
         }

@@ -47,12 +47,15 @@ namespace UnityEngine.StandIn
             if (colon >= 0) { arg = spec.Substring(colon + 1); head = spec.Substring(0, colon); }
             int dot = head.LastIndexOf('.');
             if (dot <= 0) { Console.Out.WriteLine("[Tap] bad spec: " + spec); return false; }
-            string typeName = head.Substring(0, dot), method = head.Substring(dot + 1);
+            string typeName = head.Substring(0, dot), method = head.Substring(dot + 1), objName = null;
+            // "Name/Type.Method" taps the button on the object of that name (a button wired by its onClick list).
+            int slash = typeName.LastIndexOf('/');
+            if (slash > 0) { objName = typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
             int argc = arg == null ? 0 : 1;
             foreach (bool exact in new[] { true, false })
                 foreach (var c in Engine.FindAll<Component>())
                 {
-                    if (c is Behaviour b && !b.isEnabled) continue;
+                    if (c is Behaviour b && !b.isEnabled || objName != null && c.go.name != objName) continue;
                     if (!Engine.TypeMatches(c.GetType(), typeName, exact)) continue;
                     MethodInfo m = null;
                     foreach (var mi in Engine.Methods(c.GetType(), method))
@@ -61,7 +64,7 @@ namespace UnityEngine.StandIn
                         if (ps.Length == argc || (argc == 0 && ps.Length == 1 && ps[0].IsOptional)) { m = mi; break; }
                     }
                     if (m == null) continue;
-                    Console.Out.WriteLine("[Tap] " + typeName + "." + method + (arg != null ? ":" + arg : ""));
+                    Console.Out.WriteLine("[Tap] " + spec);
                     var ps2 = m.GetParameters();
                     object[] args = ps2.Length == 0 ? null : new[] { arg == null ? ps2[0].DefaultValue : Convert(arg, ps2[0].ParameterType) };
                     var r = Engine.Invoke(c, m, args, out _);
@@ -626,6 +629,10 @@ namespace UnityEngine.StandIn
                 var c = AddComponent(root, t, false);
                 if (c != null) added.Add(c);
             }
+            // A scene's own objects (arrays of parents a scene would have set) may be named in Scenes/<name>.prefab.
+            string spec = Resources.FindFile("Scenes/" + name, ".prefab");
+            if (spec != null && System.Text.Json.JsonDocument.Parse(File.ReadAllText(spec)).RootElement.TryGetProperty("children", out var children))
+                foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             foreach (var c in added) Fill(c, 0);
             loadedScene = name;
             root.SetActive(true);
@@ -699,7 +706,17 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsArray)
+                    {
+                        // Children named field[0], field[1]... are the array's elements.
+                        var et = ft.GetElementType();
+                        var items = new List<object>();
+                        for (Transform named; (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && (named = c.go.tr.Find(f.Name + "[" + items.Count + "]")) != null;)
+                            items.Add(et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
+                        var arr = Array.CreateInstance(et, items.Count);
+                        for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
+                        v = arr;
+                    }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);

@@ -6,6 +6,8 @@ namespace Shield.Tests
     [Collection("engine")]
     public class TutorialTests
     {
+        static readonly string[] Gacha = { "GachaButton/UIButton.OnClick" };
+        static readonly string[] DeckEdit = { "WarriorsButton/ExtButton.OnClick", "DeckEditButton/UIButton.OnClick" };
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
         [Fact]
@@ -28,6 +30,34 @@ namespace Shield.Tests
             Assert.Contains("Finish Tutorial Skip.", log);
             Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
             Assert.DoesNotContain("GoTo : Storymode", log);
+        }
+
+        /// <summary>A new account made on a server that starts new accounts at the given step, then the taps.</summary>
+        static string RunFrom(int step, string[] taps, int frames = 2500)
+        {
+            GameServer.Game.TutorialStart = step;
+            try { return Play.Run(Play.NewAccount.Concat(taps), null, frames, false); }
+            finally { GameServer.Game.TutorialStart = 0; }
+        }
+
+        [Fact]
+        public void LobbyGachaStepDrawsTheTutorialGachaAndSavesStep3()
+        {
+            string log = RunFrom(2, Gacha);
+            Assert.Contains("tutorialprocess : GACHA", log);
+            Assert.Contains("GoTo : TutorialGacha", log);
+            Assert.Contains("Tutorial Gacha Success.", log);
+            Assert.Equal(3, AccountManager.Instance.Account.tutorialProgress);
+            Assert.Equal(7, AccountManager.Instance.Account.CharacterInventory.Count);
+        }
+
+        [Fact]
+        public void LobbyDeckEditStepLeadsThroughTheWarriorsMenuToTheTutorialDeckEdit()
+        {
+            string log = RunFrom(3, DeckEdit);
+            Assert.Contains("tutorialprocess : DECKEDIT", log);
+            Assert.True(log.IndexOf("DeckEdit2()") < log.IndexOf("GoTo : TutorialDeckEdit"));
+            Assert.DoesNotContain("GoTo : TutorialGacha", log);
         }
     }
 }
