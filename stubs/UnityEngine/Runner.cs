@@ -682,8 +682,9 @@ namespace UnityEngine.StandIn
                 foreach (var f in t.GetFields(All))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    if (f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    if (f.GetValue(c) is Array set) { if (set.Length > 0) Elements(c, f.Name, ft.GetElementType(), set); continue; }
+                    if (f.GetValue(c) != null) continue;
                     object v = null;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
@@ -694,6 +695,10 @@ namespace UnityEngine.StandIn
                             f.SetValue(c, ft == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(ft));
                             continue;
                         }
+                        // A field of a type an ancestor carries refers to that ancestor (the scene's controller).
+                        Component up = null;
+                        for (var a = c.go.tr.parentTr; a != null && up == null && ft != typeof(GameObject) && ft != typeof(Transform); a = a.parentTr) up = a.GetComponent(ft);
+                        if (up != null) { f.SetValue(c, up); continue; }
                         var child = new GameObject(f.Name);
                         child.tr.SetParent(c.go.tr, false);
                         if (ft == typeof(GameObject)) v = child;
@@ -706,21 +711,24 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray)
-                    {
-                        // Children named field[0], field[1]... are the array's elements.
-                        var et = ft.GetElementType();
-                        var items = new List<object>();
-                        for (Transform named; (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && (named = c.go.tr.Find(f.Name + "[" + items.Count + "]")) != null;)
-                            items.Add(et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
-                        var arr = Array.CreateInstance(et, items.Count);
-                        for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                        v = arr;
-                    }
+                    else if (ft.IsArray) v = Elements(c, f.Name, ft.GetElementType(), Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);
                 }
+        }
+
+        // Children named field[0], field[1]... are an array's elements: they fill the empty slots
+        // of a sized array, or make an empty one as long as there are children.
+        static Array Elements(Component c, string field, Type et, Array arr)
+        {
+            if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return arr;
+            var items = new List<object>();
+            for (Transform named; (named = c.go.tr.Find(field + "[" + items.Count + "]")) != null;)
+                items.Add(et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
+            if (arr.Length == 0) arr = Array.CreateInstance(et, items.Count);
+            for (int i = 0; i < items.Count && i < arr.Length; i++) if (arr.GetValue(i) == null) arr.SetValue(items[i], i);
+            return arr;
         }
 
         // ---- the frame ----

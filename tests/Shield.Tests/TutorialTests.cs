@@ -8,6 +8,8 @@ namespace Shield.Tests
     {
         static readonly string[] Gacha = { "GachaButton/UIButton.OnClick" };
         static readonly string[] DeckEdit = { "WarriorsButton/ExtButton.OnClick", "DeckEditButton/UIButton.OnClick" };
+        const string Next = "talkBoxNextButton/UIButton.OnClick";
+        static readonly string[] Achievement = { "PanelButton/UIButton.OnClick", Next, Next, Next, Next };
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
         [Fact]
@@ -58,6 +60,16 @@ namespace Shield.Tests
             Assert.Contains("tutorialprocess : DECKEDIT", log);
             Assert.True(log.IndexOf("DeckEdit2()") < log.IndexOf("GoTo : TutorialDeckEdit"));
             Assert.DoesNotContain("GoTo : TutorialGacha", log);
+        }
+
+        [Fact]
+        public void AchievementStepSavesTheLastStepAndEndsThroughLoadTitleInTheLobby()
+        {
+            string log = RunFrom(6, Achievement, 4000);
+            Assert.Contains("GoTo : TutorialPanel", log);
+            Assert.Contains("MeasureEvent: Tutorial Compleate", log);
+            Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
+            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
         }
     }
 }
