@@ -85,7 +85,9 @@ namespace UnityEngine.StandIn
 
         public static void Reset()
         {
-            foreach (var g in Engine.roots.ToArray()) Engine.DestroyNow(g);
+            // Teardown may make new singletons (an OnDestroy asking for SceneManager.Instance): they go too.
+            for (int i = 0; i < 5 && Engine.roots.Count > 0; i++)
+                foreach (var g in Engine.roots.ToArray()) Engine.DestroyNow(g);
             foreach (var o in Resources.cache.Values) Engine.DestroyNow(o);
             Resources.cache.Clear();
             Engine.roots.Clear(); Engine.behaviours.Clear(); Engine.pendingStart.Clear(); Engine.coroutines.Clear();

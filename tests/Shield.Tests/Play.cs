@@ -52,12 +52,14 @@ namespace Shield.Tests
             GameServer.Game.SkipTutorial = skipTutorial;
             var log = new StringWriter();
             TextWriter stdout = Console.Out;
-            Console.SetOut(log);
+            // The server's thread logs too: the log is read under the writer's own lock.
+            TextWriter sync = TextWriter.Synchronized(log);
+            Console.SetOut(sync);
             try
             {
                 Runner.Reset();
                 Host.Program.RegisterScenes();
-                Host.Program.Run(taps.ToList(), frames, 300, until == null ? null : (Func<bool>)(() => until(log.ToString())));
+                Host.Program.Run(taps.ToList(), frames, 300, until == null ? null : (Func<bool>)(() => { lock (sync) return until(log.ToString()); }));
             }
             finally
             {

@@ -10,6 +10,8 @@ namespace Shield.Tests
         static readonly string[] DeckEdit = { "WarriorsButton/ExtButton.OnClick", "DeckEditButton/UIButton.OnClick" };
         const string Next = "talkBoxNextButton/UIButton.OnClick";
         static readonly string[] Achievement = { "PanelButton/UIButton.OnClick", Next, Next, Next, Next };
+        static readonly string[] Enhancement = { "WarriorsButton/ExtButton.OnClick", "EnhancementButton/UIButton.OnClick", Next, Next };
+        static readonly string[] LimitBreak = { "WarriorsButton/ExtButton.OnClick", "LimitBreakButton/UIButton.OnClick" };
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
         [Fact]
@@ -70,6 +72,25 @@ namespace Shield.Tests
             Assert.Contains("MeasureEvent: Tutorial Compleate", log);
             Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
             Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
+        }
+
+        [Fact]
+        public void EnhancementStepOpensTheTutorialEnhancementSavesStep5AndTalksOnByTheNextButton()
+        {
+            string log = RunFrom(4, Enhancement, 3500);
+            Assert.Contains("tutorialprocess : ENHANCEMENT", log);
+            Assert.Contains("GoTo : TutorialEnhancement", log);
+            Assert.Contains("currentTutorial : TUTORIAL3", log);
+            Assert.Equal(5, AccountManager.Instance.Account.tutorialProgress);
+        }
+
+        [Fact]
+        public void LimitBreakStepOpensTheTutorialLimitBreakAndSavesStep6()
+        {
+            string log = RunFrom(5, LimitBreak);
+            Assert.Contains("tutorialprocess : LIMITBREAK", log);
+            Assert.Contains("GoTo : TutorialLimitBreak", log);
+            Assert.Equal(6, AccountManager.Instance.Account.tutorialProgress);
         }
     }
 }
