@@ -13,6 +13,8 @@ namespace GameServer
         public static string ResourcesDir;
         public static bool Maintenance = Environment.GetEnvironmentVariable("GAMESERVER_MAINTENANCE") == "1";
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
+        /// <summary>The tutorial step a new account starts at when the tutorial is not skipped (0: from the start).</summary>
+        public static int TutorialStart;
 
         // Template keys of the game's tables (characters 1xxxxx, accessories 8xxxxx, materials 6xxxxx, raid bosses 7xxxxx).
         public static string[] CharacterTemplates = { "100001", "100002", "100003", "100004", "100005", "100006" };
@@ -163,7 +165,7 @@ namespace GameServer
                 deviceId = Guid.NewGuid().ToString("N"),
                 loginType = loginType,
                 nickname = nickname,
-                tutorialProgress = SkipTutorial ? 7 : 0,
+                tutorialProgress = SkipTutorial ? 7 : TutorialStart,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = p.maxAP;
@@ -294,6 +296,7 @@ namespace GameServer
             AchievementIds = Keys("AchievementTableData", "achievementId", new string[0]);
         }
 
+        // The rows' own keys: the key that starts a row, not the ones nested in it.
         static string[] Keys(string table, string key, string[] fallback)
         {
             if (ResourcesDir == null) return fallback;

@@ -1,0 +1,96 @@
+using System.Linq;
+using Xunit;
+
+namespace Shield.Tests
+{
+    [Collection("engine")]
+    public class TutorialTests
+    {
+        static readonly string[] Gacha = { "GachaButton/UIButton.OnClick" };
+        static readonly string[] DeckEdit = { "WarriorsButton/ExtButton.OnClick", "DeckEditButton/UIButton.OnClick" };
+        const string Next = "talkBoxNextButton/UIButton.OnClick";
+        static readonly string[] Achievement = { "PanelButton/UIButton.OnClick", Next, Next, Next, Next };
+        static readonly string[] Enhancement = { "WarriorsButton/ExtButton.OnClick", "EnhancementButton/UIButton.OnClick", Next, Next };
+        static readonly string[] LimitBreak = { "WarriorsButton/ExtButton.OnClick", "LimitBreakButton/UIButton.OnClick" };
+        static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
+
+        [Fact]
+        public void NewAccountStartsTheTutorialBattleAfterTheOpeningStory()
+        {
+            string log = Play.Run(Play.NewAccount, l => l.Contains("GoTo : TutorialGameview"), skipTutorial: false);
+            Assert.Contains("CheckTutorialProgress : 0", log);
+            Assert.Contains("CheckTutorialProgress : 1", log);
+            Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : TutorialGameview"));
+            Assert.Equal(1, AccountManager.Instance.Account.tutorialProgress);
+            Assert.Equal("0000001", GameData.Instance.selectedEpisode.episodeId);
+        }
+
+        [Fact]
+        public void TitleSkipRaisesProgressStepByStepToTheLobby()
+        {
+            string log = Play.Run(SkipTaps, l => l.Contains("GoTo : Lobby"), skipTutorial: false);
+            Assert.Contains("POST /plugin/logicServer/tutorial/tutorialGacha", log);
+            Assert.Equal(7, log.Split("tutorial/saveTutorialProgress").Length - 1);
+            Assert.Contains("Finish Tutorial Skip.", log);
+            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
+            Assert.DoesNotContain("GoTo : Storymode", log);
+        }
+
+        /// <summary>A new account made on a server that starts new accounts at the given step, then the taps.</summary>
+        static string RunFrom(int step, string[] taps, int frames = 2500)
+        {
+            GameServer.Game.TutorialStart = step;
+            try { return Play.Run(Play.NewAccount.Concat(taps), null, frames, false); }
+            finally { GameServer.Game.TutorialStart = 0; }
+        }
+
+        [Fact]
+        public void LobbyGachaStepDrawsTheTutorialGachaAndSavesStep3()
+        {
+            string log = RunFrom(2, Gacha);
+            Assert.Contains("tutorialprocess : GACHA", log);
+            Assert.Contains("GoTo : TutorialGacha", log);
+            Assert.Contains("Tutorial Gacha Success.", log);
+            Assert.Equal(3, AccountManager.Instance.Account.tutorialProgress);
+            Assert.Equal(7, AccountManager.Instance.Account.CharacterInventory.Count);
+        }
+
+        [Fact]
+        public void LobbyDeckEditStepLeadsThroughTheWarriorsMenuToTheTutorialDeckEdit()
+        {
+            string log = RunFrom(3, DeckEdit);
+            Assert.Contains("tutorialprocess : DECKEDIT", log);
+            Assert.True(log.IndexOf("DeckEdit2()") < log.IndexOf("GoTo : TutorialDeckEdit"));
+            Assert.DoesNotContain("GoTo : TutorialGacha", log);
+        }
+
+        [Fact]
+        public void AchievementStepSavesTheLastStepAndEndsThroughLoadTitleInTheLobby()
+        {
+            string log = RunFrom(6, Achievement, 4000);
+            Assert.Contains("GoTo : TutorialPanel", log);
+            Assert.Contains("MeasureEvent: Tutorial Compleate", log);
+            Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
+            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
+        }
+
+        [Fact]
+        public void EnhancementStepOpensTheTutorialEnhancementSavesStep5AndTalksOnByTheNextButton()
+        {
+            string log = RunFrom(4, Enhancement, 3500);
+            Assert.Contains("tutorialprocess : ENHANCEMENT", log);
+            Assert.Contains("GoTo : TutorialEnhancement", log);
+            Assert.Contains("currentTutorial : TUTORIAL3", log);
+            Assert.Equal(5, AccountManager.Instance.Account.tutorialProgress);
+        }
+
+        [Fact]
+        public void LimitBreakStepOpensTheTutorialLimitBreakAndSavesStep6()
+        {
+            string log = RunFrom(5, LimitBreak);
+            Assert.Contains("tutorialprocess : LIMITBREAK", log);
+            Assert.Contains("GoTo : TutorialLimitBreak", log);
+            Assert.Equal(6, AccountManager.Instance.Account.tutorialProgress);
+        }
+    }
+}
