@@ -9,7 +9,7 @@ namespace Host
 {
     public static class Program
     {
-        public const string FirstScene = "SplashScene";
+        public static string FirstScene = "SplashScene";
 
         public static void RegisterScenes()
         {
@@ -31,6 +31,15 @@ namespace Host
             // tutorial
 
             // developer scenes
+            Runner.RegisterScene("WindowStartScene", typeof(WindowStartScene));
+            Runner.RegisterScene("TestStoryMode", typeof(Shield.Story.TestStoryMode));
+            Runner.RegisterScene("StoryLinkTest", typeof(StoryLinkTest));
+            Runner.RegisterScene("GameManagerTest", typeof(Shield.Test.GameManagerTest));
+            Runner.RegisterScene("Test_Controller", typeof(Shield.Test.Test_Controller));
+            Runner.RegisterScene("TestBreakSkill", typeof(Shield.Test.TestBreakSkill));
+            Runner.RegisterScene("EnhancementEffectTestScene", typeof(EnhancementEffectTestScene));
+            Runner.RegisterScene("Test_Create_Touki", typeof(Test_Create_Touki));
+            Runner.RegisterScene("Test_fightspirit_make", typeof(Test_fightspirit_make));
         }
 
         public static int Main(string[] args)
@@ -42,6 +51,7 @@ namespace Host
                 if (args[i] == "--frames") frames = int.Parse(args[++i]);
                 else if (args[i] == "--settle") settle = int.Parse(args[++i]);
                 else if (args[i] == "--resources") Runner.ResourcesPath = args[++i];
+                else if (args[i] == "--scene") FirstScene = args[++i];
                 else taps.Add(args[i]);
             }
             RegisterScenes();
