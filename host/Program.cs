@@ -35,11 +35,13 @@ namespace Host
             Runner.RegisterScene("TestStoryMode", typeof(Shield.Story.TestStoryMode));
             Runner.RegisterScene("StoryLinkTest", typeof(StoryLinkTest));
             Runner.RegisterScene("GameManagerTest", typeof(Shield.Test.GameManagerTest));
-            Runner.RegisterScene("Test_Controller", typeof(Shield.Test.Test_Controller));
+            Runner.RegisterScene("Test_Controller", typeof(SpineEventTester), typeof(Shield.Test.Test_Controller));
             Runner.RegisterScene("TestBreakSkill", typeof(Shield.Test.TestBreakSkill));
             Runner.RegisterScene("EnhancementEffectTestScene", typeof(EnhancementEffectTestScene));
             Runner.RegisterScene("Test_Create_Touki", typeof(Test_Create_Touki));
             Runner.RegisterScene("Test_fightspirit_make", typeof(Test_fightspirit_make));
+            foreach (Type script in new[] { typeof(randomtest), typeof(testmove), typeof(NewBehaviourScript), typeof(TestNormalize), typeof(TestJsonReader), typeof(VictoryTest) })
+                Runner.RegisterScene(script.Name, script);
         }
 
         public static int Main(string[] args)

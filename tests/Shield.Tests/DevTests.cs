@@ -1,0 +1,96 @@
+using System;
+using Shield.Story;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Shield.Tests
+{
+    /// <summary>The developer scenes, each started as the host's `--scene NAME` does.</summary>
+    [Collection("engine")]
+    public class DevTests
+    {
+        static readonly string[] StoryOP = { "UILabel.set_text:0101001", "WindowStartScene.OPStoryPlay" };
+        static readonly string[] StoryED = { "UILabel.set_text:0101001", "WindowStartScene.EDStoryPlay" };
+
+        static string Run(string scene, string[] taps, Func<string, bool> until = null, int frames = 1500)
+        {
+            Host.Program.FirstScene = scene;
+            try { return Play.Run(taps, until, frames); }
+            finally { Host.Program.FirstScene = "SplashScene"; }
+        }
+
+        static string AfterTap(string scene, string tap) => Run(scene, new[] { tap }, l => l.Contains("[Tap] " + tap));
+
+        [Fact]
+        public void WindowStartSceneOpensTheStoryPreviewWhichTypesOutTheScript()
+        {
+            string log = Run("WindowStartScene", StoryOP);
+            Assert.Contains("[Log] 0101001", log);
+            Assert.Equal("TestStoryMode", Runner.LoadedScene);
+            Assert.Equal(StoryModeState.OP, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
+            Assert.Equal("Thugs block the way ahead.", UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
+        public void TheEndingButtonPlaysTheEpisodesEnding()
+        {
+            Run("WindowStartScene", StoryED, l => l.Contains("[Log] 0101001"));
+            Runner.Run(1);
+            Assert.Equal(StoryModeState.ED, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
+            UILabel text = UnityEngine.Object.FindObjectOfType<BackgroundController>().context;
+            Assert.True(Runner.Run(600, () => text.text == "The road is clear again.") < 600);
+        }
+
+        [Fact]
+        public void TestControllerEndsItsActionByRemovingItself()
+        {
+            AfterTap("Test_Controller", "Test_Controller.MoveBackwardEnd");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Shield.Test.Test_Controller>());
+            Runner.Run(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Shield.Test.Test_Controller>());
+            Assert.Equal(Shield.InGame.Character.AnimationController.AnimationState.Idle, UnityEngine.Object.FindObjectOfType<SpineEventTester>().currentState);
+        }
+
+        [Fact]
+        public void EnhancementEffectTestSceneStartsItsAnimator()
+        {
+            AfterTap("EnhancementEffectTestScene", "EnhancementEffectTestScene.Excuete");
+            Assert.True(UnityEngine.Object.FindObjectOfType<EnhancementEffectTestScene>().animator.enabled);
+        }
+
+        [Fact]
+        public void CreateToukiSendsOneBigOrbAndFifteenSmallOnesPerOtherTarget()
+        {
+            AfterTap("Test_Create_Touki", "Test_Create_Touki.create_touki");
+            int orbs = 0, touki = 0;
+            for (GameObject orb; (orb = GameObject.Find("circle_prefab(Clone)")) != null; orbs++)
+            {
+                touki += orb.GetComponent<Shield.InGame.Effect.fightspirit_move>().touki_value;
+                orb.name = "counted";
+            }
+            Assert.Equal(1 + 2 * 15, orbs);
+            Assert.Equal(85 + 2 * 15 * 1, touki);
+        }
+
+        [Fact]
+        public void FightspiritMakeBuildsItsTemplateAndOneBoomPerCall()
+        {
+            AfterTap("Test_fightspirit_make", "Test_fightspirit_make.start");
+            Assert.Equal(new Vector3(100, 100, 0), GameObject.Find("fight_spirits").transform.position);
+            Assert.NotNull(GameObject.Find("boomEffect(Clone)"));
+        }
+
+        [Fact]
+        public void SmallScriptsLogEachFrame()
+        {
+            Assert.Contains("[Warning] 1001", Run("randomtest", new string[0], frames: 3));
+            string log = Run("NewBehaviourScript", new string[0], frames: 20);
+            Assert.Contains("[Log] 1", log);
+            Assert.Contains("[Log] 2", log);
+            Assert.DoesNotContain("[Log] 3", log);
+            Assert.Contains("test_vector2 : 0:0:0", Run("TestNormalize", new string[0], frames: 3));
+        }
+    }
+}
