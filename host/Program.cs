@@ -9,7 +9,7 @@ namespace Host
 {
     public static class Program
     {
-        public const string FirstScene = "SplashScene";
+        public static string FirstScene = "SplashScene";
 
         public static void RegisterScenes()
         {
@@ -40,6 +40,17 @@ namespace Host
             Runner.RegisterScene("TutorialPanel", typeof(TutorialAchievementScene));
 
             // developer scenes
+            Runner.RegisterScene("WindowStartScene", typeof(WindowStartScene));
+            Runner.RegisterScene("TestStoryMode", typeof(Shield.Story.TestStoryMode));
+            Runner.RegisterScene("StoryLinkTest", typeof(StoryLinkTest));
+            Runner.RegisterScene("GameManagerTest", typeof(Shield.Test.GameManagerTest));
+            Runner.RegisterScene("Test_Controller", typeof(SpineEventTester), typeof(Shield.Test.Test_Controller));
+            Runner.RegisterScene("TestBreakSkill", typeof(Shield.Test.TestBreakSkill));
+            Runner.RegisterScene("EnhancementEffectTestScene", typeof(EnhancementEffectTestScene));
+            Runner.RegisterScene("Test_Create_Touki", typeof(Test_Create_Touki));
+            Runner.RegisterScene("Test_fightspirit_make", typeof(Test_fightspirit_make));
+            foreach (Type script in new[] { typeof(randomtest), typeof(testmove), typeof(NewBehaviourScript), typeof(TestNormalize), typeof(TestJsonReader), typeof(VictoryTest) })
+                Runner.RegisterScene(script.Name, script);
         }
 
         public static int Main(string[] args)
@@ -51,6 +62,7 @@ namespace Host
                 if (args[i] == "--frames") frames = int.Parse(args[++i]);
                 else if (args[i] == "--settle") settle = int.Parse(args[++i]);
                 else if (args[i] == "--resources") Runner.ResourcesPath = args[++i];
+                else if (args[i] == "--scene") FirstScene = args[++i];
                 else taps.Add(args[i]);
             }
             RegisterScenes();
