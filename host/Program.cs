@@ -21,6 +21,14 @@ namespace Host
             Runner.RegisterScene("Lobby", typeof(MainLobby));
 
             // cards and inventory
+            Runner.RegisterScene("Inventory", typeof(InventoryScene));
+            Runner.RegisterScene("Sell", typeof(SellScene));
+            Runner.RegisterScene("DeckEdit", typeof(DeckEditScene));
+            Runner.RegisterScene("Enhancement", typeof(Enhancement));
+            Runner.RegisterScene("LimitBreak", typeof(LimitBreakScene));
+            Runner.RegisterScene("Transmission", typeof(TransmissionScene));
+            Runner.RegisterScene("CharacterDetail", typeof(CharacterDetailScene));
+            Runner.RegisterScene("Accessory", typeof(AccessoryScene));
 
             // story, mission select and raid
 

@@ -282,7 +282,7 @@ namespace GameServer
 
         string RandomCharacterTemplate() { return CharacterTemplates[rnd.Next(CharacterTemplates.Length)]; }
 
-        /// <summary>Takes the template keys from the game's tables in src/Resources/data when they are there.</summary>
+        /// <summary>Takes the template keys (of the rows, not of nested entries) from the game's tables in src/Resources/data when they are there.</summary>
         public static void LoadTables()
         {
             CharacterTemplates = Keys("CharacterData", "templateId", CharacterTemplates);
@@ -300,7 +300,7 @@ namespace GameServer
             if (!Directory.Exists(dir)) return fallback;
             var ids = new List<string>();
             foreach (string f in Directory.GetFiles(dir, table + ".*"))
-                foreach (Match m in Regex.Matches(File.ReadAllText(f), "\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
+                foreach (Match m in Regex.Matches(File.ReadAllText(f), "(?m)^\\s*\\{\\s*\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
                     if (!ids.Contains(m.Groups[1].Value)) ids.Add(m.Groups[1].Value);
             return ids.Count > 0 ? ids.ToArray() : fallback;
         }

@@ -626,7 +626,13 @@ namespace UnityEngine.StandIn
                 var c = AddComponent(root, t, false);
                 if (c != null) added.Add(c);
             }
+            // A scene's own objects, when Resources holds "Scenes/<name>.prefab": its children go under the root.
+            string layout = Resources.FindFile("Scenes/" + name, ".prefab");
+            var spec = layout == null ? default : System.Text.Json.JsonDocument.Parse(File.ReadAllText(layout)).RootElement;
+            if (layout != null && spec.TryGetProperty("children", out var chs))
+                foreach (var ch in chs.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             foreach (var c in added) Fill(c, 0);
+            if (layout != null) Unset(spec, added);
             loadedScene = name;
             root.SetActive(true);
         }
@@ -665,7 +671,17 @@ namespace UnityEngine.StandIn
             if (spec.TryGetProperty("children", out var children))
                 foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, go);
             foreach (var c in added) Fill(c, 0);
+            Unset(spec, added);
             return go;
+        }
+
+        // "nulls": fields the editor left unset (a scene or prefab keeps them null).
+        static void Unset(System.Text.Json.JsonElement spec, List<Component> added)
+        {
+            if (spec.TryGetProperty("nulls", out var nulls))
+                foreach (var n in nulls.EnumerateArray())
+                    foreach (var c in added)
+                        for (var t = c.GetType(); t != null; t = t.BaseType) t.GetField(n.GetString(), All)?.SetValue(c, null);
         }
 
         // Fills the null serialized fields a scene would have set.
@@ -699,7 +715,17 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsArray)
+                    {
+                        // An array of objects takes the children named "field[0]", "field[1]", ...
+                        var et = ft.GetElementType();
+                        var items = new List<object>();
+                        for (Transform n; (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && (n = c.go.tr.Find(f.Name + "[" + items.Count + "]")) != null;)
+                            items.Add(et == typeof(GameObject) ? n.gameObject : (object)n.GetComponent(et));
+                        var arr = Array.CreateInstance(et, items.Count);
+                        for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
+                        v = arr;
+                    }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);
