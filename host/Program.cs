@@ -24,6 +24,9 @@ namespace Host
             // cards and inventory
 
             // story, mission select and raid
+            Runner.RegisterScene("SelectMission", typeof(SelectMission));
+            Runner.RegisterScene("Storymode", typeof(Shield.Story.StoryCall));
+            Runner.RegisterScene("Raidboss", typeof(RaidbossScene));
 
             // battle
 

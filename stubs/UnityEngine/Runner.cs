@@ -75,6 +75,8 @@ namespace UnityEngine.StandIn
         static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
+            // A button wired with its own object passes it: the arg names it (a path or a name).
+            if (t == typeof(GameObject)) return Engine.FindGameObject(s);
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
@@ -678,6 +680,8 @@ namespace UnityEngine.StandIn
         // "components": [...], "children": {...}}} builds each element from that spec).
         static void Apply(GameObject go, System.Text.Json.JsonElement spec, List<Component> added)
         {
+            // "active": false, an object the scene keeps hidden until the code shows it.
+            if (spec.TryGetProperty("active", out var act) && !act.GetBoolean()) go.selfActive = false;
             if (spec.TryGetProperty("components", out var comps))
                 foreach (var c in comps.EnumerateArray())
                 {
@@ -695,10 +699,12 @@ namespace UnityEngine.StandIn
                     if (f == null || !f.FieldType.IsArray) continue;
                     var et = f.FieldType.GetElementType();
                     bool each = a.Value.ValueKind == System.Text.Json.JsonValueKind.Object;
-                    var arr = Array.CreateInstance(et, each ? a.Value.GetProperty("count").GetInt32() : a.Value.GetInt32());
+                    // ["name", ...]: one element per name, its child named so (code that keys elements by name).
+                    bool named = a.Value.ValueKind == System.Text.Json.JsonValueKind.Array;
+                    var arr = Array.CreateInstance(et, named ? a.Value.GetArrayLength() : each ? a.Value.GetProperty("count").GetInt32() : a.Value.GetInt32());
                     for (int i = 0; i < arr.Length; i++)
                     {
-                        var child = new GameObject(a.Name + i);
+                        var child = new GameObject(named ? a.Value[i].GetString() : a.Name + i);
                         child.tr.SetParent(go.tr, false);
                         var made = new List<Component>();
                         if (each) Apply(child, a.Value, made);
@@ -740,6 +746,9 @@ namespace UnityEngine.StandIn
                             f.SetValue(c, ft == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(ft));
                             continue;
                         }
+                        // A script that points at a script of an enclosing object (its scene or list) gets that one.
+                        var up = typeof(MonoBehaviour).IsAssignableFrom(ft) && c.go.tr.parentTr != null ? c.go.tr.parentTr.go.Collect<Component>(false, true, true, ft).Find(x => true) : null;
+                        if (up != null) { f.SetValue(c, up); continue; }
                         var child = new GameObject(f.Name);
                         child.tr.SetParent(c.go.tr, false);
                         if (ft == typeof(GameObject)) v = child;
