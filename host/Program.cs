@@ -32,6 +32,9 @@ namespace Host
             Runner.RegisterScene("Accessory", typeof(AccessoryScene));
 
             // story, mission select and raid
+            Runner.RegisterScene("SelectMission", typeof(SelectMission));
+            Runner.RegisterScene("Storymode", typeof(Shield.Story.StoryCall));
+            Runner.RegisterScene("Raidboss", typeof(RaidbossScene));
 
             // battle
 

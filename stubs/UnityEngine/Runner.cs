@@ -78,6 +78,8 @@ namespace UnityEngine.StandIn
         static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
+            // A button wired with its own object passes it: the arg names it (a path or a name).
+            if (t == typeof(GameObject)) return Engine.FindGameObject(s);
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
@@ -686,6 +688,8 @@ namespace UnityEngine.StandIn
         // "components": [...], "children": {...}}} builds each element from that spec).
         static void Apply(GameObject go, System.Text.Json.JsonElement spec, List<Component> added)
         {
+            // "active": false, an object the scene keeps hidden until the code shows it.
+            if (spec.TryGetProperty("active", out var act) && !act.GetBoolean()) go.selfActive = false;
             if (spec.TryGetProperty("components", out var comps))
                 foreach (var c in comps.EnumerateArray())
                 {
@@ -703,10 +707,12 @@ namespace UnityEngine.StandIn
                     if (f == null || !f.FieldType.IsArray) continue;
                     var et = f.FieldType.GetElementType();
                     bool each = a.Value.ValueKind == System.Text.Json.JsonValueKind.Object;
-                    var arr = Array.CreateInstance(et, each ? a.Value.GetProperty("count").GetInt32() : a.Value.GetInt32());
+                    // ["name", ...]: one element per name, its child named so (code that keys elements by name).
+                    bool named = a.Value.ValueKind == System.Text.Json.JsonValueKind.Array;
+                    var arr = Array.CreateInstance(et, named ? a.Value.GetArrayLength() : each ? a.Value.GetProperty("count").GetInt32() : a.Value.GetInt32());
                     for (int i = 0; i < arr.Length; i++)
                     {
-                        var child = new GameObject(a.Name + i);
+                        var child = new GameObject(named ? a.Value[i].GetString() : a.Name + i);
                         child.tr.SetParent(go.tr, false);
                         var made = new List<Component>();
                         if (each) Apply(child, a.Value, made);
