@@ -25,6 +25,7 @@ namespace Host
             // story, mission select and raid
 
             // battle
+            Runner.RegisterScene("Gameview");
 
             // gacha, shop, gift box, achievements, friends, settings, cheat scene
 

@@ -156,6 +156,7 @@ public partial class GameData
         turnDecreaser = new TurnDecreaser();
         eventManager = new EventManager();
         ItemDrop = new ItemDropRandomizer();
+        HPEffector = new PlayerHPManager();
         InitializeBattleParts();
     }
 

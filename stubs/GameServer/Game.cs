@@ -293,6 +293,7 @@ namespace GameServer
             AchievementIds = Keys("AchievementTableData", "achievementId", new string[0]);
         }
 
+        // The rows' own keys: the key that starts a row, not the ones nested in it.
         static string[] Keys(string table, string key, string[] fallback)
         {
             if (ResourcesDir == null) return fallback;
@@ -300,7 +301,7 @@ namespace GameServer
             if (!Directory.Exists(dir)) return fallback;
             var ids = new List<string>();
             foreach (string f in Directory.GetFiles(dir, table + ".*"))
-                foreach (Match m in Regex.Matches(File.ReadAllText(f), "\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
+                foreach (Match m in Regex.Matches(File.ReadAllText(f), "(?m)^\\s*\\{\\s*\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
                     if (!ids.Contains(m.Groups[1].Value)) ids.Add(m.Groups[1].Value);
             return ids.Count > 0 ? ids.ToArray() : fallback;
         }

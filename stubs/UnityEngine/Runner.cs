@@ -47,12 +47,15 @@ namespace UnityEngine.StandIn
             if (colon >= 0) { arg = spec.Substring(colon + 1); head = spec.Substring(0, colon); }
             int dot = head.LastIndexOf('.');
             if (dot <= 0) { Console.Out.WriteLine("[Tap] bad spec: " + spec); return false; }
-            string typeName = head.Substring(0, dot), method = head.Substring(dot + 1);
+            string typeName = head.Substring(0, dot), method = head.Substring(dot + 1), objName = null;
+            // "Name/Type.Method" taps the button on the object of that name (a button wired by its onClick list).
+            int slash = typeName.LastIndexOf('/');
+            if (slash > 0) { objName = typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
             int argc = arg == null ? 0 : 1;
             foreach (bool exact in new[] { true, false })
                 foreach (var c in Engine.FindAll<Component>())
                 {
-                    if (c is Behaviour b && !b.isEnabled) continue;
+                    if (c is Behaviour b && !b.isEnabled || objName != null && c.go.name != objName) continue;
                     if (!Engine.TypeMatches(c.GetType(), typeName, exact)) continue;
                     MethodInfo m = null;
                     foreach (var mi in Engine.Methods(c.GetType(), method))
@@ -61,7 +64,7 @@ namespace UnityEngine.StandIn
                         if (ps.Length == argc || (argc == 0 && ps.Length == 1 && ps[0].IsOptional)) { m = mi; break; }
                     }
                     if (m == null) continue;
-                    Console.Out.WriteLine("[Tap] " + typeName + "." + method + (arg != null ? ":" + arg : ""));
+                    Console.Out.WriteLine("[Tap] " + spec);
                     var ps2 = m.GetParameters();
                     object[] args = ps2.Length == 0 ? null : new[] { arg == null ? ps2[0].DefaultValue : Convert(arg, ps2[0].ParameterType) };
                     var r = Engine.Invoke(c, m, args, out _);
@@ -626,6 +629,10 @@ namespace UnityEngine.StandIn
                 var c = AddComponent(root, t, false);
                 if (c != null) added.Add(c);
             }
+            // A scene's own objects (arrays of parents a scene would have set) may be named in Scenes/<name>.prefab.
+            string spec = Resources.FindFile("Scenes/" + name, ".prefab");
+            if (spec != null && System.Text.Json.JsonDocument.Parse(File.ReadAllText(spec)).RootElement.TryGetProperty("children", out var children))
+                foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             foreach (var c in added) Fill(c, 0);
             loadedScene = name;
             root.SetActive(true);
@@ -675,8 +682,9 @@ namespace UnityEngine.StandIn
                 foreach (var f in t.GetFields(All))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    if (f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    if (f.GetValue(c) is Array set) { if (set.Length > 0) Elements(c, f.Name, ft.GetElementType(), set); continue; }
+                    if (f.GetValue(c) != null) continue;
                     object v = null;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
@@ -687,6 +695,10 @@ namespace UnityEngine.StandIn
                             f.SetValue(c, ft == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(ft));
                             continue;
                         }
+                        // A field of a type an ancestor carries refers to that ancestor (the scene's controller).
+                        Component up = null;
+                        for (var a = c.go.tr.parentTr; a != null && up == null && ft != typeof(GameObject) && ft != typeof(Transform); a = a.parentTr) up = a.GetComponent(ft);
+                        if (up != null) { f.SetValue(c, up); continue; }
                         var child = new GameObject(f.Name);
                         child.tr.SetParent(c.go.tr, false);
                         if (ft == typeof(GameObject)) v = child;
@@ -699,11 +711,24 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsArray) v = Elements(c, f.Name, ft.GetElementType(), Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);
                 }
+        }
+
+        // Children named field[0], field[1]... are an array's elements: they fill the empty slots
+        // of a sized array, or make an empty one as long as there are children.
+        static Array Elements(Component c, string field, Type et, Array arr)
+        {
+            if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return arr;
+            var items = new List<object>();
+            for (Transform named; (named = c.go.tr.Find(field + "[" + items.Count + "]")) != null;)
+                items.Add(et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
+            if (arr.Length == 0) arr = Array.CreateInstance(et, items.Count);
+            for (int i = 0; i < items.Count && i < arr.Length; i++) if (arr.GetValue(i) == null) arr.SetValue(items[i], i);
+            return arr;
         }
 
         // ---- the frame ----

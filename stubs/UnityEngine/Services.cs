@@ -85,7 +85,7 @@ namespace UnityEngine
         }
 
         // Resources paths are case-insensitive in Unity; resolve each segment ignoring case.
-        static string FindFile(string path, params string[] exts)
+        internal static string FindFile(string path, params string[] exts)
         {
             if (exts.Length == 0) exts = TextExts;
             string dir = Runner.ResourcesPath;

@@ -13,7 +13,8 @@ namespace Shield.InGame.Core
 
         private Rect[] uv;
         public GameObject[] positionObject;
-        public int[] numberValueStore;
+        // Sized here as well: Combo.Awake calls Init, and the order of Awake between objects is not fixed.
+        public int[] numberValueStore = new int[3];
 
         void Awake()
         {
