@@ -37,6 +37,7 @@ namespace Host
             Runner.RegisterScene("Raidboss", typeof(RaidbossScene));
 
             // battle
+            Runner.RegisterScene("Gameview");
 
             // gacha, shop, gift box, achievements, friends, settings, cheat scene
 
