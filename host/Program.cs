@@ -27,6 +27,12 @@ namespace Host
             // battle
 
             // gacha, shop, gift box, achievements, friends, settings, cheat scene
+            Runner.RegisterScene("Gacha", typeof(GachaScene));
+            Runner.RegisterScene("Shop", typeof(ShopScene));
+            Runner.RegisterScene("GiftBox", typeof(GiftBoxScene));
+            Runner.RegisterScene("Panel", typeof(AchievementScene));
+            Runner.RegisterScene("FriendList", typeof(FriendListScene));
+            Runner.RegisterScene("CheatScene", typeof(CheatScene));
 
             // tutorial
 

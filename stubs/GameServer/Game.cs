@@ -300,8 +300,11 @@ namespace GameServer
             if (!Directory.Exists(dir)) return fallback;
             var ids = new List<string>();
             foreach (string f in Directory.GetFiles(dir, table + ".*"))
-                foreach (Match m in Regex.Matches(File.ReadAllText(f), "\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)"))
-                    if (!ids.Contains(m.Groups[1].Value)) ids.Add(m.Groups[1].Value);
+                foreach (string line in File.ReadAllLines(f)) // a row a line; its own key comes before nested ones
+                {
+                    Match m = Regex.Match(line, "\"" + key + "\"\\s*:\\s*\"?([0-9A-Za-z_]+)");
+                    if (m.Success && !ids.Contains(m.Groups[1].Value)) ids.Add(m.Groups[1].Value);
+                }
             return ids.Count > 0 ? ids.ToArray() : fallback;
         }
 
