@@ -233,10 +233,12 @@ namespace GameServer
             On("gacha/normalGacha", r =>
             {
                 Player p = Need(r);
-                if (p.gachaPoint < 200) throw new Fail("NotEnoughGachaPoint", "Not enough gacha points");
-                CheckRoom(p, 1, 0);
-                p.gachaPoint -= 200;
-                return J("gachaPoint", p.gachaPoint, "characters", new List<Character> { NewCharacter(p, RandomCharacterTemplate()) });
+                // As many draws as the points pay for, at most 10 (what the client offers).
+                int count = Math.Min(10, p.gachaPoint / 200);
+                if (count == 0) throw new Fail("NotEnoughGachaPoint", "Not enough gacha points");
+                CheckRoom(p, count, 0);
+                p.gachaPoint -= 200 * count;
+                return J("gachaPoint", p.gachaPoint, "characters", Enumerable.Range(0, count).Select(i => NewCharacter(p, RandomCharacterTemplate())).ToList());
             });
             On("gacha/timeGacha", r =>
             {

@@ -702,17 +702,18 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray)
+                    else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
                     {
-                        // A child named after an array field holds its elements as its children.
-                        var et = ft.GetElementType();
+                        // A child named after an array or list field holds its elements as its children.
+                        var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         var holder = c.go.tr.Find(f.Name);
-                        int n = holder == null || !(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) ? 0 : holder.children.Count;
+                        // (assets such as textures: blank ones, one a child).
+                        int n = holder == null || !typeof(Object).IsAssignableFrom(et) ? 0 : holder.children.Count;
                         var arr = Array.CreateInstance(et, n);
-                        for (int i = 0; i < n; i++) arr.SetValue(et == typeof(GameObject) ? holder.children[i].go : (object)holder.children[i].GetComponent(et), i);
-                        v = arr;
+                        for (int i = 0; i < n; i++)
+                            arr.SetValue(et == typeof(GameObject) ? holder.children[i].go : typeof(Component).IsAssignableFrom(et) ? holder.children[i].GetComponent(et) : (object)CreateAsset(et, holder.children[i].name), i);
+                        v = ft.IsArray ? arr : Activator.CreateInstance(ft, arr);
                     }
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);
                 }

@@ -1,19 +1,68 @@
 using System.Linq;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Shield.Tests
 {
     [Collection("engine")]
     public class SocialTests
     {
-        static string[] Taps(params string[] more) => Play.NewAccount.Concat(more).ToArray();
+        static readonly string[] Gacha = { "MainLobby.Gacha" };
+        static readonly string[] OnePremium = { "GachaScene.OnePremiumGacha", "DialogConfirm.Yes" };
+        static readonly string[] ElevenPremium = { "GachaScene.ElevenPremiumGacha", "DialogConfirm.Yes" };
+        static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
+
+        /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
+        static string Run(params string[][] taps)
+        {
+            var all = Play.NewAccount.Concat(taps.SelectMany(t => t)).ToArray();
+            return Play.Run(all, null, (all.Length + 2) * 300);
+        }
+
+        static global::Account Account => AccountManager.Instance.Account;
+
+        /// <summary>The message key of the dialog shown (the first one open), or null.</summary>
+        static string Dialog() => UnityEngine.Object.FindObjectOfType<DialogBase>()?.content.GetComponent<RecursiveLocalize>().key;
 
         [Fact]
-        public void Probe()
+        public void PremiumGachaSpendsFiveStonesAndTheCardReachesTheInventory()
         {
-            string log = Play.Run(Taps(System.Environment.GetEnvironmentVariable("TAPS").Split(' ')), null, int.Parse(System.Environment.GetEnvironmentVariable("FRAMES") ?? "6000"));
-            System.IO.File.WriteAllText("/tmp/w_social_probe.log", log + "\nTABLE " + TableManager.Instance.GetTable<CharacterData>().Count + " " + string.Join(",", TableManager.Instance.GetTable<CharacterData>().Keys.Take(5)) + " DECK " + string.Join(",", AccountManager.Instance.Account.party.GetMainDeck().Select(c => c == null ? "null" : c.templateId)));
+            string log = Run(Gacha, OnePremium);
+            Assert.Contains("POST /plugin/logicServer/gacha/premiumGacha", log);
+            Assert.Equal(95, Account.GetStone());
+            Assert.Equal(5, Account.CharacterInventory.Count);
+        }
+
+        [Fact]
+        public void ElevenPremiumGachaSpendsFiftyStonesForElevenCards()
+        {
+            Run(Gacha, ElevenPremium);
+            Assert.Equal(50, Account.GetStone());
+            Assert.Equal(15, Account.CharacterInventory.Count);
+        }
+
+        [Fact]
+        public void NormalGachaSpendsThePointsForAsManyDrawsAsTheyPay()
+        {
+            Run(Gacha, new[] { "GachaScene.NormalGacha", "DialogConfirm.Yes" });
+            Assert.Equal(100, Account.gachaPoint.Value);
+            Assert.Equal(6, Account.CharacterInventory.Count);
+        }
+
+        [Fact]
+        public void TimeGachaGivesACardAndSetsTheNextTime()
+        {
+            Run(Gacha, new[] { "GachaScene.TimeGacha" });
+            Assert.Equal(5, Account.CharacterInventory.Count);
+            Assert.True(Account.expectedNextTimeGachaDate.Value > System.DateTime.Now);
+        }
+
+        [Fact]
+        public void PremiumGachaWithTooFewStonesAsksToGoToTheShopAndSendsNothing()
+        {
+            string log = Run(Gacha, ElevenPremium, SkipToResult, ElevenPremium, SkipToResult, OnePremium);
+            Assert.Equal(2, log.Split("POST /plugin/logicServer/gacha/").Length - 1);
+            Assert.Equal(0, Account.GetStone());
+            Assert.Equal("StoneNotEnoughGoToShop", Dialog());
         }
     }
 }
