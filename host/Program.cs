@@ -40,6 +40,12 @@ namespace Host
             Runner.RegisterScene("Gameview");
 
             // gacha, shop, gift box, achievements, friends, settings, cheat scene
+            Runner.RegisterScene("Gacha", typeof(GachaScene));
+            Runner.RegisterScene("Shop", typeof(ShopScene));
+            Runner.RegisterScene("GiftBox", typeof(GiftBoxScene));
+            Runner.RegisterScene("Panel", typeof(AchievementScene));
+            Runner.RegisterScene("FriendList", typeof(FriendListScene));
+            Runner.RegisterScene("CheatScene", typeof(CheatScene));
 
             // tutorial
             Runner.RegisterScene("Storymode", typeof(Shield.Story.StoryCall));
