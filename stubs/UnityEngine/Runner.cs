@@ -713,12 +713,15 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray) v = Elements(c, f.Name, ft.GetElementType(), Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    // Unity serializes arrays and lists only of serializable elements; others stay null.
+                    else if (ft.IsArray) { if (Serialized(ft.GetElementType())) v = Elements(c, f.Name, ft.GetElementType(), Array.CreateInstance(ft.GetElementType(), 0)); }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (Serialized(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft); }
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);
                 }
         }
+
+        static bool Serialized(Type t) => t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsSerializable;
 
         // Children named field[0], field[1]... are an array's elements: they fill the empty slots
         // of a sized array, or make an empty one as long as there are children.
