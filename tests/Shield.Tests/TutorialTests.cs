@@ -92,5 +92,24 @@ namespace Shield.Tests
             Assert.Contains("GoTo : TutorialLimitBreak", log);
             Assert.Equal(6, AccountManager.Instance.Account.tutorialProgress);
         }
+
+        [Fact]
+        public void TheLobbyGuideTakesOnlyTheHighlightedButtonFirst()
+        {
+            // At the enhancement step the warriors menu is highlighted first; the enhancement button is not wired yet.
+            string log = RunFrom(4, new[] { "EnhancementButton/UIButton.OnClick" }, 2000);
+            Assert.Contains("tutorialprocess : ENHANCEMENT", log);
+            Assert.DoesNotContain("GoTo : TutorialEnhancement", log);
+            Assert.Equal(4, AccountManager.Instance.Account.tutorialProgress);
+        }
+
+        [Fact]
+        public void AnUnknownStoredStepIsReportedAndLeadsNowhere()
+        {
+            string log = RunFrom(8, new string[0], 1800);
+            Assert.Contains("[Error] TutorialState : WEBVIEW", log);
+            Assert.DoesNotContain("GoTo : TutorialLobby", log);
+            Assert.DoesNotContain("GoTo : Lobby", log);
+        }
     }
 }
