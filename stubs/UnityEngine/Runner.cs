@@ -91,7 +91,7 @@ namespace UnityEngine.StandIn
             foreach (var o in Resources.cache.Values) Engine.DestroyNow(o);
             Resources.cache.Clear();
             Engine.roots.Clear(); Engine.behaviours.Clear(); Engine.pendingStart.Clear(); Engine.coroutines.Clear();
-            Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear();
+            Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear(); Engine.unset.Clear();
             Engine.quit = false; Engine.loadedScene = null; Engine.firstScene = null;
             Time.now = Time.unscaledNow = 0f; Time.frames = 0; Time.scale = 1f;
             PlayerPrefs.prefs.Clear();
@@ -128,6 +128,7 @@ namespace UnityEngine.StandIn
         internal static readonly Dictionary<string, Type[]> loaders = new Dictionary<string, Type[]>();
         internal static readonly List<string> sceneOrder = new List<string>();
         internal static readonly List<string> requests = new List<string>();
+        internal static readonly HashSet<(GameObject, string)> unset = new HashSet<(GameObject, string)>();
         internal static string loadedScene, firstScene;
         internal static bool quit;
         static int tick;
@@ -661,6 +662,8 @@ namespace UnityEngine.StandIn
         // null serialized fields are filled as a scene's would be.
         internal static GameObject BuildPrefab(string name, System.Text.Json.JsonElement spec, GameObject parent)
         {
+            // A child given as null marks a field the scene leaves unset (the code makes it at run time).
+            if (spec.ValueKind == System.Text.Json.JsonValueKind.Null) { unset.Add((parent, name)); return null; }
             var go = parent == null ? new GameObject(name, true) : new GameObject(name);
             if (parent != null) go.tr.SetParent(parent.tr, false);
             var added = new List<Component>();
@@ -691,6 +694,7 @@ namespace UnityEngine.StandIn
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
+                        if (unset.Contains((c.go, f.Name))) continue;
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
                         {

@@ -6,9 +6,9 @@ namespace Shield.Tests
     [Collection("engine")]
     public class TutorialTests
     {
-        static readonly string[] Gacha = { "GachaButton/UIButton.OnClick" };
-        static readonly string[] DeckEdit = { "WarriorsButton/ExtButton.OnClick", "DeckEditButton/UIButton.OnClick" };
         const string Next = "talkBoxNextButton/UIButton.OnClick";
+        static readonly string[] Gacha = { "GachaButton/UIButton.OnClick" };
+        static readonly string[] DeckEdit = { "WarriorsButton/ExtButton.OnClick", "DeckEditButton/UIButton.OnClick", Next, Next, "EditButton/UIButton.OnClick" };
         static readonly string[] Achievement = { "PanelButton/UIButton.OnClick", Next, Next, Next, Next };
         static readonly string[] Enhancement = { "WarriorsButton/ExtButton.OnClick", "EnhancementButton/UIButton.OnClick", Next, Next };
         static readonly string[] LimitBreak = { "WarriorsButton/ExtButton.OnClick", "LimitBreakButton/UIButton.OnClick" };
@@ -56,12 +56,13 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void LobbyDeckEditStepLeadsThroughTheWarriorsMenuToTheTutorialDeckEdit()
+        public void DeckEditStepLeadsThroughTheWarriorsMenuSavesStep4AndOpensTheInventory()
         {
-            string log = RunFrom(3, DeckEdit);
+            string log = RunFrom(3, DeckEdit, 4000);
             Assert.Contains("tutorialprocess : DECKEDIT", log);
             Assert.True(log.IndexOf("DeckEdit2()") < log.IndexOf("GoTo : TutorialDeckEdit"));
-            Assert.DoesNotContain("GoTo : TutorialGacha", log);
+            Assert.Contains("currentTutorial : TUTORIAL4", log);
+            Assert.Equal(4, AccountManager.Instance.Account.tutorialProgress);
         }
 
         [Fact]
