@@ -34,7 +34,7 @@ namespace Host
             Runner.RegisterScene("WindowStartScene", typeof(WindowStartScene));
             Runner.RegisterScene("TestStoryMode", typeof(Shield.Story.TestStoryMode));
             Runner.RegisterScene("StoryLinkTest", typeof(StoryLinkTest));
-            Runner.RegisterScene("GameManagerTest", typeof(Shield.Test.GameManagerTest));
+            Runner.RegisterScene("GameManagerTest", typeof(UnityEngine.Camera), typeof(UICamera), typeof(UIPanel), typeof(Shield.Test.GameManagerTest));
             Runner.RegisterScene("Test_Controller", typeof(SpineEventTester), typeof(Shield.Test.Test_Controller));
             Runner.RegisterScene("TestBreakSkill", typeof(Shield.Test.TestBreakSkill));
             Runner.RegisterScene("EnhancementEffectTestScene", typeof(EnhancementEffectTestScene));

@@ -43,6 +43,35 @@ namespace Shield.Tests
             Assert.True(Runner.Run(600, () => text.text == "The road is clear again.") < 600);
         }
 
+        static string Names(string grid)
+        {
+            Transform t = GameObject.Find(grid).transform;
+            var names = new string[t.childCount];
+            for (int i = 0; i < names.Length; i++) names[i] = t.GetChild(i).name;
+            return string.Join(",", names);
+        }
+
+        [Fact]
+        public void GameManagerTestListsTheTableCharactersThatHaveSkillDistances()
+        {
+            string log = Run("GameManagerTest", new[] { "GameManagerTest.ToggleShowCutin" });
+            Assert.Contains("[Error] SkillDistanceData is empty!! : 159999", log);
+            Assert.Equal("bato,yuri,rao,toki,rei,ken", Names("playerGrid"));
+            Assert.Equal("enemy_biker,enemy_thug", Names("enemyGrid"));
+            Assert.Equal("CutIn\n(On)", GameObject.Find("skillCutinButton").GetComponentInChildren<UILabel>().text);
+        }
+
+        [Fact]
+        public void GameManagerTestSearchKeepsNamesStartingWithTheWordAndShowsHiddenEnemies()
+        {
+            Run("GameManagerTest", new[] { "GameManagerTest.SearchObjects:R" });
+            Assert.Equal("rao,rei", Names("playerGrid"));
+            Assert.Equal("", Names("enemyGrid"));
+            Run("GameManagerTest", new[] { "GameManagerTest.SearchObjects:boss" });
+            Assert.Equal("", Names("playerGrid"));
+            Assert.Equal("boss_zeed", Names("enemyGrid"));
+        }
+
         [Fact]
         public void TestControllerEndsItsActionByRemovingItself()
         {
