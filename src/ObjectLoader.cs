@@ -84,6 +84,11 @@ public class ObjectLoader
     static Object LoadByFolder(string path)
     {
         string lower = path.Replace('\\', '/').ToLower();
+        if (lower.StartsWith("data/"))
+        {
+            // A data file that is not there is missing, as in Unity (no placeholder).
+            return null;
+        }
         if (lower.StartsWith("storyimage/"))
         {
             return Resources.Load<Texture2D>(path);

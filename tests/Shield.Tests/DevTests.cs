@@ -43,6 +43,16 @@ namespace Shield.Tests
             Assert.True(Runner.Run(600, () => text.text == "The road is clear again.") < 600);
         }
 
+        [Fact]
+        public void AnUnknownMissionIdOpensTheStoryPreviewWithNothingToPlay()
+        {
+            string log = Run("WindowStartScene", new[] { "UILabel.set_text:0109999", "WindowStartScene.OPStoryPlay" });
+            Assert.Equal("TestStoryMode", Runner.LoadedScene);
+            Assert.Equal("0109999", UnityEngine.Object.FindObjectOfType<TestStoryMode>().EpisodeID);
+            Assert.True(string.IsNullOrEmpty(UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text));
+            Assert.DoesNotContain("Exception", log);
+        }
+
         static string Names(string grid)
         {
             Transform t = GameObject.Find(grid).transform;
