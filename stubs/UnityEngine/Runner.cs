@@ -75,6 +75,8 @@ namespace UnityEngine.StandIn
         static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
+            // A button that passes an object (NGUI's onClick parameter) names it: "Name" or "Parent/Child".
+            if (t == typeof(GameObject)) return GameObject.Find(s);
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);

@@ -83,6 +83,24 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void GameManagerTestSpawnsTheTappedCharacterInPlaceOfTheLastOne()
+        {
+            string log = Run("GameManagerTest", new[] { "GameManagerTest.CreateCharacter:ken/templateId", "GameManagerTest.CreateCharacter:ken/templateId",
+                "GameManagerTest.CreateCharacter:rei/templateId", "GameManagerTest.CreateEnemy:enemy_thug/templateId" }, frames: 1300);
+            Assert.Equal(2, log.Split("[Log] It already exist").Length);
+            Transform players = GameObject.Find("Player_Position").transform, enemies = GameObject.Find("Enemy_Position").transform;
+            Assert.Equal(1, players.childCount);
+            GameObject player = UnityEngine.Object.FindObjectOfType<Shield.Test.GameManagerTest>().PlayerCharacter;
+            Assert.Same(players.GetChild(0).gameObject, player);
+            Assert.Equal(100002, player.GetComponent<Player_Character>().templateId);
+            Assert.NotNull(player.GetComponent<Shield.Test.Test_Controller>());
+            Assert.Null(player.GetComponent<Shield.InGame.Character.AnimationController>());
+            Enemy_Character enemy = enemies.GetChild(0).GetComponent<Enemy_Character>();
+            Assert.Equal(500001, enemy.templateId);
+            Assert.Equal(10, enemy.maxBreakValue);
+        }
+
+        [Fact]
         public void TestControllerEndsItsActionByRemovingItself()
         {
             AfterTap("Test_Controller", "Test_Controller.MoveBackwardEnd");
