@@ -30,7 +30,7 @@ namespace Shield.Tests
             Assert.Equal("TestStoryMode", Runner.LoadedScene);
             Assert.Equal(StoryModeState.OP, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
             Assert.Equal("Thugs block the way ahead.", UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text);
-            Assert.DoesNotContain("Exception", log);
+            Assert.DoesNotContain("[Error]", log);
         }
 
         [Fact]
