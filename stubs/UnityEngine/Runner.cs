@@ -623,9 +623,6 @@ namespace UnityEngine.StandIn
                 return;
             }
             var root = new GameObject(name) { selfActive = false };
-            // What a scene would hold beyond its controller: Resources/Scenes/<name>.json ({"children": {...}} as a prefab), if any.
-            if (Resources.Load("Scenes/" + name, typeof(TextAsset)) is TextAsset scene)
-                foreach (var ch in System.Text.Json.JsonDocument.Parse(scene.text).RootElement.GetProperty("children").EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             var added = new List<Component>();
             foreach (var t in types)
             {
@@ -757,16 +754,7 @@ namespace UnityEngine.StandIn
                         }
                     }
                     else if (typeof(Object).IsAssignableFrom(ft)) v = CreateAsset(ft, f.Name);
-                    else if (ft.IsArray)
-                    {
-                        // A child named after an array field holds its elements as its children.
-                        var et = ft.GetElementType();
-                        var holder = c.go.tr.Find(f.Name);
-                        int n = holder == null || !(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) ? 0 : holder.children.Count;
-                        var arr = Array.CreateInstance(et, n);
-                        for (int i = 0; i < n; i++) arr.SetValue(et == typeof(GameObject) ? holder.children[i].go : (object)holder.children[i].GetComponent(et), i);
-                        v = arr;
-                    }
+                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft == typeof(string)) v = "";
                     if (v != null) f.SetValue(c, v);
