@@ -629,9 +629,6 @@ namespace UnityEngine.StandIn
                 return;
             }
             var root = new GameObject(name) { selfActive = false };
-            // What a scene would hold beyond its controller: Resources/Scenes/<name>.json ({"children": {...}} as a prefab), if any.
-            if (Resources.Load("Scenes/" + name, typeof(TextAsset)) is TextAsset scene)
-                foreach (var ch in System.Text.Json.JsonDocument.Parse(scene.text).RootElement.GetProperty("children").EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             var added = new List<Component>();
             foreach (var t in types)
             {

@@ -30,7 +30,7 @@ namespace Shield.Tests
             Assert.Equal("TestStoryMode", Runner.LoadedScene);
             Assert.Equal(StoryModeState.OP, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
             Assert.Equal("Thugs block the way ahead.", UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text);
-            Assert.DoesNotContain("Exception", log);
+            Assert.DoesNotContain("[Error]", log);
         }
 
         [Fact]
@@ -41,6 +41,64 @@ namespace Shield.Tests
             Assert.Equal(StoryModeState.ED, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
             UILabel text = UnityEngine.Object.FindObjectOfType<BackgroundController>().context;
             Assert.True(Runner.Run(600, () => text.text == "The road is clear again.") < 600);
+        }
+
+        [Fact]
+        public void AnUnknownMissionIdOpensTheStoryPreviewWithNothingToPlay()
+        {
+            string log = Run("WindowStartScene", new[] { "UILabel.set_text:0109999", "WindowStartScene.OPStoryPlay" });
+            Assert.Equal("TestStoryMode", Runner.LoadedScene);
+            Assert.Equal("0109999", UnityEngine.Object.FindObjectOfType<TestStoryMode>().EpisodeID);
+            Assert.True(string.IsNullOrEmpty(UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text));
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        static string Names(string grid)
+        {
+            Transform t = GameObject.Find(grid).transform;
+            var names = new string[t.childCount];
+            for (int i = 0; i < names.Length; i++) names[i] = t.GetChild(i).name;
+            return string.Join(",", names);
+        }
+
+        [Fact]
+        public void GameManagerTestListsTheTableCharactersThatHaveSkillDistances()
+        {
+            string log = Run("GameManagerTest", new[] { "GameManagerTest.ToggleShowCutin", "GameManagerTest.DoubleTimeScale" });
+            Assert.Contains("[Error] SkillDistanceData is empty!! : 159999", log);
+            Assert.Equal("bato,yuri,rao,toki,rei,ken", Names("playerGrid"));
+            Assert.Equal("enemy_biker,enemy_thug", Names("enemyGrid"));
+            Assert.Equal("CutIn\n(On)", GameObject.Find("skillCutinButton").GetComponentInChildren<UILabel>().text);
+            Assert.Equal(2f, Time.timeScale);
+        }
+
+        [Fact]
+        public void GameManagerTestSearchKeepsNamesStartingWithTheWordAndShowsHiddenEnemies()
+        {
+            Run("GameManagerTest", new[] { "GameManagerTest.SearchObjects:R" });
+            Assert.Equal("rao,rei", Names("playerGrid"));
+            Assert.Equal("", Names("enemyGrid"));
+            Run("GameManagerTest", new[] { "GameManagerTest.SearchObjects:boss" });
+            Assert.Equal("", Names("playerGrid"));
+            Assert.Equal("boss_zeed", Names("enemyGrid"));
+        }
+
+        [Fact]
+        public void GameManagerTestSpawnsTheTappedCharacterInPlaceOfTheLastOne()
+        {
+            string log = Run("GameManagerTest", new[] { "GameManagerTest.CreateCharacter:ken/templateId", "GameManagerTest.CreateCharacter:ken/templateId",
+                "GameManagerTest.CreateCharacter:rei/templateId", "GameManagerTest.CreateEnemy:enemy_thug/templateId" }, frames: 1300);
+            Assert.Equal(2, log.Split("[Log] It already exist").Length);
+            Transform players = GameObject.Find("Player_Position").transform, enemies = GameObject.Find("Enemy_Position").transform;
+            Assert.Equal(1, players.childCount);
+            GameObject player = UnityEngine.Object.FindObjectOfType<Shield.Test.GameManagerTest>().PlayerCharacter;
+            Assert.Same(players.GetChild(0).gameObject, player);
+            Assert.Equal(100002, player.GetComponent<Player_Character>().templateId);
+            Assert.NotNull(player.GetComponent<Shield.Test.Test_Controller>());
+            Assert.Null(player.GetComponent<Shield.InGame.Character.AnimationController>());
+            Enemy_Character enemy = enemies.GetChild(0).GetComponent<Enemy_Character>();
+            Assert.Equal(500001, enemy.templateId);
+            Assert.Equal(10, enemy.maxBreakValue);
         }
 
         [Fact]
