@@ -708,10 +708,11 @@ namespace UnityEngine.StandIn
                         child.tr.SetParent(go.tr, false);
                         var made = new List<Component>();
                         if (each) Apply(child, a.Value, made);
-                        Component nc = et == typeof(GameObject) || et == typeof(Transform) ? null : child.GetComponent(et) ?? AddComponent(child, et, false);
+                        bool asset = !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
+                        Component nc = asset || et == typeof(GameObject) || et == typeof(Transform) ? null : child.GetComponent(et) ?? AddComponent(child, et, false);
                         if (nc != null && !made.Contains(nc)) made.Add(nc);
                         foreach (var m in made) Fill(m, 1);
-                        arr.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.tr : (object)nc, i);
+                        arr.SetValue(asset ? CreateAsset(et, child.name) : et == typeof(GameObject) ? child : et == typeof(Transform) ? child.tr : (object)nc, i);
                     }
                     f.SetValue(comp, arr);
                 }

@@ -1,6 +1,5 @@
-using System;
-using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Shield.Tests
@@ -8,12 +7,54 @@ namespace Shield.Tests
     [Collection("engine")]
     public class StoryTests
     {
-        [Fact]
-        public void Scratch()
+        /// <summary>Lobby -> story tab -> part 1, chapter 1, episode 1, Normal -> the first companion: the deck step.</summary>
+        static readonly string[] ToDecks = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.StoryAwake",
+            "SelectStory.SelectPart:StoryPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
+            "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
+            "SelectMission.OnSelectFriend:rowTemplate(Clone)" }).ToArray();
+        static readonly string[] Start = { "SelectMission.OnSelectDeck:startButton" };
+        static bool companion;
+
+        // The companion list shows other players: one more account on the server gives it a row.
+        static void Companion()
         {
-            string[] taps = Environment.GetEnvironmentVariable("TAPS").Split(' ');
-            string log = Play.Run(Play.NewAccount.Concat(taps), null, int.Parse(Environment.GetEnvironmentVariable("FRAMES") ?? "4000"));
-            File.WriteAllText("/tmp/story_scratch/log.txt", log);
+            if (!companion) Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            companion = true;
+        }
+
+        [Fact]
+        public void MissionStartsOnTheServerAndItsOpeningStoryLeadsToTheBattle()
+        {
+            Companion();
+            string log = Play.Run(ToDecks.Concat(Start), l => l.Contains("GoTo : Gameview"));
+            Assert.Contains("story/startMission", log);
+            Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : Gameview"));
+            var start = Assert.IsType<CStartMission>(GameData.Instance.Server_Data);
+            Assert.False(string.IsNullOrEmpty(start.missionId));
+            Assert.Equal("0101001", PlayerPrefs.GetString("latestEpisodeId"));
+            Assert.Equal(Shield.Story.StoryModeState.OP, GameData.Instance.selectedEpisode.storyModeState);
+        }
+
+        [Fact]
+        public void AnEmptyDeckShowsTheLeaderWarningAndSendsNothing()
+        {
+            Companion();
+            string log = Play.Run(ToDecks.Concat(new[] { "PageSelect.UpdatePage:1" }).Concat(Start));
+            log = log.Substring(log.IndexOf("OnSelectDeck"));
+            Assert.NotNull(Object.FindObjectOfType<DialogBase>());
+            Assert.DoesNotContain("deck/getDeck", log);
+            Assert.DoesNotContain("story/startMission", log);
+        }
+
+        [Fact]
+        public void TooLittleAPShowsTheShortagePopupAndSendsNothing()
+        {
+            Companion();
+            // The player has spent the AP by the time the deck is chosen.
+            string log = Play.Run(ToDecks.Concat(Start), l => { if (l.Contains("InitDecks()")) AccountManager.Instance.Account.AP.Value = 0; return false; });
+            log = log.Substring(log.IndexOf("OnSelectDeck"));
+Assert.NotNull(Object.FindObjectOfType<APBPShortagePopup>());
+            Assert.DoesNotContain("story/startMission", log);
         }
     }
 }
