@@ -53,8 +53,21 @@ namespace Shield.Tests
             // The player has spent the AP by the time the deck is chosen.
             string log = Play.Run(ToDecks.Concat(Start), l => { if (l.Contains("InitDecks()")) AccountManager.Instance.Account.AP.Value = 0; return false; });
             log = log.Substring(log.IndexOf("OnSelectDeck"));
-Assert.NotNull(Object.FindObjectOfType<APBPShortagePopup>());
+            Assert.NotNull(Object.FindObjectOfType<APBPShortagePopup>());
             Assert.DoesNotContain("story/startMission", log);
+        }
+
+        [Fact]
+        public void RaidSceneOpensInItsPeriodWithTheServersBossList()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Raid" }), frames: 2500);
+            Assert.Contains("InitRaidbossPeriod()", log);
+            Assert.Contains("user/getRaidPoint", log);
+            Assert.Equal("Raidboss", UnityEngine.StandIn.Runner.LoadedScene);
+            // A new player has met no boss: the list shows no element (its template stays hidden).
+            Assert.Contains("raidboss/getRaidbossList", log);
+            Assert.Empty(AccountManager.Instance.Account.Raidboss);
+            Assert.Null(Object.FindObjectOfType<RaidbossElement>());
         }
     }
 }
