@@ -58,12 +58,12 @@ namespace UnityEngine.StandIn
                     foreach (var mi in Engine.Methods(c.GetType(), method))
                     {
                         var ps = mi.GetParameters();
-                        if (ps.Length == argc || (argc == 0 && ps.Length == 1 && ps[0].IsOptional)) { m = mi; break; }
+                        if (ps.Length == argc || (ps.Length > argc && ps[argc].IsOptional)) { m = mi; break; }
                     }
                     if (m == null) continue;
                     Console.Out.WriteLine("[Tap] " + typeName + "." + method + (arg != null ? ":" + arg : ""));
                     var ps2 = m.GetParameters();
-                    object[] args = ps2.Length == 0 ? null : new[] { arg == null ? ps2[0].DefaultValue : Convert(arg, ps2[0].ParameterType) };
+                    object[] args = ps2.Length == 0 ? null : Array.ConvertAll(ps2, p => p.Position < argc ? Convert(arg, p.ParameterType) : p.DefaultValue);
                     var r = Engine.Invoke(c, m, args, out _);
                     if (r is IEnumerator e && c is MonoBehaviour mb) Engine.StartCoroutine(mb, e, method);
                     return true;
@@ -76,7 +76,9 @@ namespace UnityEngine.StandIn
         {
             if (t == typeof(string) || t == typeof(object)) return s;
             // A button wired with its own object passes it: the arg names it (a path or a name).
-            if (t == typeof(GameObject)) return Engine.FindGameObject(s);
+            // ("parent/child": the child may be hidden, as an object a button shows).
+            int sl = s.IndexOf('/');
+            if (t == typeof(GameObject)) return sl < 0 ? Engine.FindGameObject(s) : Engine.FindGameObject(s.Substring(0, sl))?.tr.Find(s.Substring(sl + 1))?.go;
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
@@ -680,6 +682,8 @@ namespace UnityEngine.StandIn
         // "components": [...], "children": {...}}} builds each element from that spec).
         static void Apply(GameObject go, System.Text.Json.JsonElement spec, List<Component> added)
         {
+            // "name": the object's own name, where the code finds it by name (a scene's "UI Root").
+            if (spec.TryGetProperty("name", out var nm)) go.name = nm.GetString();
             // "active": false, an object the scene keeps hidden until the code shows it.
             if (spec.TryGetProperty("active", out var act) && !act.GetBoolean()) go.selfActive = false;
             if (spec.TryGetProperty("components", out var comps))

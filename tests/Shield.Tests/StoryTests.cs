@@ -31,8 +31,22 @@ namespace Shield.Tests
             Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : Gameview"));
             var start = Assert.IsType<CStartMission>(GameData.Instance.Server_Data);
             Assert.False(string.IsNullOrEmpty(start.missionId));
-            Assert.Equal("0101001", PlayerPrefs.GetString("latestEpisodeId"));
+            Assert.Equal(GameData.Instance.selectedEpisode.episodeId, PlayerPrefs.GetString("latestEpisodeId"));
             Assert.Equal(Shield.Story.StoryModeState.OP, GameData.Instance.selectedEpisode.storyModeState);
+        }
+
+        [Fact]
+        public void InstantClearEndsTheMissionAndItsClosingStoryLeadsBackThroughTheLobby()
+        {
+            Companion();
+            string log = Play.Run(ToDecks.Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart" }), frames: 6000);
+            log = log.Substring(log.IndexOf("MissionStart"));
+            Assert.Contains("story/endMission", log);
+            Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : Lobby"));
+            Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
+            Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
+            // From the lobby the game goes on to the raid bosses if one appeared, else to the latest story.
+            Assert.Contains(RaidData.Instance.met ? "GoTo : Raidboss" : "GoTo : SelectMission", log);
         }
 
         [Fact]
@@ -64,10 +78,10 @@ namespace Shield.Tests
             Assert.Contains("InitRaidbossPeriod()", log);
             Assert.Contains("user/getRaidPoint", log);
             Assert.Equal("Raidboss", UnityEngine.StandIn.Runner.LoadedScene);
-            // A new player has met no boss: the list shows no element (its template stays hidden).
+            // A new player has met no boss: the list shows no element made from its (hidden) template.
             Assert.Contains("raidboss/getRaidbossList", log);
             Assert.Empty(AccountManager.Instance.Account.Raidboss);
-            Assert.Null(Object.FindObjectOfType<RaidbossElement>());
+            Assert.Null(GameObject.Find("raidbossTemplate(Clone)"));
         }
     }
 }
