@@ -13,6 +13,8 @@ namespace GameServer
         public static string ResourcesDir;
         public static bool Maintenance = Environment.GetEnvironmentVariable("GAMESERVER_MAINTENANCE") == "1";
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
+        /// <summary>A raid boss appears after every won story mission (else one time in four).</summary>
+        public static bool RaidbossAlways = Environment.GetEnvironmentVariable("GAMESERVER_RAIDBOSS_ALWAYS") == "1";
 
         // Template keys of the game's tables (characters 1xxxxx, accessories 8xxxxx, materials 6xxxxx, raid bosses 7xxxxx).
         public static string[] CharacterTemplates = { "100001", "100002", "100003", "100004", "100005", "100006" };

@@ -284,7 +284,7 @@ namespace GameServer
                 }
             }
             Raidboss boss = null;
-            if (kind == "" && rnd.Next(4) == 0)
+            if (kind == "" && (RaidbossAlways || rnd.Next(4) == 0))
             {
                 boss = new Raidboss
                 {

@@ -13,6 +13,10 @@ namespace Shield.Tests
             "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
             "SelectMission.OnSelectFriend:rowTemplate(Clone)" }).ToArray();
         static readonly string[] Start = { "SelectMission.OnSelectDeck:startButton" };
+        /// <summary>The developer's instant clear on the deck step: a button shows it, its own button starts it.</summary>
+        static readonly string[] Clear = { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart" };
+        /// <summary>After a clear that met a boss: the lobby sends the player to the raid list; its first boss's detail.</summary>
+        static readonly string[] ToBoss = ToDecks.Concat(Clear).Concat(new[] { "RaidbossMeeting.Close", "RaidbossScene.OnSelectRaidboss:raidbossTemplate(Clone)" }).ToArray();
         static bool companion;
 
         // The companion list shows other players: one more account on the server gives it a row.
@@ -39,7 +43,7 @@ namespace Shield.Tests
         public void InstantClearEndsTheMissionAndItsClosingStoryLeadsBackThroughTheLobby()
         {
             Companion();
-            string log = Play.Run(ToDecks.Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart" }), frames: 6000);
+            string log = Play.Run(ToDecks.Concat(Clear), frames: 6000);
             log = log.Substring(log.IndexOf("MissionStart"));
             Assert.Contains("story/endMission", log);
             Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : Lobby"));
@@ -82,6 +86,38 @@ namespace Shield.Tests
             Assert.Contains("raidboss/getRaidbossList", log);
             Assert.Empty(AccountManager.Instance.Account.Raidboss);
             Assert.Null(GameObject.Find("raidbossTemplate(Clone)"));
+        }
+    
+        static string WithBoss(string[] taps, int frames)
+        {
+            GameServer.Game.RaidbossAlways = true;
+            try { return Play.Run(taps, frames: frames); }
+            finally { GameServer.Game.RaidbossAlways = false; }
+        }
+
+        [Fact]
+        public void MetRaidbossIsListedHelpIsAskedForAndTheRaidStartsTheBattle()
+        {
+            Companion();
+            string log = WithBoss(ToBoss.Concat(new[] { "RaidbossDetailPopup.RequestToHelp", "RaidbossScene.OnAttackRaidboss:Normal",
+                "RaidbossScene.OnSelectFriend:rowTemplate(Clone)", "RaidbossScene.OnSelectDeck:startButton" }).ToArray(), 8000);
+            Assert.Contains("GoTo : Raidboss", log);
+            Assert.Contains("raidboss/requestForHelp", log);
+            Assert.True(log.IndexOf("raidboss/startRaidMission") < log.LastIndexOf("GoTo : Gameview"));
+            var start = Assert.IsType<CStartRaidMission>(GameData.Instance.Server_Data);
+            Assert.Equal(Shield.StoryLink.Struct.SelectedGame.Raidboss, GameData.Instance.selectedEpisode.selectedGame);
+            Assert.True(RaidData.Instance.raidboss.requestedForHelp);
+            Assert.Equal(Raidboss.RaidPower.Normal, RaidData.Instance.selectedPower);
+        }
+
+        [Fact]
+        public void AnAttackCostingMoreBPThanLeftShowsTheShortagePopupAndSendsNothing()
+        {
+            Companion();
+            string log = WithBoss(ToBoss.Concat(new[] { "RaidbossScene.OnAttackRaidboss:FullPower" }).ToArray(), 6000);
+            log = log.Substring(log.IndexOf("OnAttackRaidboss"));
+            Assert.NotNull(Object.FindObjectOfType<APBPShortagePopup>());
+            Assert.DoesNotContain("raidboss/startRaidMission", log);
         }
     }
 }
