@@ -28,7 +28,9 @@ namespace GameServer
                 var events = p.quests.Where(q => q.Key.StartsWith("E")).Select(q => J("questId", q.Key, "clearState", q.Value)).ToList();
                 return J("questList", list, "eventQuestList", events);
             });
-            On("story/getEventOpenList", r => { Need(r); return new List<object>(); });
+            // The event calendar: the collect event (part 100) runs from yesterday for two weeks.
+            On("story/getEventOpenList", r => { Need(r); return new List<object> { J("eventType", "collect", "startDate", D(DateTime.Today.AddDays(-1)),
+                "endDate", D(DateTime.Today.AddDays(14)), "startQuest", J("part", 100, "chapter", 1, "stage", 1)) }; });
             On("story/getNextEventPointReward", r =>
             {
                 Player p = Need(r);

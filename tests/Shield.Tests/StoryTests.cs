@@ -17,6 +17,10 @@ namespace Shield.Tests
         static readonly string[] Clear = { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart" };
         /// <summary>After a clear that met a boss: the lobby sends the player to the raid list; its first boss's detail.</summary>
         static readonly string[] ToBoss = ToDecks.Concat(Clear).Concat(new[] { "RaidbossMeeting.Close", "RaidbossScene.OnSelectRaidboss:raidbossTemplate(Clone)" }).ToArray();
+        /// <summary>Lobby -> event tab -> the collect event's part, its chapter, its first episode (the companion step).</summary>
+        static readonly string[] ToEvent = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.EventAwake",
+            "SelectStory.SelectPart:EventPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
+            "ItemChapter.SelectEpisode:weeklyEpisodeTemplate(Clone)" }).ToArray();
         static bool companion;
 
         // The companion list shows other players: one more account on the server gives it a row.
@@ -37,6 +41,21 @@ namespace Shield.Tests
             Assert.False(string.IsNullOrEmpty(start.missionId));
             Assert.Equal(GameData.Instance.selectedEpisode.episodeId, PlayerPrefs.GetString("latestEpisodeId"));
             Assert.Equal(Shield.Story.StoryModeState.OP, GameData.Instance.selectedEpisode.storyModeState);
+        }
+
+        [Fact]
+        public void EventPartShowsThePointsToTheNextRewardAndItsMissionStartsAsACollectMission()
+        {
+            Companion();
+            string log = Play.Run(ToEvent, frames: 2900);
+            var thumbnail = Object.FindObjectOfType<EventChapterThumbnail>();
+            Assert.Equal("0", thumbnail.currentPoint.text);
+            Assert.Equal("1000", thumbnail.restPoint.text);
+            Assert.Equal("5", thumbnail.presentItemCount.text);
+            log = Play.Run(ToEvent.Concat(new[] { "SelectMission.OnSelectFriend:rowTemplate(Clone)" }).Concat(Start), l => l.Contains("GoTo : Gameview"));
+            Assert.Contains("story/startCollectMission", log);
+            Assert.StartsWith("E001", GameData.Instance.selectedEpisode.episodeId);
+            Assert.IsType<CStartMission>(GameData.Instance.Server_Data);
         }
 
         [Fact]
