@@ -265,12 +265,13 @@ namespace GameServer
             {
                 Player p = Need(r);
                 var got = new List<string>();
+                var kept = new List<string>();
                 foreach (Gift g in p.gifts.ToList())
                 {
                     try { Receive(p, g); got.Add(g.giftId); }
-                    catch (Fail) { }
+                    catch (Fail) { kept.Add(g.giftId); }
                 }
-                return J("received", got);
+                return J("received", got, "unreceived", kept);
             });
 
             // shop

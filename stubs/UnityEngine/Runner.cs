@@ -77,6 +77,13 @@ namespace UnityEngine.StandIn
             if (t == typeof(string) || t == typeof(object)) return s;
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+            // An object: the one of that name, else the first active one holding a component of that type (as a list's row).
+            if (t == typeof(GameObject))
+            {
+                var g = Engine.FindGameObject(s);
+                if (g == null) foreach (var c in Engine.FindAll<Component>()) if (Engine.TypeMatches(c.GetType(), s, false)) { g = c.gameObject; break; }
+                return g;
+            }
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
         }
 
@@ -620,15 +627,15 @@ namespace UnityEngine.StandIn
                 return;
             }
             var root = new GameObject(name) { selfActive = false };
-            // What a scene would hold beyond its controller: Resources/Scenes/<name>.json ({"children": {...}} as a prefab), if any.
-            if (Resources.Load("Scenes/" + name, typeof(TextAsset)) is TextAsset scene)
-                foreach (var ch in System.Text.Json.JsonDocument.Parse(scene.text).RootElement.GetProperty("children").EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             var added = new List<Component>();
             foreach (var t in types)
             {
                 var c = AddComponent(root, t, false);
                 if (c != null) added.Add(c);
             }
+            // What a scene would hold beyond its controller: Resources/Scenes/<name>.json ({"children": {...}} as a prefab), if any.
+            if (Resources.Load("Scenes/" + name, typeof(TextAsset)) is TextAsset scene)
+                foreach (var ch in System.Text.Json.JsonDocument.Parse(scene.text).RootElement.GetProperty("children").EnumerateObject()) BuildPrefab(ch.Name, ch.Value, root);
             foreach (var c in added) Fill(c, 0);
             loadedScene = name;
             root.SetActive(true);
@@ -684,6 +691,15 @@ namespace UnityEngine.StandIn
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
+                        // A game script's reference to a script of a type that an enclosing object holds is to that one (a screen's root).
+                        Component up = null;
+                        if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(Engine).Assembly)
+                            for (var p = c.go.tr.parentTr; p != null && up == null; p = p.parentTr) up = p.go.GetComponent(ft);
+                        if (up != null) { f.SetValue(c, up); continue; }
+                        // Nor is a scene's controller made for a reference: there is one a scene, built by its loader.
+                        bool controller = false;
+                        foreach (var ts in loaders.Values) controller |= Array.Exists(ts, t2 => ft.IsAssignableFrom(t2) && ft != typeof(MonoBehaviour));
+                        if (controller) continue;
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
                         {

@@ -9,6 +9,7 @@ namespace Shield.Tests
         static readonly string[] Gacha = { "MainLobby.Gacha" };
         static readonly string[] OnePremium = { "GachaScene.OnePremiumGacha", "DialogConfirm.Yes" };
         static readonly string[] ElevenPremium = { "GachaScene.ElevenPremiumGacha", "DialogConfirm.Yes" };
+        static readonly string[] GiftBox = { "Quickbar.OpenGiftBox" };
         static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
 
         /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
@@ -63,6 +64,32 @@ namespace Shield.Tests
             Assert.Equal(2, log.Split("POST /plugin/logicServer/gacha/").Length - 1);
             Assert.Equal(0, Account.GetStone());
             Assert.Equal("StoneNotEnoughGoToShop", Dialog());
+        }
+    
+        [Fact]
+        public void GiftBoxReceiveAllTakesEveryGiftAndTheStones()
+        {
+            Run(GiftBox);
+            int gifts = Account.GiftBox.Count;
+            int stones = Account.GetStone() + Account.GiftBox.Values.Where(g => g.Type == Shield.GiftBox.GiftType.freeStone).Sum(g => g.amount);
+            Assert.True(stones > Account.GetStone());
+            string log = Run(GiftBox, new[] { "GiftList.ReceiveAllGift" });
+            Assert.Contains("POST /plugin/logicServer/gift/receiveAllGift", log);
+            Assert.Empty(Account.GiftBox);
+            Assert.Equal(gifts, UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList.Count);
+            Assert.Equal(stones, Account.GetStone());
+            Assert.Equal("GiftAllReciveContent", Dialog());
+        }
+
+        [Fact]
+        public void GiftBoxReceiveOneTakesThatGiftIntoTheHistory()
+        {
+            Run(GiftBox);
+            int gifts = Account.GiftBox.Count;
+            string log = Run(GiftBox, new[] { "GiftList.ReceiveGift:GiftElement" });
+            Assert.Contains("POST /plugin/logicServer/gift/receiveGift", log);
+            Assert.Equal(gifts - 1, Account.GiftBox.Count);
+            Assert.Single(UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList);
         }
     }
 }
