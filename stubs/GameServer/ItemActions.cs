@@ -1,7 +1,9 @@
 // Stand-in for the game's server: inventory, character, accessory, item, deck, gacha, gift and shop groups.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using LitJson;
 
 namespace GameServer
@@ -290,7 +292,7 @@ namespace GameServer
                 int n;
                 if (int.TryParse(new string(productId.Where(char.IsDigit).ToArray()), out n) && n > 0) quantity = n;
                 p.cashStone += quantity;
-                p.cash += quantity * 100;
+                p.cash += Price(productId, quantity * 100);
                 return J("cashStone", p.cashStone, "purchaseData", J("transactionId", NewId(), "productId", productId,
                     "purchaseDate", DateTimeOffset.Now.ToUnixTimeMilliseconds(), "quantity", quantity));
             });
@@ -315,6 +317,16 @@ namespace GameServer
                     "gachaPoint", p.gachaPoint, "raidPoint", p.raidPoint, "gifts", gifts);
             });
             On("shop/getCumulativePurchasedCash", r => J("cash", Need(r).cash));
+        }
+
+        /// <summary>What a store product costs (InAppProductData's price), for the cumulative cash the age limit checks.</summary>
+        static int Price(string productId, int fallback)
+        {
+            string file = ResourcesDir == null ? null : Path.Combine(ResourcesDir, "data", "InAppProductData.json");
+            if (file == null || !File.Exists(file)) return fallback;
+            string row = File.ReadAllLines(file).FirstOrDefault(l => l.Contains("\"productId\":\"" + productId + "\""));
+            Match m = row == null ? null : Regex.Match(row, "\"price\"\\s*:\\s*([0-9]+)");
+            return m != null && m.Success ? int.Parse(m.Groups[1].Value) : fallback;
         }
 
         static int Bought(Player p, string id) { int n; p.bundlesBought.TryGetValue(id, out n); return n; }

@@ -658,12 +658,13 @@ namespace UnityEngine.StandIn
             return typesByName[name] = null;
         }
 
-        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}}; the
+        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}, "active": false (optional)}; the
         // null serialized fields are filled as a scene's would be.
         internal static GameObject BuildPrefab(string name, System.Text.Json.JsonElement spec, GameObject parent)
         {
             var go = parent == null ? new GameObject(name, true) : new GameObject(name);
             if (parent != null) go.tr.SetParent(parent.tr, false);
+            if (spec.TryGetProperty("active", out var active)) go.selfActive = active.GetBoolean(); // a template kept hidden
             var added = new List<Component>();
             if (spec.TryGetProperty("components", out var comps))
                 foreach (var c in comps.EnumerateArray())

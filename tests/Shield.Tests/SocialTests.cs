@@ -10,6 +10,7 @@ namespace Shield.Tests
         static readonly string[] OnePremium = { "GachaScene.OnePremiumGacha", "DialogConfirm.Yes" };
         static readonly string[] ElevenPremium = { "GachaScene.ElevenPremiumGacha", "DialogConfirm.Yes" };
         static readonly string[] GiftBox = { "Quickbar.OpenGiftBox" };
+        static readonly string[] StonePopup = { "MainLobby.Shop", "ShopScene.onPurchaseStoneButton" };
         static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
 
         /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
@@ -18,6 +19,24 @@ namespace Shield.Tests
             var all = Play.NewAccount.Concat(taps.SelectMany(t => t)).ToArray();
             return Play.Run(all, null, (all.Length + 2) * 300);
         }
+
+        /// <summary>After a run: does `act`, then runs frames until `until` holds (at most 600); returns the log.</summary>
+        static string Then(System.Action act, System.Func<bool> until)
+        {
+            var log = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                act();
+                for (int i = 0; i < 600 && !until(); i++) { UnityEngine.StandIn.Runner.Frame(); System.Threading.Thread.Sleep(1); }
+            }
+            finally { System.Console.SetOut(stdout); }
+            return log.ToString();
+        }
+
+        /// <summary>The store's answer "paid" for a product: only a test makes it.</summary>
+        static void Paid(string productId) => IABManager.Instance().OnPurchaseSucceeded("{\"productId\":\"" + productId + "\"}");
 
         static global::Account Account => AccountManager.Instance.Account;
 
@@ -90,6 +109,42 @@ namespace Shield.Tests
             Assert.Contains("POST /plugin/logicServer/gift/receiveGift", log);
             Assert.Equal(gifts - 1, Account.GiftBox.Count);
             Assert.Single(UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList);
+        }
+    
+        [Fact]
+        public void StonePurchaseTheStoreLeavesUnpaidBuysNothingAndAPaidOneCreditsTheStones()
+        {
+            string log = Run(StonePopup, new[] { "SelectAgePopup.OnAge20Button", "DialogConfirm.Yes", "PurchaseStoneElement.onPurchaseButton" });
+            Assert.Contains("POST /plugin/logicServer/shop/getCumulativePurchasedCash", log);
+            Assert.Contains("IABManager.OnPurchaseFailed : not paid", log);
+            Assert.DoesNotContain("shop/buyStone", log);
+            Assert.Equal(0, Account.cashStone.Value);
+            log = Then(() => Paid("stone_030"), () => Account.cashStone.Value > 0);
+            Assert.Contains("POST /plugin/logicServer/shop/buyStone", log);
+            Assert.Equal(30, Account.cashStone.Value);
+        }
+
+        [Fact]
+        public void StonePurchaseOverTheAgeLimitShowsItsDialogAndAsksNoStore()
+        {
+            Run(StonePopup, new[] { "SelectAgePopup.OnAge16Button", "DialogConfirm.Yes" });
+            for (int i = 0; i < 3; i++)
+                Then(() => Paid("stone_100"), () => Account.cashStone.Value == 100 * (i + 1));
+            string log = Then(() => UnityEngine.StandIn.Runner.Tap("PurchaseStoneElement.onPurchaseButton"), () => Dialog() == "PaymentOverDescription");
+            Assert.Contains("POST /plugin/logicServer/shop/getCumulativePurchasedCash", log);
+            Assert.Equal(5400, Account.cash.Value);
+            Assert.Equal("PaymentOverDescription", Dialog());
+            Assert.DoesNotContain("IABManager.PurchaseItem", log);
+        }
+
+        [Fact]
+        public void BundlePurchaseSpendsStonesAndSendsTheItemsToTheGiftBox()
+        {
+            string log = Run(new[] { "MainLobby.Shop", "ShopScene.PurchaseBundleItem:bundle-starter" });
+            Assert.Contains("POST /plugin/logicServer/shop/buyBundleShopItem", log);
+            Assert.Equal(90, Account.GetStone());
+            Assert.Equal(3, Account.GiftBox.Values.Count(g => g.message == "Starter pack"));
+            Assert.Equal("PurchaseCompleteDescription", Dialog());
         }
     }
 }
