@@ -11,6 +11,7 @@ namespace Shield.Tests
         static readonly string[] ElevenPremium = { "GachaScene.ElevenPremiumGacha", "DialogConfirm.Yes" };
         static readonly string[] GiftBox = { "Quickbar.OpenGiftBox" };
         static readonly string[] StonePopup = { "MainLobby.Shop", "ShopScene.onPurchaseStoneButton" };
+        static readonly string[] Nickname = { "Quickbar.OpenSettingMenu", "ConfigurationPopup.OnChangeNickNameButton" };
         static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
 
         /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
@@ -145,6 +146,23 @@ namespace Shield.Tests
             Assert.Equal(90, Account.GetStone());
             Assert.Equal(3, Account.GiftBox.Values.Count(g => g.message == "Starter pack"));
             Assert.Equal("PurchaseCompleteDescription", Dialog());
+        }
+    
+        [Fact]
+        public void NicknameChangeFromTheSettingsReachesTheServerAndTheAccount()
+        {
+            string log = Run(Nickname, new[] { "UIInput.set_value:Kenshiro", "ChangeNickName.OnChangeButton" });
+            Assert.Contains("POST /plugin/logicServer/user/changeNickname", log);
+            Assert.Equal("Kenshiro", Account.nickname);
+        }
+
+        [Fact]
+        public void AnEmptyNicknameShowsItsDialogAndSendsNothing()
+        {
+            string log = Run(Nickname, new[] { "ChangeNickName.OnChangeButton" });
+            Assert.DoesNotContain("changeNickname", log);
+            Assert.Equal("Tester", Account.nickname);
+            Assert.Equal("InvalidNickname", Dialog());
         }
     }
 }
