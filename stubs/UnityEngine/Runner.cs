@@ -47,13 +47,15 @@ namespace UnityEngine.StandIn
             if (colon >= 0) { arg = spec.Substring(colon + 1); head = spec.Substring(0, colon); }
             int dot = head.LastIndexOf('.');
             if (dot <= 0) { Console.Out.WriteLine("[Tap] bad spec: " + spec); return false; }
-            string typeName = head.Substring(0, dot), method = head.Substring(dot + 1);
+            string typeName = head.Substring(0, dot), method = head.Substring(dot + 1), objName = null;
+            int at = typeName.IndexOf('@'); // Type@object: the one on the object of that name
+            if (at > 0) { objName = typeName.Substring(at + 1); typeName = typeName.Substring(0, at); }
             int argc = arg == null ? 0 : 1;
             foreach (bool exact in new[] { true, false })
                 foreach (var c in Engine.FindAll<Component>())
                 {
                     if (c is Behaviour b && !b.isEnabled) continue;
-                    if (!Engine.TypeMatches(c.GetType(), typeName, exact)) continue;
+                    if (!Engine.TypeMatches(c.GetType(), typeName, exact) || (objName != null && c.gameObject.name != objName)) continue;
                     MethodInfo m = null;
                     foreach (var mi in Engine.Methods(c.GetType(), method))
                     {

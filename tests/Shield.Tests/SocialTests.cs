@@ -11,7 +11,8 @@ namespace Shield.Tests
         static readonly string[] ElevenPremium = { "GachaScene.ElevenPremiumGacha", "DialogConfirm.Yes" };
         static readonly string[] GiftBox = { "Quickbar.OpenGiftBox" };
         static readonly string[] StonePopup = { "MainLobby.Shop", "ShopScene.onPurchaseStoneButton" };
-        static readonly string[] Nickname = { "Quickbar.OpenSettingMenu", "ConfigurationPopup.OnChangeNickNameButton" };
+        static readonly string[] Nickname = { "ConfigurationPopup.OnChangeNickNameButton" };
+        static readonly string[] Settings = { "Quickbar.OpenSettingMenu" };
         static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
 
         /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
@@ -151,7 +152,7 @@ namespace Shield.Tests
         [Fact]
         public void NicknameChangeFromTheSettingsReachesTheServerAndTheAccount()
         {
-            string log = Run(Nickname, new[] { "UIInput.set_value:Kenshiro", "ChangeNickName.OnChangeButton" });
+            string log = Run(Settings, Nickname, new[] { "UIInput.set_value:Kenshiro", "ChangeNickName.OnChangeButton" });
             Assert.Contains("POST /plugin/logicServer/user/changeNickname", log);
             Assert.Equal("Kenshiro", Account.nickname);
         }
@@ -159,10 +160,28 @@ namespace Shield.Tests
         [Fact]
         public void AnEmptyNicknameShowsItsDialogAndSendsNothing()
         {
-            string log = Run(Nickname, new[] { "ChangeNickName.OnChangeButton" });
+            string log = Run(Settings, Nickname, new[] { "ChangeNickName.OnChangeButton" });
             Assert.DoesNotContain("changeNickname", log);
             Assert.Equal("Tester", Account.nickname);
             Assert.Equal("InvalidNickname", Dialog());
+        }
+    
+        [Fact]
+        public void DeviceChangeWithAMatchingPasswordGetsAKeyFromTheServer()
+        {
+            string log = Run(Settings, new[] { "ConfigurationPopup.OnDeviceChangeButton", "UIInput@password.set_value:abc123", "DeviceChange.ValidatePassword:abc123",
+                "UIInput@passwordConfirm.set_value:abc123", "DeviceChange.ValidatePasswordConfirm:abc123", "DeviceChange.GoDeviceChange" });
+            Assert.Contains("POST /plugin/logicServer/user/getDeviceChangeKey", log);
+            Assert.Equal("DeviceChangeCompleteTitle", UnityEngine.Object.FindObjectOfType<DialogBase>().title.GetComponent<RecursiveLocalize>().key);
+        }
+
+        [Fact]
+        public void HelpDeskAndLegalPagesOpenFromTheSettings()
+        {
+            string log = Run(Settings, new[] { "WebViewManager.EndWebView", "ConfigurationPopup.OnQuestionsButton", "ConfigurationPopup.OnPrivacyPolicyButton" });
+            Assert.Contains("Helpshift.updateMetaData", log);
+            Assert.Contains("Helpshift.showFAQs", log);
+            Assert.Contains("Editor Webview Start" + Configuration.Instance.CommonConfig.privacyPolicyUrl, log);
         }
     }
 }
