@@ -688,7 +688,9 @@ namespace UnityEngine.StandIn
                 foreach (var f in t.GetFields(All))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    if (f.GetValue(c) != null) continue;
+                    var cur = f.GetValue(c);
+                    // Set already; an array of empty slots (new T[3]) counts as unset.
+                    if (cur != null && !(cur is Array slots && slots.Length > 0 && Array.TrueForAll((object[])slots, x => x == null) && c.go.tr.Find(f.Name) != null)) continue;
                     var ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))

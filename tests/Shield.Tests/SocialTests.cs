@@ -13,6 +13,7 @@ namespace Shield.Tests
         static readonly string[] StonePopup = { "MainLobby.Shop", "ShopScene.onPurchaseStoneButton" };
         static readonly string[] Nickname = { "ConfigurationPopup.OnChangeNickNameButton" };
         static readonly string[] Settings = { "Quickbar.OpenSettingMenu" };
+        static readonly string[] Achievements = { "MainLobby.Achievement" };
         static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
 
         /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
@@ -182,6 +183,22 @@ namespace Shield.Tests
             Assert.Contains("Helpshift.updateMetaData", log);
             Assert.Contains("Helpshift.showFAQs", log);
             Assert.Contains("Editor Webview Start" + Configuration.Instance.CommonConfig.privacyPolicyUrl, log);
+        }
+    
+        [Fact]
+        public void AchievementRewardIsReceivedFromTheServerAndShown()
+        {
+            string log = Run(Achievements, new[] { "AchievementElement.StopAndDestroyEffect" });
+            Assert.Contains("POST /plugin/logicServer/tutorial/getAchievementList", log);
+            Assert.Contains("POST /plugin/logicServer/tutorial/receiveAchievementReward", log);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<RewardPopup>());
+        }
+
+        [Fact]
+        public void AnAchievementMovesToItsTargetScene()
+        {
+            string log = Run(Achievements, new[] { "AchievementScene.MoveScene:AchievementElement" });
+            Assert.Contains("SceneManager.GoTo : SelectMission", log);
         }
     }
 }
