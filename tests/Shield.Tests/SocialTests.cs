@@ -200,5 +200,13 @@ namespace Shield.Tests
             string log = Run(Achievements, new[] { "AchievementScene.MoveScene:AchievementElement" });
             Assert.Contains("SceneManager.GoTo : SelectMission", log);
         }
+    
+        [Fact]
+        public void APRecoveryFromTheShopIsPaidWithAStone()
+        {
+            string log = Run(new[] { "MainLobby.Shop", "ShopScene.CreateAPShortagePopup", "DialogConfirm.Yes" });
+            Assert.Contains("POST /plugin/logicServer/user/chargeAP", log);
+            Assert.Equal(99, Account.GetStone());
+        }
     }
 }
