@@ -208,5 +208,16 @@ namespace Shield.Tests
             Assert.Contains("POST /plugin/logicServer/user/chargeAP", log);
             Assert.Equal(99, Account.GetStone());
         }
+    
+        [Fact]
+        public void FriendListShowsTheEmptyRequestListTheServerSent()
+        {
+            string log = Run(new[] { "Quickbar.OpenFriendList", "FriendListScene.OnTabButton:RequestedList" });
+            Assert.Contains("POST /plugin/logicServer/friend/getFriendRequestList", log);
+            var scene = UnityEngine.Object.FindObjectOfType<FriendListScene>();
+            Assert.Empty(Account.RequestFriendList);
+            Assert.True(scene.EmptyCover.activeSelf);
+            Assert.Equal("EmptyFriendRequest", scene.EmptyCoverLabel.key);
+        }
     }
 }
