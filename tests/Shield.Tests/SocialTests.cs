@@ -219,5 +219,13 @@ namespace Shield.Tests
             Assert.True(scene.EmptyCover.activeSelf);
             Assert.Equal("EmptyFriendRequest", scene.EmptyCoverLabel.key);
         }
+    
+        [Fact]
+        public void ScreenSleepOptionIsSavedInPlayerPrefs()
+        {
+            Run(Settings, new[] { "ConfigurationPopup.OnOptionButton", "CommonOptions.ScreenNeverSleepOFF" });
+            Assert.Equal("OFF", UnityEngine.PlayerPrefs.GetString("ScreenNeverSleep"));
+            Assert.Equal(UnityEngine.SleepTimeout.SystemSetting, UnityEngine.Screen.sleepTimeout);
+        }
     }
 }
