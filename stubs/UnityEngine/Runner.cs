@@ -51,6 +51,8 @@ namespace UnityEngine.StandIn
             // "Name/Type.Method" taps the button on the object of that name (a button wired by its onClick list).
             int slash = typeName.LastIndexOf('/');
             if (slash > 0) { objName = typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
+            int at = typeName.IndexOf('@'); // "Type@Name.Method": the same, written type first
+            if (at > 0) { objName = typeName.Substring(at + 1); typeName = typeName.Substring(0, at); }
             int argc = arg == null ? 0 : 1;
             foreach (bool exact in new[] { true, false })
                 foreach (var c in Engine.FindAll<Component>())
@@ -81,9 +83,22 @@ namespace UnityEngine.StandIn
             // A button wired with its own object passes it: the arg names it (a path or a name).
             // ("parent/child": the child may be hidden, as an object a button shows).
             int sl = s.IndexOf('/');
-            if (t == typeof(GameObject)) return sl < 0 ? Engine.FindGameObject(s) : Engine.FindGameObject(s.Substring(0, sl))?.tr.Find(s.Substring(sl + 1))?.go;
+            if (t == typeof(GameObject))
+            {
+                var g = sl < 0 ? Engine.FindGameObject(s) : Engine.FindGameObject(s.Substring(0, sl))?.tr.Find(s.Substring(sl + 1))?.go;
+                // Else the first active object holding a component of that type (as a list's row).
+                if (g == null && sl < 0) foreach (var c in Engine.FindAll<Component>()) if (Engine.TypeMatches(c.GetType(), s, false)) { g = c.gameObject; break; }
+                return g;
+            }
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+            // An object: the one of that name, else the first active one holding a component of that type (as a list's row).
+            if (t == typeof(GameObject))
+            {
+                var g = Engine.FindGameObject(s);
+                if (g == null) foreach (var c in Engine.FindAll<Component>()) if (Engine.TypeMatches(c.GetType(), s, false)) { g = c.gameObject; break; }
+                return g;
+            }
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
         }
 
@@ -662,7 +677,7 @@ namespace UnityEngine.StandIn
             return typesByName[name] = null;
         }
 
-        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}}; the
+        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}, "active": false (optional)}; the
         // null serialized fields are filled as a scene's would be.
         internal static GameObject BuildPrefab(string name, System.Text.Json.JsonElement spec, GameObject parent)
         {
@@ -670,6 +685,7 @@ namespace UnityEngine.StandIn
             if (spec.ValueKind == System.Text.Json.JsonValueKind.Null) { unset.Add((parent, name)); return null; }
             var go = parent == null ? new GameObject(name, true) : new GameObject(name);
             if (parent != null) go.tr.SetParent(parent.tr, false);
+            if (spec.TryGetProperty("active", out var active)) go.selfActive = active.GetBoolean(); // a template kept hidden
             var added = new List<Component>();
             Apply(go, spec, added);
             foreach (var c in added) Fill(c, 0, None(spec));
@@ -749,13 +765,19 @@ namespace UnityEngine.StandIn
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                     if (none != null && none.Contains(f.Name)) continue;
                     var ft = f.FieldType;
-                    if (f.GetValue(c) is Array set) { if (set.Length > 0) Elements(c, f.Name, ft.GetElementType(), set); continue; }
-                    if (f.GetValue(c) != null) continue;
+                    // An array of empty slots (new T[3]) with a child holding its elements counts as unset.
+                    if (f.GetValue(c) is Array set && !(set.Length > 0 && c.go.tr.Find(f.Name) != null && !ft.GetElementType().IsValueType && Array.TrueForAll((object[])set, x => x == null)))
+                    { if (set.Length > 0) Elements(c, f.Name, ft.GetElementType(), set); continue; }
+                    if (f.GetValue(c) != null && !(f.GetValue(c) is Array)) continue;
                     object v = null;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
                         if (unset.Contains((c.go, f.Name))) continue;
+                        // Nor is a scene's controller made for a reference: there is one a scene, built by its loader.
+                        bool controller = false;
+                        foreach (var ts in loaders.Values) controller |= Array.Exists(ts, t2 => ft.IsAssignableFrom(t2) && ft != typeof(MonoBehaviour));
+                        if (controller) continue;
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
                         {

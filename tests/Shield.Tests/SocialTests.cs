@@ -9,6 +9,11 @@ namespace Shield.Tests
         static readonly string[] Gacha = { "MainLobby.Gacha" };
         static readonly string[] OnePremium = { "GachaScene.OnePremiumGacha", "DialogConfirm.Yes" };
         static readonly string[] ElevenPremium = { "GachaScene.ElevenPremiumGacha", "DialogConfirm.Yes" };
+        static readonly string[] GiftBox = { "Quickbar.OpenGiftBox" };
+        static readonly string[] StonePopup = { "MainLobby.Shop", "ShopScene.onPurchaseStoneButton" };
+        static readonly string[] Nickname = { "ConfigurationPopup.OnChangeNickNameButton" };
+        static readonly string[] Settings = { "Quickbar.OpenSettingMenu" };
+        static readonly string[] Achievements = { "MainLobby.Achievement" };
         static readonly string[] SkipToResult = { "GachaEffector.Skip", "GachaGettingCharacter.OK" };
 
         /// <summary>Runs the taps after the new account's, leaving 600 frames after the last.</summary>
@@ -17,6 +22,24 @@ namespace Shield.Tests
             var all = Play.NewAccount.Concat(taps.SelectMany(t => t)).ToArray();
             return Play.Run(all, null, (all.Length + 2) * 300);
         }
+
+        /// <summary>After a run: does `act`, then runs frames until `until` holds (at most 600); returns the log.</summary>
+        static string Then(System.Action act, System.Func<bool> until)
+        {
+            var log = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                act();
+                for (int i = 0; i < 600 && !until(); i++) { UnityEngine.StandIn.Runner.Frame(); System.Threading.Thread.Sleep(1); }
+            }
+            finally { System.Console.SetOut(stdout); }
+            return log.ToString();
+        }
+
+        /// <summary>The store's answer "paid" for a product: only a test makes it.</summary>
+        static void Paid(string productId) => IABManager.Instance().OnPurchaseSucceeded("{\"productId\":\"" + productId + "\"}");
 
         static global::Account Account => AccountManager.Instance.Account;
 
@@ -63,6 +86,146 @@ namespace Shield.Tests
             Assert.Equal(2, log.Split("POST /plugin/logicServer/gacha/").Length - 1);
             Assert.Equal(0, Account.GetStone());
             Assert.Equal("StoneNotEnoughGoToShop", Dialog());
+        }
+    
+        [Fact]
+        public void GiftBoxReceiveAllTakesEveryGiftAndTheStones()
+        {
+            Run(GiftBox);
+            int gifts = Account.GiftBox.Count;
+            int stones = Account.GetStone() + Account.GiftBox.Values.Where(g => g.Type == Shield.GiftBox.GiftType.freeStone).Sum(g => g.amount);
+            Assert.True(stones > Account.GetStone());
+            string log = Run(GiftBox, new[] { "GiftList.ReceiveAllGift" });
+            Assert.Contains("POST /plugin/logicServer/gift/receiveAllGift", log);
+            Assert.Empty(Account.GiftBox);
+            Assert.Equal(gifts, UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList.Count);
+            Assert.Equal(stones, Account.GetStone());
+            Assert.Equal("GiftAllReciveContent", Dialog());
+        }
+
+        [Fact]
+        public void GiftBoxReceiveOneTakesThatGiftIntoTheHistory()
+        {
+            Run(GiftBox);
+            int gifts = Account.GiftBox.Count;
+            string log = Run(GiftBox, new[] { "GiftList.ReceiveGift:GiftElement" });
+            Assert.Contains("POST /plugin/logicServer/gift/receiveGift", log);
+            Assert.Equal(gifts - 1, Account.GiftBox.Count);
+            Assert.Single(UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList);
+        }
+    
+        [Fact]
+        public void StonePurchaseTheStoreLeavesUnpaidBuysNothingAndAPaidOneCreditsTheStones()
+        {
+            string log = Run(StonePopup, new[] { "SelectAgePopup.OnAge20Button", "DialogConfirm.Yes", "PurchaseStoneElement.onPurchaseButton" });
+            Assert.Contains("POST /plugin/logicServer/shop/getCumulativePurchasedCash", log);
+            Assert.Contains("IABManager.OnPurchaseFailed : not paid", log);
+            Assert.DoesNotContain("shop/buyStone", log);
+            Assert.Equal(0, Account.cashStone.Value);
+            log = Then(() => Paid("stone_030"), () => Account.cashStone.Value > 0);
+            Assert.Contains("POST /plugin/logicServer/shop/buyStone", log);
+            Assert.Equal(30, Account.cashStone.Value);
+        }
+
+        [Fact]
+        public void StonePurchaseOverTheAgeLimitShowsItsDialogAndAsksNoStore()
+        {
+            Run(StonePopup, new[] { "SelectAgePopup.OnAge16Button", "DialogConfirm.Yes" });
+            for (int i = 0; i < 3; i++)
+                Then(() => Paid("stone_100"), () => Account.cashStone.Value == 100 * (i + 1));
+            string log = Then(() => UnityEngine.StandIn.Runner.Tap("PurchaseStoneElement.onPurchaseButton"), () => Dialog() == "PaymentOverDescription");
+            Assert.Contains("POST /plugin/logicServer/shop/getCumulativePurchasedCash", log);
+            Assert.Equal(5400, Account.cash.Value);
+            Assert.Equal("PaymentOverDescription", Dialog());
+            Assert.DoesNotContain("IABManager.PurchaseItem", log);
+        }
+
+        [Fact]
+        public void BundlePurchaseSpendsStonesAndSendsTheItemsToTheGiftBox()
+        {
+            string log = Run(new[] { "MainLobby.Shop", "ShopScene.PurchaseBundleItem:bundle-starter" });
+            Assert.Contains("POST /plugin/logicServer/shop/buyBundleShopItem", log);
+            Assert.Equal(90, Account.GetStone());
+            Assert.Equal(3, Account.GiftBox.Values.Count(g => g.message == "Starter pack"));
+            Assert.Equal("PurchaseCompleteDescription", Dialog());
+        }
+    
+        [Fact]
+        public void NicknameChangeFromTheSettingsReachesTheServerAndTheAccount()
+        {
+            string log = Run(Settings, Nickname, new[] { "UIInput.set_value:Kenshiro", "ChangeNickName.OnChangeButton" });
+            Assert.Contains("POST /plugin/logicServer/user/changeNickname", log);
+            Assert.Equal("Kenshiro", Account.nickname);
+        }
+
+        [Fact]
+        public void AnEmptyNicknameShowsItsDialogAndSendsNothing()
+        {
+            string log = Run(Settings, Nickname, new[] { "ChangeNickName.OnChangeButton" });
+            Assert.DoesNotContain("changeNickname", log);
+            Assert.Equal("Tester", Account.nickname);
+            Assert.Equal("InvalidNickname", Dialog());
+        }
+    
+        [Fact]
+        public void DeviceChangeWithAMatchingPasswordGetsAKeyFromTheServer()
+        {
+            string log = Run(Settings, new[] { "ConfigurationPopup.OnDeviceChangeButton", "UIInput@password.set_value:abc123", "DeviceChange.ValidatePassword:abc123",
+                "UIInput@passwordConfirm.set_value:abc123", "DeviceChange.ValidatePasswordConfirm:abc123", "DeviceChange.GoDeviceChange" });
+            Assert.Contains("POST /plugin/logicServer/user/getDeviceChangeKey", log);
+            Assert.Equal("DeviceChangeCompleteTitle", UnityEngine.Object.FindObjectOfType<DialogBase>().title.GetComponent<RecursiveLocalize>().key);
+        }
+
+        [Fact]
+        public void HelpDeskAndLegalPagesOpenFromTheSettings()
+        {
+            string log = Run(Settings, new[] { "WebViewManager.EndWebView", "ConfigurationPopup.OnQuestionsButton", "ConfigurationPopup.OnPrivacyPolicyButton" });
+            Assert.Contains("Helpshift.updateMetaData", log);
+            Assert.Contains("Helpshift.showFAQs", log);
+            Assert.Contains("Editor Webview Start" + Configuration.Instance.CommonConfig.privacyPolicyUrl, log);
+        }
+    
+        [Fact]
+        public void AchievementRewardIsReceivedFromTheServerAndShown()
+        {
+            string log = Run(Achievements, new[] { "AchievementElement.StopAndDestroyEffect" });
+            Assert.Contains("POST /plugin/logicServer/tutorial/getAchievementList", log);
+            Assert.Contains("POST /plugin/logicServer/tutorial/receiveAchievementReward", log);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<RewardPopup>());
+        }
+
+        [Fact]
+        public void AnAchievementMovesToItsTargetScene()
+        {
+            string log = Run(Achievements, new[] { "AchievementScene.MoveScene:AchievementElement" });
+            Assert.Contains("SceneManager.GoTo : SelectMission", log);
+        }
+    
+        [Fact]
+        public void APRecoveryFromTheShopIsPaidWithAStone()
+        {
+            string log = Run(new[] { "MainLobby.Shop", "ShopScene.CreateAPShortagePopup", "DialogConfirm.Yes" });
+            Assert.Contains("POST /plugin/logicServer/user/chargeAP", log);
+            Assert.Equal(99, Account.GetStone());
+        }
+    
+        [Fact]
+        public void FriendListShowsTheEmptyRequestListTheServerSent()
+        {
+            string log = Run(new[] { "Quickbar.OpenFriendList", "FriendListScene.OnTabButton:RequestedList" });
+            Assert.Contains("POST /plugin/logicServer/friend/getFriendRequestList", log);
+            var scene = UnityEngine.Object.FindObjectOfType<FriendListScene>();
+            Assert.Empty(Account.RequestFriendList);
+            Assert.True(scene.EmptyCover.activeSelf);
+            Assert.Equal("EmptyFriendRequest", scene.EmptyCoverLabel.key);
+        }
+    
+        [Fact]
+        public void ScreenSleepOptionIsSavedInPlayerPrefs()
+        {
+            Run(Settings, new[] { "ConfigurationPopup.OnOptionButton", "CommonOptions.ScreenNeverSleepOFF" });
+            Assert.Equal("OFF", UnityEngine.PlayerPrefs.GetString("ScreenNeverSleep"));
+            Assert.Equal(UnityEngine.SleepTimeout.SystemSetting, UnityEngine.Screen.sleepTimeout);
         }
     }
 }
