@@ -774,10 +774,6 @@ namespace UnityEngine.StandIn
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
                         if (unset.Contains((c.go, f.Name))) continue;
-                        // Nor is a scene's controller made for a reference: there is one a scene, built by its loader.
-                        bool controller = false;
-                        foreach (var ts in loaders.Values) controller |= Array.Exists(ts, t2 => ft.IsAssignableFrom(t2) && ft != typeof(MonoBehaviour));
-                        if (controller) continue;
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
                         {
