@@ -72,9 +72,11 @@ namespace UnityEngine.StandIn
             return false;
         }
 
-        static object Convert(string s, Type t)
+        internal static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
+            // An object wired to the button: the active one of that name (a path works too).
+            if (t == typeof(GameObject)) return Engine.FindGameObject(s);
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
@@ -675,13 +677,18 @@ namespace UnityEngine.StandIn
             return go;
         }
 
-        // "nulls": fields the editor left unset (a scene or prefab keeps them null).
+        // "nulls": fields the editor left unset (a scene or prefab keeps them null); "fields": values set in the editor.
         static void Unset(System.Text.Json.JsonElement spec, List<Component> added)
         {
             if (spec.TryGetProperty("nulls", out var nulls))
                 foreach (var n in nulls.EnumerateArray())
                     foreach (var c in added)
                         for (var t = c.GetType(); t != null; t = t.BaseType) t.GetField(n.GetString(), All)?.SetValue(c, null);
+            if (spec.TryGetProperty("fields", out var fields))
+                foreach (var p in fields.EnumerateObject())
+                    foreach (var c in added)
+                        for (var t = c.GetType(); t != null; t = t.BaseType)
+                            if (t.GetField(p.Name, All) is FieldInfo f) f.SetValue(c, Runner.Convert(p.Value.ToString(), f.FieldType));
         }
 
         // Fills the null serialized fields a scene would have set.
