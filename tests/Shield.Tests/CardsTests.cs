@@ -8,6 +8,25 @@ namespace Shield.Tests
     {
         static readonly string[] ToInventory = Play.NewAccount.Concat(new[] { "MainLobby.Inventory" }).ToArray();
 
+        static readonly string[] SellFirstAccessory = ToInventory.Concat(new[] { "InventoryScene.ChangeTab:inventories[1]", "InventoryScene.ButtonSellMode",
+            "AccessoryElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }).ToArray();
+
+        [Fact]
+        public void SellingAnAccessoryFromTheInventoryRemovesItAndAddsItsPrice()
+        {
+            Play.Run(SellFirstAccessory, frames: 3500);
+            Assert.Single(AccountManager.Instance.Account.AccessoryInventory);
+            Assert.Equal(10000 + ItemPriceCalculator.GetSellPrice((AccessoryData)null), AccountManager.Instance.Account.gold.Value);
+        }
+
+        [Fact]
+        public void ConfirmingASaleWithNothingChosenOpensNoPopup()
+        {
+            string log = Play.Run(ToInventory.Concat(new[] { "InventoryScene.ButtonSellMode", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }), frames: 2700);
+            Assert.Contains("[Tap] not found: SellPopup.ButtonSell", log);
+            Assert.Equal(4, AccountManager.Instance.Account.CharacterInventory.Count);
+        }
+
         [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
