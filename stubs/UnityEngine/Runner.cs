@@ -683,7 +683,14 @@ namespace UnityEngine.StandIn
             if (spec.TryGetProperty("nulls", out var nulls))
                 foreach (var n in nulls.EnumerateArray())
                     foreach (var c in added)
-                        for (var t = c.GetType(); t != null; t = t.BaseType) t.GetField(n.GetString(), All)?.SetValue(c, null);
+                        for (var t = c.GetType(); t != null; t = t.BaseType)
+                            if (t.GetField(n.GetString(), All) is FieldInfo f)
+                            {
+                                // The fresh object Fill made for it goes too.
+                                var g = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.go;
+                                if (g != null && g.name == f.Name && g.tr.parentTr == c.go.tr) DestroyNow(g);
+                                f.SetValue(c, null);
+                            }
             if (spec.TryGetProperty("fields", out var fields))
                 foreach (var p in fields.EnumerateObject())
                     foreach (var c in added)
@@ -698,8 +705,8 @@ namespace UnityEngine.StandIn
                 foreach (var f in t.GetFields(All))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    if (f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    if (f.GetValue(c) != null && !(ft.IsArray && c.go.tr.Find(f.Name + "[0]") != null)) continue;
                     object v = null;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {

@@ -27,6 +27,19 @@ namespace Shield.Tests
             Assert.Equal(4, AccountManager.Instance.Account.CharacterInventory.Count);
         }
 
+        static readonly string[] AutoDeckAndSave = Play.NewAccount.Concat(new[] { "MainLobby.OpenDeckEdit", "DeckEditScene.AutoDeckMake", "DeckEditScene.SaveDeck" }).ToArray();
+
+        [Fact]
+        public void AutoDeckIsSavedStrongestFirstAndTheScreenClosesOnTheReply()
+        {
+            string log = Play.Run(AutoDeckAndSave, frames: 2700);
+            Assert.Contains("AllDeck : [[\"", log);
+            var party = AccountManager.Instance.Account.party.GetParty(0);
+            var power = party.Select(c => c.attackDamage + TableManager.Instance.GetDataByKey<CharacterData>(c.templateId).breakAttackDamage).ToArray();
+            Assert.Equal(power.OrderByDescending(p => p), power);
+            Assert.Equal("Lobby", SceneManager.Instance.GetLastScene());
+        }
+
         [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
