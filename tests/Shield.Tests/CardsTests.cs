@@ -40,6 +40,21 @@ namespace Shield.Tests
             Assert.Equal("Lobby", SceneManager.Instance.GetLastScene());
         }
 
+        static readonly string[] EnhanceWithoutMaterial = Play.NewAccount.Concat(new[] { "MainLobby.Enhancement", "Enhancement.SelectBaseCharacter",
+            "CharacterElement.OnClick", "Enhancement.EvolutionButton" }).ToArray();
+
+        [Fact]
+        public void EnhancingWithoutMaterialSendsNothingAndKeepsTheButtonOff()
+        {
+            string log = Play.Run(EnhanceWithoutMaterial, frames: 2700);
+            Assert.Contains("ResetMaterialCharacter()", log);
+            var gold = UnityEngine.Object.FindObjectOfType<EnhanceGoldCalculator>();
+            Assert.Equal("0", gold.neededGold.text);
+            Assert.Equal("10000", gold.hadGold.text);
+            Assert.False(UnityEngine.GameObject.Find("enhanceButton").GetComponent<UnityEngine.BoxCollider>().enabled);
+            Assert.All(AccountManager.Instance.Account.CharacterInventory.Values, c => Assert.Equal(1, c.level));
+        }
+
         [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
