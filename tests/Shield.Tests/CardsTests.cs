@@ -65,6 +65,17 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void LongPressOnAnInventoryCharacterOpensItsDetail()
+        {
+            string log = Play.Run(ToInventory.Concat(new[] { "CharacterElement.LongTimePass" }), frames: 2200);
+            Assert.Contains("SceneManager.GoTo : CharacterDetail", log);
+            Assert.Equal("CharacterDetail", SceneManager.Instance.GetLastScene());
+            var shown = UnityEngine.Object.FindObjectOfType<CharacterDetailPrefab>().GetComponentInChildren<MainCardFrame>().characterInfo;
+            Assert.Same(SceneManager.Instance.detailedCharacter, shown);
+            Assert.Contains(shown.characterId, AccountManager.Instance.Account.CharacterInventory.Keys);
+        }
+
+        [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
             string log = Play.Run(ToInventory, l => l.Contains("SaveTutorialFlag() : Inventory") && l.Split("Loading complete").Length > 2);
