@@ -75,6 +75,23 @@ namespace Shield.Tests
             Assert.Contains(shown.characterId, AccountManager.Instance.Account.CharacterInventory.Keys);
         }
 
+        static readonly string[] LimitBreakFirst = Play.NewAccount.Concat(new[] { "MainLobby.LimitBreak", "LimitBreakScene.SelectBaseCharacter",
+            "CharacterElement.OnClick", "LimitBreakScene.EvolutionButton" }).ToArray();
+
+        [Fact]
+        public void LimitBreakWithoutEnoughGoldShowsThePriceAndSendsNothing()
+        {
+            Play.Run(LimitBreakFirst, frames: 3000);
+            var scene = UnityEngine.Object.FindObjectOfType<LimitBreakScene>();
+            var c = AccountManager.Instance.Account.CharacterInventory[scene.selectedBaseCharacter.name];
+            // The rank sort puts the SSR first: 2 table materials at the SSR price.
+            Assert.Equal(CharacterData.CardRank.SSR, TableManager.Instance.GetDataByKey<CharacterData>(c.templateId).rank);
+            Assert.Equal("14000", scene.goldViewer.neededGold.text);
+            Assert.Equal(0, c.limitBreakCount);
+            Assert.Equal(10000, AccountManager.Instance.Account.gold.Value);
+            Assert.Equal(8, AccountManager.Instance.Account.MaterialInventory.Values.Sum(m => m.count));
+        }
+
         [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
