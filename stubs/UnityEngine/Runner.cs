@@ -695,7 +695,15 @@ namespace UnityEngine.StandIn
                 foreach (var p in fields.EnumerateObject())
                     foreach (var c in added)
                         for (var t = c.GetType(); t != null; t = t.BaseType)
-                            if (t.GetField(p.Name, All) is FieldInfo f) f.SetValue(c, Runner.Convert(p.Value.ToString(), f.FieldType));
+                            if (t.GetField(p.Name, All) is FieldInfo f)
+                            {
+                                if (!(f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))) { f.SetValue(c, Runner.Convert(p.Value.ToString(), f.FieldType)); continue; }
+                                // A reference: the path from the root ("" = the root itself); the fresh object Fill made goes.
+                                var g = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.go;
+                                if (g != null && g.name == f.Name && g.tr.parentTr == c.go.tr) DestroyNow(g);
+                                var at = p.Value.GetString() == "" ? c.go.tr.root : c.go.tr.root.Find(p.Value.GetString());
+                                f.SetValue(c, at == null ? null : f.FieldType == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(f.FieldType));
+                            }
         }
 
         // Fills the null serialized fields a scene would have set.
