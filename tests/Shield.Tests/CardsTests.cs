@@ -93,6 +93,18 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void TransmissionWithoutMaterialSendsNothing()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Transmission", "TransmissionScene.SelectBaseCharacter",
+                "CharacterElement.OnClick", "TransmissionScene.EvolutionButton" }), frames: 2700);
+            var scene = UnityEngine.Object.FindObjectOfType<TransmissionScene>();
+            Assert.NotNull(scene.currentBaseCharacter);
+            Assert.Empty(scene.currentMaterialCharacters);
+            Assert.Equal(0, scene.currentBaseCharacter.awakenCount);
+            Assert.Equal(10000, AccountManager.Instance.Account.gold.Value);
+        }
+
+        [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
             string log = Play.Run(ToInventory, l => l.Contains("SaveTutorialFlag() : Inventory") && l.Split("Loading complete").Length > 2);
