@@ -77,7 +77,7 @@ namespace UnityEngine.StandIn
             return false;
         }
 
-        static object Convert(string s, Type t)
+        internal static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
             // A button wired with its own object passes it: the arg names it (a path or a name).
@@ -92,13 +92,6 @@ namespace UnityEngine.StandIn
             }
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
-            // An object: the one of that name, else the first active one holding a component of that type (as a list's row).
-            if (t == typeof(GameObject))
-            {
-                var g = Engine.FindGameObject(s);
-                if (g == null) foreach (var c in Engine.FindAll<Component>()) if (Engine.TypeMatches(c.GetType(), s, false)) { g = c.gameObject; break; }
-                return g;
-            }
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
         }
 
@@ -656,6 +649,7 @@ namespace UnityEngine.StandIn
             var spec = Resources.Spec("Scenes/" + name);
             if (spec.HasValue) Apply(root, spec.Value, added);
             foreach (var c in added) Fill(c, 0, None(spec));
+            if (spec.HasValue) Unset(spec.Value, added);
             loadedScene = name;
             root.SetActive(true);
         }
@@ -689,7 +683,37 @@ namespace UnityEngine.StandIn
             var added = new List<Component>();
             Apply(go, spec, added);
             foreach (var c in added) Fill(c, 0, None(spec));
+            Unset(spec, added);
             return go;
+        }
+
+        // "nulls": fields the editor left unset (a scene or prefab keeps them null); "fields": values set in the editor.
+        static void Unset(System.Text.Json.JsonElement spec, List<Component> added)
+        {
+            if (spec.TryGetProperty("nulls", out var nulls))
+                foreach (var n in nulls.EnumerateArray())
+                    foreach (var c in added)
+                        for (var t = c.GetType(); t != null; t = t.BaseType)
+                            if (t.GetField(n.GetString(), All) is FieldInfo f)
+                            {
+                                // The fresh object Fill made for it goes too.
+                                var g = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.go;
+                                if (g != null && g.name == f.Name && g.tr.parentTr == c.go.tr) DestroyNow(g);
+                                f.SetValue(c, null);
+                            }
+            if (spec.TryGetProperty("fields", out var fields))
+                foreach (var p in fields.EnumerateObject())
+                    foreach (var c in added)
+                        for (var t = c.GetType(); t != null; t = t.BaseType)
+                            if (t.GetField(p.Name, All) is FieldInfo f)
+                            {
+                                if (!(f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))) { f.SetValue(c, Runner.Convert(p.Value.ToString(), f.FieldType)); continue; }
+                                // A reference: the path from the root ("" = the root itself); the fresh object Fill made goes.
+                                var g = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.go;
+                                if (g != null && g.name == f.Name && g.tr.parentTr == c.go.tr) DestroyNow(g);
+                                var at = p.Value.GetString() == "" ? c.go.tr.root : c.go.tr.root.Find(p.Value.GetString());
+                                f.SetValue(c, at == null ? null : f.FieldType == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(f.FieldType));
+                            }
         }
 
         // "none": [fields] names the fields that the scene or prefab leaves null for the code to set.

@@ -1,0 +1,117 @@
+using System.Linq;
+using Xunit;
+
+namespace Shield.Tests
+{
+    [Collection("engine")]
+    public class CardsTests
+    {
+        static readonly string[] ToInventory = Play.NewAccount.Concat(new[] { "MainLobby.Inventory" }).ToArray();
+
+        static readonly string[] SellFirstAccessory = ToInventory.Concat(new[] { "InventoryScene.ChangeTab:inventories[1]", "InventoryScene.ButtonSellMode",
+            "AccessoryElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }).ToArray();
+
+        [Fact]
+        public void SellingAnAccessoryFromTheInventoryRemovesItAndAddsItsPrice()
+        {
+            Play.Run(SellFirstAccessory, frames: 3500);
+            Assert.Single(AccountManager.Instance.Account.AccessoryInventory);
+            Assert.Equal(10000 + ItemPriceCalculator.GetSellPrice((AccessoryData)null), AccountManager.Instance.Account.gold.Value);
+        }
+
+        [Fact]
+        public void SellingAMaterialStackFromTheInventoryPaysTenGoldEach()
+        {
+            Play.Run(ToInventory.Concat(new[] { "InventoryScene.ChangeTab:inventories[2]", "InventoryScene.ButtonSellMode",
+                "MaterialItemElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }), frames: 3500);
+            var left = Assert.Single(AccountManager.Instance.Account.MaterialInventory.Values);
+            Assert.Equal(10000 + ItemPriceCalculator.GetSellPrice((MaterialItemData)null, 8 - left.count), AccountManager.Instance.Account.gold.Value);
+        }
+
+        [Fact]
+        public void ConfirmingASaleWithNothingChosenOpensNoPopup()
+        {
+            string log = Play.Run(ToInventory.Concat(new[] { "InventoryScene.ButtonSellMode", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }), frames: 2700);
+            Assert.Contains("[Tap] not found: SellPopup.ButtonSell", log);
+            Assert.Equal(4, AccountManager.Instance.Account.CharacterInventory.Count);
+        }
+
+        static readonly string[] AutoDeckAndSave = Play.NewAccount.Concat(new[] { "MainLobby.OpenDeckEdit", "DeckEditScene.AutoDeckMake", "DeckEditScene.SaveDeck" }).ToArray();
+
+        [Fact]
+        public void AutoDeckIsSavedStrongestFirstAndTheScreenClosesOnTheReply()
+        {
+            string log = Play.Run(AutoDeckAndSave, frames: 2700);
+            Assert.Contains("AllDeck : [[\"", log);
+            var party = AccountManager.Instance.Account.party.GetParty(0);
+            var power = party.Select(c => c.attackDamage + TableManager.Instance.GetDataByKey<CharacterData>(c.templateId).breakAttackDamage).ToArray();
+            Assert.Equal(power.OrderByDescending(p => p), power);
+            Assert.Equal("Lobby", SceneManager.Instance.GetLastScene());
+        }
+
+        static readonly string[] EnhanceWithoutMaterial = Play.NewAccount.Concat(new[] { "MainLobby.Enhancement", "Enhancement.SelectBaseCharacter",
+            "CharacterElement.OnClick", "Enhancement.EvolutionButton" }).ToArray();
+
+        [Fact]
+        public void EnhancingWithoutMaterialSendsNothingAndKeepsTheButtonOff()
+        {
+            string log = Play.Run(EnhanceWithoutMaterial, frames: 2700);
+            Assert.Contains("ResetMaterialCharacter()", log);
+            var gold = UnityEngine.Object.FindObjectOfType<EnhanceGoldCalculator>();
+            Assert.Equal("0", gold.neededGold.text);
+            Assert.Equal("10000", gold.hadGold.text);
+            Assert.False(UnityEngine.GameObject.Find("enhanceButton").GetComponent<UnityEngine.BoxCollider>().enabled);
+            Assert.All(AccountManager.Instance.Account.CharacterInventory.Values, c => Assert.Equal(1, c.level));
+        }
+
+        [Fact]
+        public void LongPressOnAnInventoryCharacterOpensItsDetail()
+        {
+            string log = Play.Run(ToInventory.Concat(new[] { "CharacterElement.LongTimePass" }), frames: 2200);
+            Assert.Contains("SceneManager.GoTo : CharacterDetail", log);
+            Assert.Equal("CharacterDetail", SceneManager.Instance.GetLastScene());
+            var shown = UnityEngine.Object.FindObjectOfType<CharacterDetailPrefab>().GetComponentInChildren<MainCardFrame>().characterInfo;
+            Assert.Same(SceneManager.Instance.detailedCharacter, shown);
+            Assert.Contains(shown.characterId, AccountManager.Instance.Account.CharacterInventory.Keys);
+        }
+
+        static readonly string[] LimitBreakFirst = Play.NewAccount.Concat(new[] { "MainLobby.LimitBreak", "LimitBreakScene.SelectBaseCharacter",
+            "CharacterElement.OnClick", "LimitBreakScene.EvolutionButton" }).ToArray();
+
+        [Fact]
+        public void LimitBreakWithoutEnoughGoldShowsThePriceAndSendsNothing()
+        {
+            Play.Run(LimitBreakFirst, frames: 3000);
+            var scene = UnityEngine.Object.FindObjectOfType<LimitBreakScene>();
+            var c = AccountManager.Instance.Account.CharacterInventory[scene.selectedBaseCharacter.name];
+            // The rank sort puts the SSR first: 2 table materials at the SSR price.
+            Assert.Equal(CharacterData.CardRank.SSR, TableManager.Instance.GetDataByKey<CharacterData>(c.templateId).rank);
+            Assert.Equal("14000", scene.goldViewer.neededGold.text);
+            Assert.Equal(0, c.limitBreakCount);
+            Assert.Equal(10000, AccountManager.Instance.Account.gold.Value);
+            Assert.Equal(8, AccountManager.Instance.Account.MaterialInventory.Values.Sum(m => m.count));
+        }
+
+        [Fact]
+        public void TransmissionWithoutMaterialSendsNothing()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Transmission", "TransmissionScene.SelectBaseCharacter",
+                "CharacterElement.OnClick", "TransmissionScene.EvolutionButton" }), frames: 2700);
+            var scene = UnityEngine.Object.FindObjectOfType<TransmissionScene>();
+            Assert.NotNull(scene.currentBaseCharacter);
+            Assert.Empty(scene.currentMaterialCharacters);
+            Assert.Equal(0, scene.currentBaseCharacter.awakenCount);
+            Assert.Equal(10000, AccountManager.Instance.Account.gold.Value);
+        }
+
+        [Fact]
+        public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
+        {
+            string log = Play.Run(ToInventory, l => l.Contains("SaveTutorialFlag() : Inventory") && l.Split("Loading complete").Length > 2);
+            Assert.Contains("SceneManager.GoTo : Inventory", log);
+            Assert.Equal("Inventory", SceneManager.Instance.GetLastScene());
+            var warriors = UnityEngine.Object.FindObjectOfType<Shield.Inventory.WarriorInventory>();
+            Assert.Equal(AccountManager.Instance.Account.CharacterInventory.Count, warriors.GetItemCount());
+        }
+    }
+}
