@@ -72,7 +72,7 @@ public class ButtonListener : MonoBehaviour
         for (int i = 0; i < buttons.Length; i++)
         {
             // 캐릭터 죽음 상태 고려해서 공격버튼 Block.
-            if (!GameData.Instance.buttonUse[i] && button_name.Contains(buttons[i]))
+            if (GameData.Instance.buttonUse[i] && button_name.Contains(buttons[i]))
             {
                 // A button does nothing when there is no target or the target is already in the
                 // Die state.
@@ -109,7 +109,7 @@ public class ButtonListener : MonoBehaviour
                     NGUITools.AddChild(GameData.Instance.playerButtons[i].gameObject, touchEffect);
                     // A normal attack uses the button up for this turn; the skill branch leaves it
                     // usable.
-                    GameData.Instance.buttonUse[i] = true;
+                    GameData.Instance.buttonUse[i] = false;
                     GameData.Instance.playerButtons[i].isEnabled = false;
                 }
                 else
@@ -119,8 +119,8 @@ public class ButtonListener : MonoBehaviour
                     GameData.Instance.MainCamera_Object.GetComponent<SkillLabelViewer>().SkillLabelCountInit(i);
                     GameData.Instance.MainCamera_Object.GetComponent<HideandSeek>().isView = false;
                     GameData.Instance.ingamebarmng.GetComponent<HideandSeek>().isView = false;
-                    // Setting systemButtonSwitch makes CheckButtonIgnoreCase reject every button
-                    // until it is cleared again.
+                    // Clearing systemButtonSwitch makes CheckButtonIgnoreCase reject every button
+                    // until it is set again.
                     GameData.Instance.systemButtonSwitch = false;
                     event_listener.DestroyArrow();
                 }
@@ -278,7 +278,7 @@ public class ButtonListener : MonoBehaviour
             return true;
         }
 
-        if (GameData.Instance.systemButtonSwitch)
+        if (!GameData.Instance.systemButtonSwitch)
         {
             return true;
         }

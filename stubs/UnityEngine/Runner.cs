@@ -78,6 +78,8 @@ namespace UnityEngine.StandIn
         static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
+            // A button wired with an object argument passes that object, named in the tap.
+            if (t == typeof(GameObject)) return GameObject.Find(s);
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
