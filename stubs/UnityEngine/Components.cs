@@ -146,7 +146,8 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool isPlaying => playing;
+        // Placeholder clips last 0 s: one that does not loop has ended as soon as it starts.
+        public bool isPlaying => playing && (loop || clip.length > 0);
         public void Play() => playing = clip != null;
         public void Play(ulong delay) => Play();
         public void PlayOneShot(AudioClip clip) { }
