@@ -2,6 +2,7 @@
 // frames, sending each TAP argument (Type.Method[:arg]) once the scene has settled.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using UnityEngine.StandIn;
 
@@ -26,6 +27,13 @@ namespace Host
 
             // battle
             Runner.RegisterScene("Gameview");
+            // Spine files are not here, so no clip has timeline events; the battle waits for the
+            // hit ("draw_damage") of the attack clip and of the skill clips, added once here.
+            foreach (string clip in Enum.GetNames(typeof(Base_Character.SkillAnimation)).Append("move_03"))
+            {
+                Spine.Animation a = Spine.SkeletonData.Default.FindAnimation(clip);
+                if (a.Events.Count == 0) a.Events.Add(new Spine.Event(new Spine.EventData("draw_damage"), 0.5f));
+            }
 
             // gacha, shop, gift box, achievements, friends, settings, cheat scene
 
