@@ -672,10 +672,15 @@ namespace UnityEngine.StandIn
                     if (comp != null) added.Add(comp);
                 }
             if (spec.TryGetProperty("children", out var children))
-                foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, go);
+                foreach (var ch in children.EnumerateObject())
+                    // A string names a prefab asset (a Resources path) that the field of that name refers to.
+                    if (ch.Value.ValueKind == System.Text.Json.JsonValueKind.String) assetRefs[(go, ch.Name)] = ch.Value.GetString();
+                    else BuildPrefab(ch.Name, ch.Value, go);
             foreach (var c in added) Fill(c, 0);
             return go;
         }
+
+        static readonly Dictionary<(GameObject, string), string> assetRefs = new Dictionary<(GameObject, string), string>();
 
         // Fills the null serialized fields a scene would have set.
         static void Fill(Component c, int depth)
@@ -691,6 +696,7 @@ namespace UnityEngine.StandIn
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
+                        if (assetRefs.TryGetValue((c.go, f.Name), out var asset)) { f.SetValue(c, Resources.Load(asset, ft)); continue; }
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
                         {
