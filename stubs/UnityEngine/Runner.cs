@@ -730,10 +730,12 @@ namespace UnityEngine.StandIn
         // of a sized array, or make an empty one as long as there are children.
         static Array Elements(Component c, string field, Type et, Array arr)
         {
-            if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return arr;
+            // Elements of an asset type (sprites, clips) are placeholder assets named after their child.
+            bool asset = et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et);
+            if (asset && !typeof(Object).IsAssignableFrom(et)) return arr;
             var items = new List<object>();
             for (Transform named; (named = c.go.tr.Find(field + "[" + items.Count + "]")) != null;)
-                items.Add(et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
+                items.Add(asset ? CreateAsset(et, named.name) : et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
             if (arr.Length == 0) arr = Array.CreateInstance(et, items.Count);
             for (int i = 0; i < items.Count && i < arr.Length; i++) if (arr.GetValue(i) == null) arr.SetValue(items[i], i);
             return arr;
