@@ -147,7 +147,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
         // Placeholder clips last 0 s: one that does not loop has ended as soon as it starts.
-        public bool isPlaying => playing && (loop || clip.length > 0);
+        public bool isPlaying => playing && (loop || clip?.length > 0);
         public void Play() => playing = clip != null;
         public void Play(ulong delay) => Play();
         public void PlayOneShot(AudioClip clip) { }

@@ -162,6 +162,7 @@ namespace Shield.InGame
             }
 
             EnemyWaveData.WaveObject[] waveObjects = GameData.Instance.enemyWaveData[GameData.Instance.currentWave].wave.ToArray();
+            GameData.Instance.enemyData = new List<GameObject>();
             for (int index = 0; index < waveObjects.Length; index++) {
                 EnemyWaveData.WaveObject waveObject = waveObjects[index];
                 // Enemy index selects both the spawn anchor and the formation slot, so the wave
@@ -183,8 +184,10 @@ namespace Shield.InGame
 
                 enemyCharacter.CharacterPositionValue = index;
 
-                // Counts each spawned enemy; the counter is only incremented here.
+                // Counts each spawned enemy (the counter is only incremented here) and lists it
+                // for this wave's turns.
                 GameData.Instance.liveEnemyCount++;
+                GameData.Instance.enemyData.Add(characterObject);
 
                 if (GameData.Instance.selectedEpisode.selectedGame == SelectedGame.Raidboss) {
                     // The raid boss is matched by template id, so every wave entry with that id is
