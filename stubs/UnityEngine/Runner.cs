@@ -742,7 +742,10 @@ namespace UnityEngine.StandIn
                     if (comp != null && !added.Contains(comp)) added.Add(comp);
                 }
             if (spec.TryGetProperty("children", out var children))
-                foreach (var ch in children.EnumerateObject()) BuildPrefab(ch.Name, ch.Value, go);
+                foreach (var ch in children.EnumerateObject())
+                    // A string names a prefab asset (a Resources path) that the field of that name refers to.
+                    if (ch.Value.ValueKind == System.Text.Json.JsonValueKind.String) assetRefs[(go, ch.Name)] = ch.Value.GetString();
+                    else BuildPrefab(ch.Name, ch.Value, go);
             if (!spec.TryGetProperty("arrays", out var arrays)) return;
             foreach (var a in arrays.EnumerateObject())
                 foreach (var comp in go.comps.ToArray())
@@ -780,6 +783,8 @@ namespace UnityEngine.StandIn
             return null;
         }
 
+        static readonly Dictionary<(GameObject, string), string> assetRefs = new Dictionary<(GameObject, string), string>();
+
         // Fills the null serialized fields a scene would have set.
         static void Fill(Component c, int depth, ICollection<string> none = null)
         {
@@ -798,6 +803,7 @@ namespace UnityEngine.StandIn
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
                         if (unset.Contains((c.go, f.Name))) continue;
+                        if (assetRefs.TryGetValue((c.go, f.Name), out var asset)) { f.SetValue(c, Resources.Load(asset, ft)); continue; }
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
                         {
@@ -847,10 +853,12 @@ namespace UnityEngine.StandIn
         // of a sized array, or make an empty one as long as there are children.
         static Array Elements(Component c, string field, Type et, Array arr)
         {
-            if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return arr;
+            // Elements of an asset type (sprites, clips) are placeholder assets named after their child.
+            bool asset = et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et);
+            if (asset && !typeof(Object).IsAssignableFrom(et)) return arr;
             var items = new List<object>();
             for (Transform named; (named = c.go.tr.Find(field + "[" + items.Count + "]")) != null;)
-                items.Add(et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
+                items.Add(asset ? CreateAsset(et, named.name) : et == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(et));
             if (arr.Length == 0) arr = Array.CreateInstance(et, items.Count);
             for (int i = 0; i < items.Count && i < arr.Length; i++) if (arr.GetValue(i) == null) arr.SetValue(items[i], i);
             return arr;
