@@ -227,5 +227,22 @@ namespace Shield.Tests
             Assert.Equal("OFF", UnityEngine.PlayerPrefs.GetString("ScreenNeverSleep"));
             Assert.Equal(UnityEngine.SleepTimeout.SystemSetting, UnityEngine.Screen.sleepTimeout);
         }
+    
+
+        static readonly string[] ToDecks = { "MainLobby.OnGo", "SelectStory.StoryAwake", "SelectStory.SelectPart:StoryPartTemplate(Clone)",
+            "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
+            "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
+
+        [Fact]
+        public void APShortageAtTheMissionIsRecoveredWithASmallPotion()
+        {
+            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            // The player has spent the AP by the time the deck is chosen.
+            string log = Play.Run(Play.NewAccount.Concat(ToDecks).Concat(new[] { "APBPShortagePopup.UseSmall:Small", "DialogConfirm.Yes" }),
+                l => { if (l.Contains("InitDecks()") && !l.Contains("chargeAP")) AccountManager.Instance.Account.AP.Value = 0; return false; }, 4500);
+            Assert.Contains("POST /plugin/logicServer/user/chargeAP", log);
+            Assert.Equal(2, Account.APPotion.smallPotion);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<APBPShortagePopup>());
+        }
     }
 }
