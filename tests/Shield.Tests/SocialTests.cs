@@ -244,5 +244,18 @@ namespace Shield.Tests
             Assert.Equal(2, Account.APPotion.smallPotion);
             Assert.Null(UnityEngine.Object.FindObjectOfType<APBPShortagePopup>());
         }
+    
+        [Fact]
+        public void TheNinthAchievementRewardBringsTheSetRewardAndOpensTheNextCategory()
+        {
+            var each = Enumerable.Repeat(new[] { "AchievementElement.StopAndDestroyEffect", "RewardPopup.Close" }, 9).SelectMany(t => t).ToArray();
+            string log = Run(Achievements, each, new[] { "RewardPopup.Close" });
+            // The ninth reward's popup asks for the set reward (the category's tenth row); its own popup moves to the next tab.
+            Assert.Equal(10, log.Split("tutorial/receiveAchievementReward").Length - 1);
+            var scene = UnityEngine.Object.FindObjectOfType<AchievementScene>();
+            Assert.Equal(Shield.Achievement.AchievementState.Completed, scene.achievementList[0].achievementState);
+            Assert.Equal(1, scene.currentTabIndex);
+            Assert.Equal(Shield.Achievement.AchievementState.None, scene.achievementList[1].achievementState);
+        }
     }
 }
