@@ -17,6 +17,9 @@ namespace Shield.Tests
     {
         static bool started;
 
+        /// <summary>The in-process server: a test may act on it as another player would.</summary>
+        public static GameServer.Game Server;
+
         /// <summary>The three taps that take a new player from the title to the created account.</summary>
         public static readonly string[] NewAccount = { "DialogConfirm.No", "Title.OnTouchToPlay", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
@@ -39,7 +42,8 @@ namespace Shield.Tests
             File.WriteAllText(settings, File.ReadAllText(settings).Replace("127.0.0.1:18080", "127.0.0.1:" + port));
             Runner.ResourcesPath = dir;
             HttpListener listener = GameServer.Program.Start(port, settings);
-            new Thread(() => GameServer.Program.Loop(listener, new GameServer.Game())) { IsBackground = true }.Start();
+            Server = new GameServer.Game();
+            new Thread(() => GameServer.Program.Loop(listener, Server)) { IsBackground = true }.Start();
         }
 
         /// <summary>

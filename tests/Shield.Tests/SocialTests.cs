@@ -257,5 +257,53 @@ namespace Shield.Tests
             Assert.Equal(1, scene.currentTabIndex);
             Assert.Equal(Shield.Achievement.AchievementState.None, scene.achievementList[1].achievementState);
         }
+    
+        static readonly string[] Requests = { "Quickbar.OpenFriendList", "FriendListScene.OnTabButton:RequestedList" };
+        static readonly string[] Accept = { "FriendListScene.PopupAcceptFriend:rowTemplate(Clone)", "DialogItemConfirm.Yes" };
+
+        /// <summary>Another new player (a first run) asks the next new player to be friends once that one has logged in.</summary>
+        static string Befriended(params string[][] taps)
+        {
+            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            string other = CServer.Instance.SessionKey;
+            bool sent = false;
+            var all = Play.NewAccount.Concat(taps.SelectMany(t => t)).ToArray();
+            return Play.Run(all, l =>
+            {
+                if (!sent && l.Contains("GoTo : LoadTitle"))
+                    sent = Play.Server.Handle("/plugin/logicServer/friend/requestFriend", new System.Collections.Generic.Dictionary<string, string> {
+                        { "sessionKey", other }, { "userCode", Account.userCode } }, null, null).Contains("\"ok\"");
+                return false;
+            }, (all.Length + 2) * 300);
+        }
+
+        [Fact]
+        public void AFriendRequestAcceptedFromTheListMakesAFriend()
+        {
+            string log = Befriended(Requests, Accept);
+            Assert.Contains("POST /plugin/logicServer/friend/acceptFriend", log);
+            Assert.Empty(Account.RequestFriendList);
+            Assert.Single(Account.FriendList);
+        }
+    
+        [Fact]
+        public void ARejectedFriendRequestLeavesNoRequestAndNoFriend()
+        {
+            string log = Befriended(Requests, new[] { "FriendListScene.PopupRejectFriend:rowTemplate(Clone)", "DialogItemConfirm.Yes" });
+            Assert.Contains("POST /plugin/logicServer/friend/rejectFriend", log);
+            Assert.Empty(Account.RequestFriendList);
+            Assert.Empty(Account.FriendList);
+            Assert.Equal(0, UnityEngine.Object.FindObjectOfType<FriendListScene>().friendRequestView.rowCount);
+        }
+
+        [Fact]
+        public void BreakingUpWithAFriendRemovesItFromTheListAndTheServer()
+        {
+            string log = Befriended(Requests, Accept, new[] { "FriendListScene.OnTabButton:FriendList", "FriendListScene.PopupRemoveFriend:rowTemplate(Clone)", "DialogItemConfirm.Yes" });
+            Assert.Contains("POST /plugin/logicServer/friend/breakUpFriend", log);
+            Assert.Empty(Account.FriendList);
+            string list = Play.Server.Handle("/plugin/logicServer/friend/getFriendList", new System.Collections.Generic.Dictionary<string, string> { { "sessionKey", CServer.Instance.SessionKey } }, null, null);
+            Assert.Contains("\"result\":[]", list);
+        }
     }
 }
