@@ -305,5 +305,27 @@ namespace Shield.Tests
             string list = Play.Server.Handle("/plugin/logicServer/friend/getFriendList", new System.Collections.Generic.Dictionary<string, string> { { "sessionKey", CServer.Instance.SessionKey } }, null, null);
             Assert.Contains("\"result\":[]", list);
         }
+    
+        [Fact]
+        public void TheCheatSceneCreatesTheSelectedCharactersAndReturnsToTheLobby()
+        {
+            Run();
+            int before = Account.CharacterInventory.Count;
+            // No game code opens the developer scene: the developer loads it through the scene manager after the login.
+            Then(() => SceneManager.Instance.GoTo(SceneName.CHEATSCENE), () => UnityEngine.Object.FindObjectOfType<CheatScene>() != null);
+            var cheat = UnityEngine.Object.FindObjectOfType<CheatScene>();
+            string id = TableManager.Instance.GetTable<CharacterData>().Values.Cast<CharacterData>().First().templateId.ToString();
+            var toggle = cheat.selectGrid.transform.Find(id).gameObject;
+            // The button's toggle, switched on, reports its template id.
+            toggle.GetComponent<UIToggle>().value = true;
+            cheat.selectCharacter(id, toggle);
+            Assert.Equal("1", cheat.count.text);
+            string log = Then(() => UnityEngine.StandIn.Runner.Tap("CheatScene.SendCreate"), () => UnityEngine.StandIn.Runner.LoadedScene == "Lobby");
+            Assert.Contains("POST /plugin/logicServer/character/createCharacter", log);
+            Assert.Contains("SceneManager.GoTo : Lobby", log);
+            // The developer's tool changes no local state: the server holds the new character.
+            string list = Play.Server.Handle("/plugin/logicServer/inventory/getCharacterList", new System.Collections.Generic.Dictionary<string, string> { { "sessionKey", CServer.Instance.SessionKey } }, null, null);
+            Assert.Equal(before + 1, list.Split("\"templateId\"").Length - 1);
+        }
     }
 }
