@@ -306,14 +306,30 @@ namespace Shield.Tests
             Assert.Contains("\"result\":[]", list);
         }
     
+        /// <summary>No game code opens the developer scene: the developer loads it through the scene manager after the login.</summary>
+        static CheatScene Cheat()
+        {
+            Run();
+            Then(() => SceneManager.Instance.GoTo(SceneName.CHEATSCENE), () => UnityEngine.Object.FindObjectOfType<CheatScene>() != null);
+            return UnityEngine.Object.FindObjectOfType<CheatScene>();
+        }
+
+        [Fact]
+        public void TheCheatScenesMaterialGrantGivesAHundredOfEachListedMaterial()
+        {
+            Cheat();
+            string log = Then(() => UnityEngine.StandIn.Runner.Tap("CheatScript.CheatActive"), () => false);
+            Assert.Contains("POST /plugin/logicServer/item/createItem", log);
+            Assert.Contains("POST /plugin/logicServer/inventory/getItemList", log);
+            foreach (string id in new[] { "600000", "600001", "600005", "600014", "600058" })
+                Assert.True(Account.inventory.FindMaterialByTemplateId(id).count >= 100, id);
+        }
+
         [Fact]
         public void TheCheatSceneCreatesTheSelectedCharactersAndReturnsToTheLobby()
         {
-            Run();
+            var cheat = Cheat();
             int before = Account.CharacterInventory.Count;
-            // No game code opens the developer scene: the developer loads it through the scene manager after the login.
-            Then(() => SceneManager.Instance.GoTo(SceneName.CHEATSCENE), () => UnityEngine.Object.FindObjectOfType<CheatScene>() != null);
-            var cheat = UnityEngine.Object.FindObjectOfType<CheatScene>();
             string id = TableManager.Instance.GetTable<CharacterData>().Values.Cast<CharacterData>().First().templateId.ToString();
             var toggle = cheat.selectGrid.transform.Find(id).gameObject;
             // The button's toggle, switched on, reports its template id.
