@@ -57,7 +57,9 @@ public class ResultItem : MonoBehaviour
 
     IEnumerator ShowAfterDelay()
     {
-        yield return new WaitForSeconds(delay);
+        // The result screen pauses game time: the delay runs on real time.
+        for (float t = 0f; t < delay; t += Time.unscaledDeltaTime)
+            yield return null;
         ShowItem();
     }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Shield.InGame.Core;
 using UnityEngine;
 using Xunit;
@@ -8,6 +9,20 @@ namespace Shield.Tests
     [Collection("engine")]
     public class BattleTests
     {
+        /// <summary>The story taps to the first mission's battle, in auto mode.</summary>
+        static readonly string[] ToBattle = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.StoryAwake",
+            "SelectStory.SelectPart:StoryPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
+            "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
+            "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
+
+        [Fact]
+        public void Probe()
+        {
+            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            int n = 0; string log = Play.Run(ToBattle, l => l.Contains("endMission") && ++n > 1500, frames: 20000);
+            System.IO.File.WriteAllText("/tmp/w_battle2_probe.log", log + "\nFRAMES " + Time.frameCount + " QR " + (Object.FindObjectOfType<QuestResult>() != null) + " RP " + (Object.FindObjectOfType<RewardPopup>() != null));
+        }
+
         [Fact]
         public void PropertiesMultiplyDamageInTheirCycleAndTheDamageNumbersAgree()
         {

@@ -56,6 +56,8 @@ namespace Shield.InGame
 
             // 인게임 초기화
             GameData.Instance.Initialize();
+            // 드랍 테이블: 적 웨이브와 서버 보상이 정해진 뒤
+            GameData.Instance.ItemDrop.Initialize();
             yield return null;
 
             // Reset after GameData.Initialize so that call cannot leave a stale wave or turn.
