@@ -1,5 +1,6 @@
 using System.Linq;
 using Shield.InGame.Core;
+using UnityEngine.StandIn;
 using UnityEngine;
 using Xunit;
 using P = Base_Character.CharacterProperties;
@@ -15,12 +16,74 @@ namespace Shield.Tests
             "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
             "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
 
-        [Fact]
-        public void Probe()
+        static bool companion;
+
+        // The companion list shows other players: one more account on the server gives it a row.
+        static void Companion()
         {
-            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
-            int n = 0; string log = Play.Run(ToBattle, l => l.Contains("endMission") && ++n > 1500, frames: 20000);
-            System.IO.File.WriteAllText("/tmp/w_battle2_probe.log", log + "\nFRAMES " + Time.frameCount + " QR " + (Object.FindObjectOfType<QuestResult>() != null) + " RP " + (Object.FindObjectOfType<RewardPopup>() != null));
+            if (!companion) Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            companion = true;
+        }
+
+        /// <summary>
+        /// The battle with the leader's united character at 1 HP, so the first enemy hit ends it; on
+        /// the game-over dialog the player taps each of `taps` as its dialog shows (by object name).
+        /// </summary>
+        static string Lose(string[] taps, System.Func<string, bool> until)
+        {
+            Companion();
+            bool weakened = false;
+            int next = 0;
+            return Play.Run(ToBattle, l =>
+            {
+                Base_Character united = GameData.Instance.unitedCharacter;
+                if (!weakened && GameData.Instance.isLoadComplete && united != null && Object.FindObjectOfType<Battle>() != null)
+                {
+                    united.CurrentHP = 1;
+                    weakened = true;
+                }
+                if (next < taps.Length && GameObject.Find(taps[next].Substring(0, taps[next].IndexOf('/'))) != null) Runner.Tap(taps[next++]);
+                return until(l);
+            }, frames: 12000);
+        }
+
+        [Fact]
+        public void AWonBattleEndsTheMissionOnTheServerAndShowsTheQuestResult()
+        {
+            Companion();
+            long gold = 0;
+            string log = Play.Run(ToBattle, l =>
+            {
+                if (gold == 0 && l.Contains("startMission")) gold = AccountManager.Instance.Account.gold.Value;
+                return Object.FindObjectOfType<RewardPopup>() != null;
+            }, frames: 20000);
+            Assert.Contains("story/endMission", log);
+            Assert.NotNull(Object.FindObjectOfType<QuestResult>());
+            Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
+            Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
+            Assert.True(AccountManager.Instance.Account.gold.Value > gold);
+        }
+
+        [Fact]
+        public void GivingUpALostBattleEndsTheMissionUnclearedAndGoesToTheLobby()
+        {
+            string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.No", "Dialog_confirm(Clone)/DialogConfirm.Yes" }, l => l.Contains("Game Over") && l.Contains("GoTo : Lobby", System.StringComparison.Ordinal) && l.LastIndexOf("GoTo : Lobby") > l.IndexOf("Game Over"));
+            Assert.Contains("story/endMission", log);
+            Assert.DoesNotContain("continueMission", log);
+            Assert.Equal(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
+        }
+
+        [Fact]
+        public void ContinuingALostBattlePaysAStoneAndRevivesTheParty()
+        {
+            int stones = 0;
+            string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.Yes" }, l =>
+            {
+                if (stones == 0 && l.Contains("startMission")) stones = AccountManager.Instance.Account.freeStone.Value;
+                return l.Contains("continueMission") && GameData.Instance.ContinuedGame;
+            });
+            Assert.Equal(stones - 1, AccountManager.Instance.Account.freeStone.Value);
+            Assert.DoesNotContain("endMission", log);
         }
 
         [Fact]
