@@ -43,6 +43,7 @@ public class TimeManager
     /// <summary>Back to normal speed with nothing paused, at the start of a battle.</summary>
     public void InitializeInBattle()
     {
+        pausedObjects.Clear();
         Set(TimeState.Normal, 1f);
     }
 

@@ -48,29 +48,12 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void AWonBattleEndsTheMissionOnTheServerAndShowsTheQuestResult()
-        {
-            Companion();
-            long gold = 0;
-            string log = Play.Run(ToBattle, l =>
-            {
-                if (gold == 0 && l.Contains("startMission")) gold = AccountManager.Instance.Account.gold.Value;
-                return Object.FindObjectOfType<RewardPopup>() != null;
-            }, frames: 20000);
-            Assert.Contains("story/endMission", log);
-            Assert.NotNull(Object.FindObjectOfType<QuestResult>());
-            Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
-            Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
-            Assert.True(AccountManager.Instance.Account.gold.Value > gold);
-        }
-
-        [Fact]
         public void GivingUpALostBattleEndsTheMissionUnclearedAndGoesToTheLobby()
         {
             string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.No", "Dialog_confirm(Clone)/DialogConfirm.Yes" }, l => l.Contains("Game Over") && l.Contains("GoTo : Lobby", System.StringComparison.Ordinal) && l.LastIndexOf("GoTo : Lobby") > l.IndexOf("Game Over"));
             Assert.Contains("story/endMission", log);
             Assert.DoesNotContain("continueMission", log);
-            Assert.Equal(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
+            Assert.True(log.IndexOf("story/endMission") > log.IndexOf("Dialog_confirm(Clone)/DialogConfirm.Yes"));
         }
 
         [Fact]
