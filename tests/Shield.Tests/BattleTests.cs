@@ -1,4 +1,6 @@
+using System.Linq;
 using Shield.InGame.Core;
+using UnityEngine.StandIn;
 using UnityEngine;
 using Xunit;
 using P = Base_Character.CharacterProperties;
@@ -8,6 +10,65 @@ namespace Shield.Tests
     [Collection("engine")]
     public class BattleTests
     {
+        /// <summary>The story taps to the first mission's battle, in auto mode.</summary>
+        static readonly string[] ToBattle = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.StoryAwake",
+            "SelectStory.SelectPart:StoryPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
+            "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
+            "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
+
+        static bool companion;
+
+        // The companion list shows other players: one more account on the server gives it a row.
+        static void Companion()
+        {
+            if (!companion) Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
+            companion = true;
+        }
+
+        /// <summary>
+        /// The battle with the leader's united character at 1 HP, so the first enemy hit ends it; on
+        /// the game-over dialog the player taps each of `taps` as its dialog shows (by object name).
+        /// </summary>
+        static string Lose(string[] taps, System.Func<string, bool> until)
+        {
+            Companion();
+            bool weakened = false;
+            int next = 0;
+            return Play.Run(ToBattle, l =>
+            {
+                Base_Character united = GameData.Instance.unitedCharacter;
+                if (!weakened && GameData.Instance.isLoadComplete && united != null && Object.FindObjectOfType<Battle>() != null)
+                {
+                    united.CurrentHP = 1;
+                    weakened = true;
+                }
+                if (next < taps.Length && GameObject.Find(taps[next].Substring(0, taps[next].IndexOf('/'))) != null) Runner.Tap(taps[next++]);
+                return until(l);
+            }, frames: 12000);
+        }
+
+        [Fact]
+        public void GivingUpALostBattleEndsTheMissionUnclearedAndGoesToTheLobby()
+        {
+            string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.No", "Dialog_confirm(Clone)/DialogConfirm.Yes" }, l => l.Contains("Game Over") && l.Contains("GoTo : Lobby", System.StringComparison.Ordinal) && l.LastIndexOf("GoTo : Lobby") > l.IndexOf("Game Over"));
+            Assert.Contains("story/endMission", log);
+            Assert.DoesNotContain("continueMission", log);
+            Assert.True(log.IndexOf("story/endMission") > log.IndexOf("Dialog_confirm(Clone)/DialogConfirm.Yes"));
+        }
+
+        [Fact]
+        public void ContinuingALostBattlePaysAStoneAndRevivesTheParty()
+        {
+            int stones = 0;
+            string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.Yes" }, l =>
+            {
+                if (stones == 0 && l.Contains("startMission")) stones = AccountManager.Instance.Account.freeStone.Value;
+                return l.Contains("continueMission") && GameData.Instance.ContinuedGame;
+            });
+            Assert.Equal(stones - 1, AccountManager.Instance.Account.freeStone.Value);
+            Assert.DoesNotContain("endMission", log);
+        }
+
         [Fact]
         public void PropertiesMultiplyDamageInTheirCycleAndTheDamageNumbersAgree()
         {
