@@ -333,10 +333,14 @@ public class QuestResult : MonoBehaviour
 	public void closeResult()
 	{
 	    // A stranger companion brings up the friend request while the friend list holds under 50;
-	    // otherwise the screen leaves for story mode.
-	    if (GameData.Instance.companionInfo.isStranger && AccountManager.Instance.Account.FriendList.Count < 50)
+	    // otherwise, or once the popup is answered (Yes sends the request first), the screen leaves
+	    // for story mode.
+	    if (GameData.Instance.companionInfo.isStranger && AccountManager.Instance.Account.FriendList.Count < 50 && popupRequestFriend != null && !popupRequestFriend.activeSelf)
 	    {
 	        popupRequestFriend.SetActive(true);
+	        var dialog = popupRequestFriend.GetComponent<DialogConfirm>();
+	        dialog.selectOK = () => CServer.Instance.Friend.RequestFriend(GameData.Instance.companionInfo.userCode, r => closeResult());
+	        dialog.selectNO = closeResult;
 	    }
 	    else
 	    {

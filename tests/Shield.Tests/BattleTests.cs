@@ -26,13 +26,14 @@ namespace Shield.Tests
         }
 
         /// <summary>
-        /// The battle with the leader's united character at 1 HP, so the first enemy hit ends it; on
-        /// the game-over dialog the player taps each of `taps` as its dialog shows (by object name).
+        /// The battle (with the leader's united character at 1 HP if `lose`, so the first enemy hit
+        /// ends it); the player taps each step's tap once the object it names shows (and, a button,
+        /// is touchable).
         /// </summary>
-        static string Lose(string[] taps, System.Func<string, bool> until)
+        static string Fight(bool lose, (string shown, string tap)[] steps, System.Func<string, bool> until, int frames = 12000)
         {
             Companion();
-            bool weakened = false;
+            bool weakened = !lose;
             int next = 0;
             return Play.Run(ToBattle, l =>
             {
@@ -42,15 +43,38 @@ namespace Shield.Tests
                     united.CurrentHP = 1;
                     weakened = true;
                 }
-                if (next < taps.Length && GameObject.Find(taps[next].Substring(0, taps[next].IndexOf('/'))) != null) Runner.Tap(taps[next++]);
+                GameObject shown = next < steps.Length ? GameObject.Find(steps[next].shown) : null;
+                if (shown != null && (shown.GetComponent<BoxCollider>()?.enabled ?? true)) Runner.Tap(steps[next++].tap);
                 return until(l);
-            }, frames: 12000);
+            }, frames: frames);
+        }
+
+        /// <summary>After a won battle: the first-clear reward's OK, the result's confirm, the friend request's Yes.</summary>
+        static readonly (string, string)[] Result = { ("RewardPopup(Clone)", "RewardPopup.Close"), ("confirmButton", "QuestResult.closeResult"), ("popupRequestFriend", "popupRequestFriend/DialogConfirm.Yes") };
+
+        [Fact]
+        public void AWonBattleEndsTheMissionAndAfterTheResultAndAFriendRequestToTheCompanionTheEndingLeadsToTheLobby()
+        {
+            long gold = 0;
+            string log = Fight(false, Result, l =>
+            {
+                if (gold == 0 && l.Contains("startMission")) gold = AccountManager.Instance.Account.gold.Value;
+                int lobby = l.LastIndexOf("GoTo : Lobby");
+                return l.Contains("friend/requestFriend") && lobby > l.IndexOf("friend/requestFriend") && l.LastIndexOf("Loading complete") > lobby;
+            }, 16000);
+            Assert.Equal("Lobby", Runner.LoadedScene);
+            Assert.True(log.IndexOf("story/endMission") < log.IndexOf("friend/requestFriend"));
+            Assert.True(log.IndexOf("friend/requestFriend") < log.LastIndexOf("GoTo : Storymode"));
+            Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
+            Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
+            Assert.True(AccountManager.Instance.Account.gold.Value > gold);
         }
 
         [Fact]
         public void GivingUpALostBattleEndsTheMissionUnclearedAndGoesToTheLobby()
         {
-            string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.No", "Dialog_confirm(Clone)/DialogConfirm.Yes" }, l => l.Contains("Game Over") && l.Contains("GoTo : Lobby", System.StringComparison.Ordinal) && l.LastIndexOf("GoTo : Lobby") > l.IndexOf("Game Over"));
+            string log = Fight(true, new[] { ("Dialog_GameOver(Clone)", "Dialog_GameOver(Clone)/DialogConfirm.No"), ("Dialog_confirm(Clone)", "Dialog_confirm(Clone)/DialogConfirm.Yes") },
+                l => l.Contains("Game Over") && l.LastIndexOf("GoTo : Lobby") > l.IndexOf("Game Over"));
             Assert.Contains("story/endMission", log);
             Assert.DoesNotContain("continueMission", log);
             Assert.True(log.IndexOf("story/endMission") > log.IndexOf("Dialog_confirm(Clone)/DialogConfirm.Yes"));
@@ -60,7 +84,7 @@ namespace Shield.Tests
         public void ContinuingALostBattlePaysAStoneAndRevivesTheParty()
         {
             int stones = 0;
-            string log = Lose(new[] { "Dialog_GameOver(Clone)/DialogConfirm.Yes" }, l =>
+            string log = Fight(true, new[] { ("Dialog_GameOver(Clone)", "Dialog_GameOver(Clone)/DialogConfirm.Yes") }, l =>
             {
                 if (stones == 0 && l.Contains("startMission")) stones = AccountManager.Instance.Account.freeStone.Value;
                 return l.Contains("continueMission") && GameData.Instance.ContinuedGame;

@@ -18,6 +18,7 @@ namespace Shield.Network
             public const string acceptFriend = "/plugin/logicServer/friend/acceptFriend";
             public const string rejectFriend = "/plugin/logicServer/friend/rejectFriend";
             public const string breakUpFriend = "/plugin/logicServer/friend/breakUpFriend";
+            public const string requestFriend = "/plugin/logicServer/friend/requestFriend";
         }
 
         /// <summary>
@@ -57,6 +58,11 @@ namespace Shield.Network
         public void BreakUpFriend(string userCode, Action<CResponse> callback)
         {
             Send(Protocol.breakUpFriend, userCode, callback);
+        }
+
+        public void RequestFriend(string userCode, Action<CResponse> callback)
+        {
+            Send(Protocol.requestFriend, userCode, callback);
         }
 
         private void Send(string action, string userCode, Action<CResponse> callback)
