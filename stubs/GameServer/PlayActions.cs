@@ -71,8 +71,10 @@ namespace GameServer
                 Raidboss b = Boss(p, Param(r, "raidbossId"));
                 if (b.state != "Cleared") throw new Fail("RaidbossNotCleared", "The raid boss is not beaten yet");
                 p.raids.Remove(b.raidbossId);
-                Gift g = AddGift(p, "raidPoint", null, null, 10 * b.level, "Raid reward");
-                return J("raidbossId", b.raidbossId, "gift", g);
+                // The rewards go to the gift box; the answer lists them as the result's rows.
+                var reward = new Reward { type = "RaidPoint", amount = 10 * b.level };
+                AddGift(p, GiftTypeOf(reward.type), null, null, reward.amount, "Raid reward");
+                return new List<object> { reward };
             });
             On("raidboss/startRaidMission", r =>
             {

@@ -16,6 +16,14 @@ namespace Shield.Tests
             "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
             "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
 
+        /// <summary>
+        /// The first mission cleared at once (the developer's button) with a boss on every win; the
+        /// lobby sends the player to the raid list: the met boss attacked with the first companion, in auto mode.
+        /// </summary>
+        static readonly string[] ToRaid = ToBattle.Take(11).Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart",
+            "RaidbossMeeting.Close", "RaidbossScene.OnSelectRaidboss:raidbossTemplate(Clone)", "RaidbossScene.OnAttackRaidboss:Normal",
+            "RaidbossScene.OnSelectFriend:rowTemplate(Clone)", "RaidbossScene.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
+
         static bool companion;
 
         // The companion list shows other players: one more account on the server gives it a row.
@@ -30,12 +38,12 @@ namespace Shield.Tests
         /// ends it); the player taps each step's tap once the object it names shows (and, a button,
         /// is touchable).
         /// </summary>
-        static string Fight(bool lose, (string shown, string tap)[] steps, System.Func<string, bool> until, int frames = 12000)
+        static string Fight(bool lose, (string shown, string tap)[] steps, System.Func<string, bool> until, int frames = 12000, string[] taps = null)
         {
             Companion();
             bool weakened = !lose;
             int next = 0;
-            return Play.Run(ToBattle, l =>
+            return Play.Run(taps ?? ToBattle, l =>
             {
                 Base_Character united = GameData.Instance.unitedCharacter;
                 if (!weakened && GameData.Instance.isLoadComplete && united != null && Object.FindObjectOfType<Battle>() != null)
@@ -49,25 +57,55 @@ namespace Shield.Tests
             }, frames: frames);
         }
 
-        /// <summary>After a won battle: the first-clear reward's OK, the result's confirm, the friend request's Yes.</summary>
-        static readonly (string, string)[] Result = { ("RewardPopup(Clone)", "RewardPopup.Close"), ("confirmButton", "QuestResult.closeResult"), ("popupRequestFriend", "popupRequestFriend/DialogConfirm.Yes") };
+        /// <summary>After a won battle: the first-clear reward's OK, the result's confirm, the friend request's answer.</summary>
+        static (string, string)[] Result(string answer) => new[] { ("RewardPopup(Clone)", "RewardPopup.Close"), ("confirmButton", "QuestResult.closeResult"), ("popupRequestFriend", "popupRequestFriend/DialogConfirm." + answer) };
 
         [Fact]
         public void AWonBattleEndsTheMissionAndAfterTheResultAndAFriendRequestToTheCompanionTheEndingLeadsToTheLobby()
         {
             long gold = 0;
-            string log = Fight(false, Result, l =>
+            string log = Fight(false, Result("Yes"), l =>
             {
                 if (gold == 0 && l.Contains("startMission")) gold = AccountManager.Instance.Account.gold.Value;
-                int lobby = l.LastIndexOf("GoTo : Lobby");
-                return l.Contains("friend/requestFriend") && lobby > l.IndexOf("friend/requestFriend") && l.LastIndexOf("Loading complete") > lobby;
+                return l.Contains("friend/requestFriend") && l.IndexOf("LoadDefaultData", l.IndexOf("friend/requestFriend")) > 0;
             }, 16000);
-            Assert.Equal("Lobby", Runner.LoadedScene);
+            // The lobby (its data loaded) sends a player back from a story on to the latest story's missions.
+            Assert.Contains("Lobby", Runner.SceneRequests.Skip(Runner.SceneRequests.ToList().LastIndexOf("Storymode")));
             Assert.True(log.IndexOf("story/endMission") < log.IndexOf("friend/requestFriend"));
             Assert.True(log.IndexOf("friend/requestFriend") < log.LastIndexOf("GoTo : Storymode"));
             Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
             Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
             Assert.True(AccountManager.Instance.Account.gold.Value > gold);
+        }
+
+        [Fact]
+        public void DecliningTheFriendRequestSendsNoneAndStillLeadsToTheEnding()
+        {
+            string log = Fight(false, Result("No"), l => l.Contains("Friend/DialogConfirm.No") && l.IndexOf("GoTo : Storymode", l.IndexOf("Friend/DialogConfirm.No")) > 0, 16000);
+            Assert.DoesNotContain("friend/requestFriend", log);
+            Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
+        }
+
+        [Fact]
+        public void ARaidBattleReportsItsDamageAndTheBeatenBossGivesTheParticipantReward()
+        {
+            GameServer.Game.RaidbossAlways = true;
+            string log;
+            try
+            {
+                log = Fight(false, new[] { ("RaidResult(Clone)", "RaidResult.Close"), ("raidbossTemplate(Clone)", "RaidbossScene.OnSelectRaidboss:raidbossTemplate(Clone)") },
+                    l => l.Contains("receiveParticipantReward") && Object.FindObjectOfType<RewardPopup>() != null, 16000, ToRaid);
+            }
+            finally { GameServer.Game.RaidbossAlways = false; }
+            // The result's confirm goes to the lobby, which sends the player on to the raid list.
+            int back = log.IndexOf("GoTo : Raidboss", log.IndexOf("RaidResult.Close"));
+            Assert.True(log.IndexOf("raidboss/startRaidMission") < log.IndexOf("raidboss/endRaidMission"));
+            Assert.True(log.IndexOf("raidboss/endRaidMission") < back && back < log.IndexOf("raidboss/receiveParticipantReward"));
+            Assert.Equal("MoveRaidbossRewardToGiftBox", Object.FindObjectOfType<RewardPopup>().transform.Find("message").GetComponent<RecursiveLocalize>().key);
+            Raidboss boss = AccountManager.Instance.Account.Raidboss.Values.Single();
+            Assert.Equal(Raidboss.RaidState.Cleared, boss.State);
+            Assert.Equal(0, boss.HP);
+            Assert.True(AccountManager.Instance.Account.raidPoint.Value > 0);
         }
 
         [Fact]

@@ -63,6 +63,12 @@ namespace Shield.Tests
             try
             {
                 Runner.Reset(relaunch);
+                // A run is a launch of the app: its plain singletons (GameData, AccountManager,
+                // StoryLinkManager...) start over as the engine's objects do.
+                foreach (Type t in typeof(GameData).Assembly.GetTypes())
+                    if (!typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters)
+                        foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                            if (f.FieldType == t && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
                 Host.Program.RegisterScenes();
                 Host.Program.Run(taps.ToList(), frames, 300, until == null ? null : (Func<bool>)(() => { lock (sync) return until(log.ToString()); }));
             }
