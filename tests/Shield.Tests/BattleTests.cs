@@ -109,6 +109,19 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void ALostRaidOffersNoContinueReportsItsDamageAndShowsTheBossEscaped()
+        {
+            GameServer.Game.RaidbossAlways = true;
+            string log;
+            try { log = Fight(true, new (string, string)[0], l => Object.FindObjectOfType<RaidResult>() != null, 14000, ToRaid); }
+            finally { GameServer.Game.RaidbossAlways = false; }
+            Assert.Contains("raidboss/endRaidMission", log);
+            Assert.Null(GameObject.Find("Dialog_GameOver(Clone)"));
+            Assert.DoesNotContain("continueMission", log);
+            Assert.Equal(Raidboss.RaidState.Escaped, CServer.Instance.Raidboss.endRaidMission.raidboss.State);
+        }
+
+        [Fact]
         public void GivingUpALostBattleEndsTheMissionUnclearedAndGoesToTheLobby()
         {
             string log = Fight(true, new[] { ("Dialog_GameOver(Clone)", "Dialog_GameOver(Clone)/DialogConfirm.No"), ("Dialog_confirm(Clone)", "Dialog_confirm(Clone)/DialogConfirm.Yes") },
