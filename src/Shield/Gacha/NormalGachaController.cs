@@ -8,45 +8,25 @@ namespace Shield.Gacha
     /// The cards are small copies of the card template laid out in a grid and shown one by one by
     /// the gate. The first tap (Jump) shows them all at once, the next one calls the result delegate.
     /// </summary>
-    public class NormalGachaController : MonoBehaviour, IGachaController
+    public class NormalGachaController : GachaControllerBase
     {
         [SerializeField]
         private Camera camera;
-        [SerializeField]
-        private GameObject cloud;
-        [SerializeField]
-        private GameObject line;
-        [SerializeField]
-        private GameObject building;
-        [SerializeField]
-        private GameObject gateParent;
         [SerializeField]
         private NormalGachaGate gateTemplate;
         [SerializeField]
         private UIGrid cardGrid;
 
-        private GameObject uiRoot;
-        private List<CharacterInventoryItem> gachaCharacters;
-        private GameObject cardTemplate;
-        private GameObject touchScreen;
-        private GachaEffector.ResultCall resultDelegate;
-
         private NormalGachaGate gate;
         private bool allShown;
-        private bool finished;
 
-        public void Init(GameObject uiRoot, List<CharacterInventoryItem> gachaCharacters, GameObject cardTemplate, GameObject touchScreen, GachaEffector.ResultCall resultDelegate)
+        public override void Init(GameObject uiRoot, List<CharacterInventoryItem> gachaCharacters, GameObject cardTemplate, GameObject touchScreen, GachaEffector.ResultCall resultDelegate)
         {
-            this.uiRoot = uiRoot;
-            this.gachaCharacters = gachaCharacters;
-            this.cardTemplate = cardTemplate;
-            this.touchScreen = touchScreen;
-            this.resultDelegate = resultDelegate;
+            base.Init(uiRoot, gachaCharacters, cardTemplate, touchScreen, resultDelegate);
             this.allShown = false;
-            this.finished = false;
         }
 
-        public void Jump()
+        public override void Jump()
         {
             if (this.finished)
             {
@@ -70,22 +50,7 @@ namespace Shield.Gacha
             this.resultDelegate();
         }
 
-        public void Cloud()
-        {
-            Show(this.cloud);
-        }
-
-        public void Line()
-        {
-            Show(this.line);
-        }
-
-        public void Building()
-        {
-            Show(this.building);
-        }
-
-        public void MakeGate()
+        public override void MakeGate()
         {
             if (this.gate != null)
             {
@@ -114,18 +79,10 @@ namespace Shield.Gacha
                 this.cardGrid.Reposition();
             }
 
-            GameObject parent = this.gateParent != null ? this.gateParent : this.gameObject;
+            GameObject parent = this.GateParent;
             this.gate = NGUITools.AddChild(parent, this.gateTemplate.gameObject).GetComponent<NormalGachaGate>();
             this.gate.gameObject.SetActive(true);
             this.gate.SetEnvironment(this.camera, miniCards, maxRank);
-        }
-
-        private static void Show(GameObject target)
-        {
-            if (target != null)
-            {
-                target.SetActive(true);
-            }
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Shield.Gacha
     /// the CharacterActionDelegates. A tap (Jump) skips the running gate, or, once its card is shown,
     /// moves to the next card and after the last one calls the result delegate.
     /// </summary>
-    public class PremiumGachaController : MonoBehaviour, IGachaController
+    public class PremiumGachaController : GachaControllerBase
     {
         public delegate void CharacterActionDelegate();
 
@@ -18,42 +18,22 @@ namespace Shield.Gacha
         [SerializeField]
         private Camera characterCamera;
         [SerializeField]
-        private GameObject cloud;
-        [SerializeField]
-        private GameObject line;
-        [SerializeField]
-        private GameObject building;
-        [SerializeField]
-        private GameObject gateParent;
-        [SerializeField]
         private PremiumGachaGate gateTemplate;
         [SerializeField]
         private GachaZAnimationController[] gachaZ;
 
         public GameObject youWaShock;
 
-        private GameObject uiRoot;
-        private List<CharacterInventoryItem> gachaCharacters;
-        private GameObject cardTemplate;
-        private GameObject touchScreen;
-        private GachaEffector.ResultCall resultDelegate;
-
         private PremiumGachaGate gate;
         private int cardIndex;
-        private bool finished;
 
-        public void Init(GameObject uiRoot, List<CharacterInventoryItem> gachaCharacters, GameObject cardTemplate, GameObject touchScreen, GachaEffector.ResultCall resultDelegate)
+        public override void Init(GameObject uiRoot, List<CharacterInventoryItem> gachaCharacters, GameObject cardTemplate, GameObject touchScreen, GachaEffector.ResultCall resultDelegate)
         {
-            this.uiRoot = uiRoot;
-            this.gachaCharacters = gachaCharacters;
-            this.cardTemplate = cardTemplate;
-            this.touchScreen = touchScreen;
-            this.resultDelegate = resultDelegate;
+            base.Init(uiRoot, gachaCharacters, cardTemplate, touchScreen, resultDelegate);
             this.cardIndex = 0;
-            this.finished = false;
         }
 
-        public void Jump()
+        public override void Jump()
         {
             if (this.finished)
             {
@@ -94,29 +74,14 @@ namespace Shield.Gacha
             }
         }
 
-        public void Cloud()
-        {
-            Show(this.cloud);
-        }
-
-        public void Line()
-        {
-            Show(this.line);
-        }
-
-        public void Building()
-        {
-            Show(this.building);
-        }
-
-        public void MakeGate()
+        public override void MakeGate()
         {
             if (this.gate != null || this.cardIndex >= this.gachaCharacters.Count)
             {
                 return;
             }
 
-            GameObject parent = this.gateParent != null ? this.gateParent : this.gameObject;
+            GameObject parent = this.GateParent;
             this.gate = NGUITools.AddChild(parent, this.gateTemplate.gameObject).GetComponent<PremiumGachaGate>();
             this.gate.gameObject.SetActive(true);
             this.gate.SetEnvironment(this.mainCamera, this.characterCamera, this.gachaCharacters[this.cardIndex],
@@ -141,14 +106,6 @@ namespace Shield.Gacha
             if (this.youWaShock != null)
             {
                 this.youWaShock.SetActive(true);
-            }
-        }
-
-        private static void Show(GameObject target)
-        {
-            if (target != null)
-            {
-                target.SetActive(true);
             }
         }
     }
