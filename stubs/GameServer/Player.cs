@@ -78,7 +78,8 @@ namespace GameServer
         public int amount;
     }
 
-    public class Gift
+    /// <summary>What a gift and a received gift's history entry both hold.</summary>
+    public class GiftContent
     {
         public string giftId;
         public string type;
@@ -86,18 +87,16 @@ namespace GameServer
         public string potionSize = "";
         public int amount;
         public string message = "";
+    }
+
+    public class Gift : GiftContent
+    {
         public string creationDate;
         public string expirationDate;
     }
 
-    public class ReceivedGift
+    public class ReceivedGift : GiftContent
     {
-        public string giftId;
-        public string type;
-        public string templateId = "";
-        public string potionSize = "";
-        public int amount;
-        public string message = "";
         public string receivedDate;
     }
 
