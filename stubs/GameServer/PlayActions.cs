@@ -219,16 +219,15 @@ namespace GameServer
             return b;
         }
 
-        /// <summary>questId digits: part, then two for chapter, two for stage (e.g. "1010101").</summary>
+        /// <summary>questId digits: the kind (1: main story), then two each for part, chapter, stage (e.g. "1010101").</summary>
         static int[] QuestPos(string questId)
         {
             int part = 1, chapter = 1, stage = 1;
-            // Episode ids are PPCCEEE: part, chapter, episode.
             if (questId != null && questId.Length >= 7 && questId.All(char.IsDigit))
             {
-                part = int.Parse(questId.Substring(0, 2));
-                chapter = int.Parse(questId.Substring(2, 2));
-                stage = int.Parse(questId.Substring(4, 3));
+                part = int.Parse(questId.Substring(1, 2));
+                chapter = int.Parse(questId.Substring(3, 2));
+                stage = int.Parse(questId.Substring(5, 2));
             }
             return new[] { part, chapter, stage };
         }
@@ -278,7 +277,7 @@ namespace GameServer
             {
                 int[] pos = QuestPos(m.questId);
                 string next = m.questId.Length >= 7 && m.questId.All(char.IsDigit)
-                    ? m.questId.Substring(0, 4) + (pos[2] + 1).ToString("000") : null;
+                    ? m.questId.Substring(0, 5) + (pos[2] + 1).ToString("00") : null;
                 if (next != null && !p.quests.ContainsKey(next))
                 {
                     p.quests[next] = 0;

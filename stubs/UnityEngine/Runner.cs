@@ -59,16 +59,20 @@ namespace UnityEngine.StandIn
                 {
                     if (c is Behaviour b && !b.isEnabled || objName != null && c.go.name != objName) continue;
                     if (!Engine.TypeMatches(c.GetType(), typeName, exact)) continue;
-                    MethodInfo m = null;
+                    MethodInfo m = null, many = null;
+                    // "Type.Method:a,b": a method of that many parameters (none of one) gets the args split at the commas.
+                    string[] vals = arg == null ? new string[0] : new[] { arg }, split = arg?.Split(',');
                     foreach (var mi in Engine.Methods(c.GetType(), method))
                     {
                         var ps = mi.GetParameters();
                         if (ps.Length == argc || (ps.Length > argc && ps[argc].IsOptional)) { m = mi; break; }
+                        if (split?.Length > 1 && ps.Length == split.Length) many = many ?? mi;
                     }
+                    if (m == null && many != null) { m = many; vals = split; }
                     if (m == null) continue;
                     Console.Out.WriteLine("[Tap] " + spec);
                     var ps2 = m.GetParameters();
-                    object[] args = ps2.Length == 0 ? null : Array.ConvertAll(ps2, p => p.Position < argc ? Convert(arg, p.ParameterType) : p.DefaultValue);
+                    object[] args = ps2.Length == 0 ? null : Array.ConvertAll(ps2, p => p.Position < vals.Length ? Convert(vals[p.Position], p.ParameterType) : p.DefaultValue);
                     var r = Engine.Invoke(c, m, args, out _);
                     if (r is IEnumerator e && c is MonoBehaviour mb) Engine.StartCoroutine(mb, e, method);
                     return true;

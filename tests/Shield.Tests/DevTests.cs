@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Shield.Story;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -10,8 +11,8 @@ namespace Shield.Tests
     [Collection("engine")]
     public class DevTests
     {
-        static readonly string[] StoryOP = { "UILabel.set_text:0101001", "WindowStartScene.OPStoryPlay" };
-        static readonly string[] StoryED = { "UILabel.set_text:0101001", "WindowStartScene.EDStoryPlay" };
+        static readonly string[] StoryOP = { "UILabel.set_text:1010101", "WindowStartScene.OPStoryPlay" };
+        static readonly string[] StoryED = { "UILabel.set_text:1010101", "WindowStartScene.EDStoryPlay" };
 
         static string Run(string scene, string[] taps, Func<string, bool> until = null, int frames = 1500)
         {
@@ -26,7 +27,7 @@ namespace Shield.Tests
         public void WindowStartSceneOpensTheStoryPreviewWhichTypesOutTheScript()
         {
             string log = Run("WindowStartScene", StoryOP);
-            Assert.Contains("[Log] 0101001", log);
+            Assert.Contains("[Log] 1010101", log);
             Assert.Equal("TestStoryMode", Runner.LoadedScene);
             Assert.Equal(StoryModeState.OP, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
             Assert.Equal("Thugs block the way ahead.", UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text);
@@ -36,7 +37,7 @@ namespace Shield.Tests
         [Fact]
         public void TheEndingButtonPlaysTheEpisodesEnding()
         {
-            Run("WindowStartScene", StoryED, l => l.Contains("[Log] 0101001"));
+            Run("WindowStartScene", StoryED, l => l.Contains("[Log] 1010101"));
             Runner.Run(1);
             Assert.Equal(StoryModeState.ED, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
             UILabel text = UnityEngine.Object.FindObjectOfType<BackgroundController>().context;
@@ -46,9 +47,9 @@ namespace Shield.Tests
         [Fact]
         public void AnUnknownMissionIdOpensTheStoryPreviewWithNothingToPlay()
         {
-            string log = Run("WindowStartScene", new[] { "UILabel.set_text:0109999", "WindowStartScene.OPStoryPlay" });
+            string log = Run("WindowStartScene", new[] { "UILabel.set_text:1019999", "WindowStartScene.OPStoryPlay" });
             Assert.Equal("TestStoryMode", Runner.LoadedScene);
-            Assert.Equal("0109999", UnityEngine.Object.FindObjectOfType<TestStoryMode>().EpisodeID);
+            Assert.Equal("1019999", UnityEngine.Object.FindObjectOfType<TestStoryMode>().EpisodeID);
             Assert.True(string.IsNullOrEmpty(UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text));
             Assert.DoesNotContain("Exception", log);
         }
@@ -89,7 +90,7 @@ namespace Shield.Tests
             string log = Run("GameManagerTest", new[] { "GameManagerTest.CreateCharacter:ken/templateId", "GameManagerTest.CreateCharacter:ken/templateId",
                 "GameManagerTest.CreateCharacter:rei/templateId", "GameManagerTest.CreateEnemy:enemy_thug/templateId" }, frames: 1300);
             Assert.Equal(2, log.Split("[Log] It already exist").Length);
-            Transform players = GameObject.Find("Player_Position").transform, enemies = GameObject.Find("Enemy_Position").transform;
+            Transform players = GameObject.Find("Player_1").transform, enemies = GameObject.Find("Enemy_1").transform;
             Assert.Equal(1, players.childCount);
             GameObject player = UnityEngine.Object.FindObjectOfType<Shield.Test.GameManagerTest>().PlayerCharacter;
             Assert.Same(players.GetChild(0).gameObject, player);
@@ -99,6 +100,35 @@ namespace Shield.Tests
             Enemy_Character enemy = enemies.GetChild(0).GetComponent<Enemy_Character>();
             Assert.Equal(500001, enemy.templateId);
             Assert.Equal(10, enemy.maxBreakValue);
+        }
+
+        [Fact]
+        public void StoryLinkTestUnlocksAndClearsThePartOneEpisodesAndListsBothChapters()
+        {
+            string log = Run("StoryLinkTest", new string[0], frames: 3);
+            Assert.Contains("[Log] 1010101 clearState: Normal\n[Log] 1010102 clearState: None\n[Log] 1010102 state: Locked\n[Log] 1010102 state: Unlocked\n"
+                + "[Log] 1010102 clearState: Normal\n[Log] 1010103 clearState: None\n[Log] 1010103 state: Locked\n[Log] 1010103 state: Unlocked\n"
+                + "[Warning] Unlocked Chapter: Chapter 1\n[Error] The Wasteland Road\n[Error] Dust and Steel\n[Error] The Broken Bridge\n"
+                + "[Warning] Unlocked Chapter: Chapter 2\n[Error] Beyond the River\n", log.Replace("\r", ""));
+        }
+
+        /// <summary>The cut-in on: ken against a thug, ken's break skill (its button and his spawn root as the two arguments).</summary>
+        static readonly string[] BreakSkill = { "GameManagerTest.ToggleShowCutin", "GameManagerTest.CreateCharacter:ken/templateId",
+            "GameManagerTest.CreateEnemy:enemy_thug/templateId", "GameManagerTest.SetAnimationCharacter:playerSkills/skill_02,Player_1" };
+
+        [Fact]
+        public void TestBreakSkillCutInCountsDownAndHandsTheBreakSkillToTheTestController()
+        {
+            Run("GameManagerTest", BreakSkill.Concat(new[] { "TestBreakSkill.TweenReverse", "TestBreakSkill.DestorySkillEffect" }).ToArray(),
+                l => l.Contains("[Tap] TestBreakSkill.DestorySkillEffect"), 2500);
+            Assert.True(GameObject.Find("BreakSkill(Clone)/selectCharacterEffect").activeSelf);
+            Runner.Run(1);
+            Assert.Null(GameObject.Find("BreakSkill(Clone)"));
+            var ken = UnityEngine.Object.FindObjectOfType<Shield.Test.Test_Controller>();
+            Assert.Equal(Shield.InGame.Character.Character_Controller.UseAttackType.BreakSkill, ken.useAttackTypes);
+            Assert.Equal("skill_02", ken.skillAnimation);
+            var spine = ken.GetComponent<SpineEventTester>();
+            Assert.True(Runner.Run(600, () => spine.currentState == Shield.InGame.Character.AnimationController.AnimationState.BreakSkill) < 600);
         }
 
         [Fact]

@@ -63,6 +63,8 @@ namespace Shield.Tests
             try
             {
                 Runner.Reset(relaunch);
+                // A new start of the app: the story's unlock state (a plain static of the game) starts over too.
+                typeof(Shield.StoryLink.StoryLinkManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
                 Host.Program.RegisterScenes();
                 Host.Program.Run(taps.ToList(), frames, 300, until == null ? null : (Func<bool>)(() => { lock (sync) return until(log.ToString()); }));
             }
