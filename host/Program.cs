@@ -71,7 +71,7 @@ namespace Host
             Runner.RegisterScene("StoryLinkTest", typeof(StoryLinkTest));
             Runner.RegisterScene("GameManagerTest", typeof(UnityEngine.Camera), typeof(UICamera), typeof(UIPanel), typeof(Shield.Test.GameManagerTest));
             Runner.RegisterScene("Test_Controller", typeof(SpineEventTester), typeof(Shield.Test.Test_Controller));
-            Runner.RegisterScene("TestBreakSkill", typeof(Shield.Test.TestBreakSkill));
+            // TestBreakSkill is no scene: GameManagerTest opens it (skill_02 with the cut-in on).
             Runner.RegisterScene("EnhancementEffectTestScene", typeof(EnhancementEffectTestScene));
             Runner.RegisterScene("Test_Create_Touki", typeof(Test_Create_Touki));
             Runner.RegisterScene("Test_fightspirit_make", typeof(Test_fightspirit_make));

@@ -132,6 +132,24 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void BreakSkillCutInTakesNoChoiceBeforeItsEntryEndsThenHighlightsTheFriendWithGameTimePaused()
+        {
+            Run("GameManagerTest", BreakSkill, l => l.Contains("[Tap] GameManagerTest.SetAnimationCharacter"), 2500);
+            Runner.Run(1);
+            var cutIn = UnityEngine.Object.FindObjectOfType<Shield.Test.TestBreakSkill>();
+            Runner.Tap("TestBreakSkill.SelectBreakSkill");
+            Assert.Equal(Shield.Test.TestBreakSkill.BreakSkillState.Leader, cutIn.breakSkillState);
+            Runner.Tap("TestBreakSkill.ButtonActiveTrue");
+            Runner.Tap("TestBreakSkill.SelectBreakSkill");
+            Assert.Equal(Shield.Test.TestBreakSkill.BreakSkillState.Friend, cutIn.breakSkillState);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Runner.Run(400, () => cutIn.selectCharacterEffect.activeSelf) < 400);
+            Assert.False(cutIn.GetComponent<BoxCollider>().enabled);
+            Runner.Tap("TestBreakSkill.TweenReverse");
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
         public void TestControllerEndsItsActionByRemovingItself()
         {
             AfterTap("Test_Controller", "Test_Controller.MoveBackwardEnd");
