@@ -343,5 +343,71 @@ namespace Shield.Tests
             string list = Play.Server.Handle("/plugin/logicServer/inventory/getCharacterList", new System.Collections.Generic.Dictionary<string, string> { { "sessionKey", CServer.Instance.SessionKey } }, null, null);
             Assert.Equal(before + 1, list.Split("\"templateId\"").Length - 1);
         }
+    
+
+        [Fact]
+        public void TheCheatScenesAccessoryGrantCreatesTheAccessoriesAndThenTheMaterials()
+        {
+            var cheat = Cheat().GetComponentInChildren<CheatScript>();
+            int before = Account.AccessoryInventory.Count;
+            string log = Then(() => cheat.CreateAccessory(new System.Collections.Generic.List<string> { "800001", "800002" }),
+                () => Account.AccessoryInventory.Count > before && Account.inventory.FindMaterialByTemplateId("600000")?.count >= 100);
+            Assert.Contains("POST /plugin/logicServer/accessory/createAccessory", log);
+            Assert.Contains("POST /plugin/logicServer/inventory/getAccessoryList", log);
+            Assert.Contains("POST /plugin/logicServer/item/createItem", log);
+            Assert.Equal(before + 2, Account.AccessoryInventory.Count);
+        }
+
+        static readonly string[] GooglePopup = { "MainLobby.OpenGoogleLoginPopup", "GooglePlayPopup.Authenticate" };
+
+        [Fact]
+        public void GooglePlayLinkMakesTheRelaunchLogInThroughGoogleAndTheUnlinkGivesADeviceIdBack()
+        {
+            string log = Run(GooglePopup);
+            Assert.Contains("POST /plugin/logicServer/user/associateSNS", log);
+            Assert.Equal("AssociatedSNS", Dialog());
+            Assert.Equal("", AccountManager.Instance.GetDeviceID());
+            string userId = AccountManager.Instance.GetUserID();
+            // The next start signs in to Google and logs in with its player id.
+            log = Play.Run(new[] { "Title.OnTouchToPlay", "MainLobby.OpenGoogleLoginPopup", "GooglePlayPopup.Dissociate" },
+                l => l.Contains("dissociateSNS") && AccountManager.Instance.GetLoginType() == "none", 2400, relaunch: true);
+            Assert.Contains("OnTouchToPlay() : Google", log);
+            Assert.Contains("Google Play sign-in : " + UnityEngine.Social.localUser.id, log);
+            Assert.Contains("SceneManager.GoTo : Lobby", log);
+            Assert.Contains("isGoogleLogined : True", log);
+            Assert.Equal(userId, AccountManager.Instance.GetUserID());
+            Assert.NotEqual("", AccountManager.Instance.GetDeviceID());
+        }
+
+        static readonly string[] KeyTaps = { "ConfigurationPopup.OnDeviceChangeButton", "UIInput@password.set_value:abc123", "DeviceChange.ValidatePassword:abc123",
+            "UIInput@passwordConfirm.set_value:abc123", "DeviceChange.ValidatePasswordConfirm:abc123", "DeviceChange.GoDeviceChange" };
+
+        /// <summary>A fresh install (no PlayerPrefs) enters an ID and password on the title's account continue dialog.</summary>
+        static string[] Continue(string key) => new[] { "DialogConfirm.No", "Title.OpenContinueAccountDialog", "UIInput@continueId.set_value:" + key,
+            "UIInput@continuePassword.set_value:abc123", "DialogAccount.ValidateContinue", "DialogAccount.ConfirmContinue" };
+
+        [Fact]
+        public void DeviceChangeKeyEnteredOnAFreshInstallLogsIntoThatAccount()
+        {
+            string log = Run(Settings, KeyTaps);
+            string userId = AccountManager.Instance.GetUserID();
+            // The completion dialog shows the key the server gave.
+            string key = System.Text.RegularExpressions.Regex.Match(Dialog(), "ffff00\\](\\d+)").Groups[1].Value;
+            log = Play.Run(Continue(key).Append("DialogAccount.GoContinue"), l => l.Contains("Loading complete"), 3000);
+            Assert.Contains("POST /plugin/logicServer/user/deviceChange", log);
+            Assert.DoesNotContain("user/createUser", log);
+            Assert.Contains("SceneManager.GoTo : Lobby", log);
+            Assert.Equal(userId, AccountManager.Instance.GetUserID());
+        }
+    
+        [Fact]
+        public void AWrongDeviceChangeKeyShowsItsDialogAndLogsNothingIn()
+        {
+            string log = Play.Run(Continue("12345"), null, 2400);
+            Assert.Contains("POST /plugin/logicServer/user/deviceChange", log);
+            Assert.DoesNotContain("user/login", log);
+            Assert.Equal("InvalidDeviceChangeKey", Dialog());
+            Assert.Equal("", AccountManager.Instance.GetUserID());
+        }
     }
 }
