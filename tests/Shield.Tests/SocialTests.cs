@@ -379,8 +379,36 @@ namespace Shield.Tests
             Assert.NotEqual("", AccountManager.Instance.GetDeviceID());
         }
 
+        [Fact]
+        public void AGoogleAccountLinkedToAnotherPlayerShowsItsDialogAndKeepsTheDeviceLogin()
+        {
+            Run(GooglePopup);
+            string other = CServer.Instance.SessionKey;
+            try
+            {
+                Run(GooglePopup);
+                Assert.Equal("AlreadyExistsAssociation", Dialog());
+                Assert.Equal("none", AccountManager.Instance.GetLoginType());
+                Assert.NotEqual("", AccountManager.Instance.GetDeviceID());
+            }
+            finally
+            {
+                Play.Server.Handle("/plugin/logicServer/user/dissociateSNS", new System.Collections.Generic.Dictionary<string, string> {
+                    { "sessionKey", other }, { "associationType", "google" }, { "associationId", UnityEngine.Social.localUser.id } }, null, null);
+            }
+        }
+
         static readonly string[] KeyTaps = { "ConfigurationPopup.OnDeviceChangeButton", "UIInput@password.set_value:abc123", "DeviceChange.ValidatePassword:abc123",
             "UIInput@passwordConfirm.set_value:abc123", "DeviceChange.ValidatePasswordConfirm:abc123", "DeviceChange.GoDeviceChange" };
+
+        [Fact]
+        public void ADeviceChangePasswordOfTheWrongFormGetsNoKey()
+        {
+            string log = Run(Settings, KeyTaps.Select(t => t.Replace("abc123", "Abc123")).ToArray());
+            Assert.Contains("Password Error", log);
+            Assert.DoesNotContain("getDeviceChangeKey", log);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<DialogBase>());
+        }
 
         /// <summary>A fresh install (no PlayerPrefs) enters an ID and password on the title's account continue dialog.</summary>
         static string[] Continue(string key) => new[] { "DialogConfirm.No", "Title.OpenContinueAccountDialog", "UIInput@continueId.set_value:" + key,
