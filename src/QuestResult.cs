@@ -335,7 +335,7 @@ public class QuestResult : MonoBehaviour
 	    // A stranger companion brings up the friend request while the friend list holds under 50;
 	    // otherwise, or once the popup is answered (Yes sends the request first), the screen leaves
 	    // for story mode.
-	    if (GameData.Instance.companionInfo.isStranger && AccountManager.Instance.Account.FriendList.Count < 50 && popupRequestFriend != null && !popupRequestFriend.activeSelf)
+	    if (GameData.Instance.companionInfo.isStranger && AccountManager.Instance.Account.FriendList.Count < 50 && !popupRequestFriend.activeSelf)
 	    {
 	        popupRequestFriend.SetActive(true);
 	        var dialog = popupRequestFriend.GetComponent<DialogConfirm>();
