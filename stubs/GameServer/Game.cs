@@ -17,6 +17,10 @@ namespace GameServer
         public static int TutorialStart;
         /// <summary>A raid boss appears after every won story mission (else one time in four).</summary>
         public static bool RaidbossAlways = Environment.GetEnvironmentVariable("GAMESERVER_RAIDBOSS_ALWAYS") == "1";
+        /// <summary>The AP a new account starts with (GAMESERVER_AP; else the max), e.g. 0 to meet the AP shortage at the first mission.</summary>
+        public static int StartAP = int.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_AP"), out int ap) ? ap : -1;
+        /// <summary>A new account starts with a friend request from the first computer player (GAMESERVER_FRIEND_REQUEST=1).</summary>
+        public static bool FriendRequest = Environment.GetEnvironmentVariable("GAMESERVER_FRIEND_REQUEST") == "1";
 
         // Template keys of the game's tables (characters 1xxxxx, accessories 8xxxxx, materials 6xxxxx, raid bosses 7xxxxx).
         public static string[] CharacterTemplates = { "100001", "100002", "100003", "100004", "100005", "100006" };
@@ -170,7 +174,7 @@ namespace GameServer
                 tutorialProgress = SkipTutorial ? 7 : TutorialStart,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
-            p.AP = p.maxAP;
+            p.AP = StartAP >= 0 ? Math.Min(StartAP, p.maxAP) : p.maxAP;
             p.BP = p.maxBP;
             for (int i = 0; i < 4; i++)
             {
@@ -182,6 +186,7 @@ namespace GameServer
             AddMaterial(p, MaterialTemplates[1], 3);
             AddGift(p, "freeStone", null, null, 50, "Welcome");
             AddGift(p, "gold", null, null, 5000, "Welcome");
+            if (FriendRequest && loginType != "npc") p.requests.Add(players.Values.First(x => x.loginType == "npc").userId);
             players[p.userId] = p;
             return p;
         }

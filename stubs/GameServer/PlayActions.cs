@@ -80,7 +80,7 @@ namespace GameServer
                 Raidboss b = Boss(p, Param(r, "raidbossId"));
                 if (b.state != "InBattle") throw new Fail("RaidbossNotInBattle", "The raid boss is gone");
                 int bp = Math.Max(1, r.Int("consumeBP", 1));
-                if (p.BP < bp) throw new Fail("NotEnoughBP", "Not enough BP");
+                if (p.BP < bp) throw new Fail("BPNotEnough", "Not enough BP");
                 p.SpendBP(bp);
                 var m = new Mission { missionId = NewId(), userId = p.userId, raidbossId = b.raidbossId, kind = "raid", consumeAP = bp };
                 m.rewards.Add(new Reward { type = "RaidPoint", amount = 5 * b.level });
@@ -238,7 +238,7 @@ namespace GameServer
             string questId = Param(r, "questId");
             int difficulty = r.Int("difficulty");
             int ap = 5 + 2 * difficulty;
-            if (p.AP < ap) throw new Fail("NotEnoughAP", "Not enough AP");
+            if (p.AP < ap) throw new Fail("APNotEnough", "Not enough AP");
             int deck = r.Int("deckIndex");
             if (deck < 0 || deck >= p.decks.Length || p.decks[deck].All(id => id == null)) throw new Fail("EmptyDeck", "The deck is empty");
             p.SpendAP(ap);

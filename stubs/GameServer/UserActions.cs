@@ -90,6 +90,7 @@ namespace GameServer
                 string password = Param(r, "password");
                 string key = rnd.Next(10000000, 99999999).ToString();
                 deviceChangeKeys[key + "/" + password] = p;
+                Console.WriteLine("  -> device change key for " + p.nickname + " (" + p.userCode + "): " + key);
                 return J("deviceChangeKey", key, "password", password, "expirationDate", D(DateTime.Now.AddDays(7)));
             });
             On("user/deviceChange", r =>
