@@ -46,37 +46,74 @@ namespace Shield.Tests
         /// <summary>The message key of the dialog shown (the first one open), or null.</summary>
         static string Dialog() => UnityEngine.Object.FindObjectOfType<DialogBase>()?.content.GetComponent<RecursiveLocalize>().key;
 
-        [Fact]
-        public void PremiumGachaSpendsFiveStonesAndTheCardReachesTheInventory()
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        /// <summary>The ids of the characters on the shown (active) cards under the first active T.</summary>
+        static string[] Shown<T>() where T : UnityEngine.Component => Find<T>().GetComponentsInChildren<MainCardFrame>().Select(c => c.characterInfo.characterId).ToArray();
+
+        static string[] Drawn() => Find<Shield.Gacha.GachaEffector>().gachaCharacters.Select(c => c.characterId).ToArray();
+
+        /// <summary>The result popup shows the drawn cards; its OK leads back to the gacha screen.</summary>
+        static void ResultShowsThenOkLeadsBack(string[] drawn)
         {
-            string log = Run(Gacha, OnePremium);
-            Assert.Contains("POST /plugin/logicServer/gacha/premiumGacha", log);
-            Assert.Equal(95, Account.GetStone());
-            Assert.Equal(5, Account.CharacterInventory.Count);
+            Assert.Equal(drawn, Shown<Shield.Gacha.GachaGettingCharacter>());
+            Then(() => UnityEngine.StandIn.Runner.Tap("GachaGettingCharacter.OK"), () => Find<Shield.Gacha.GachaGettingCharacter>() == null);
+            Assert.Null(Find<Shield.Gacha.GachaGettingCharacter>());
+            Assert.Null(Find<Shield.Gacha.GachaEffector>());
+            Assert.NotNull(Find<Shield.Gacha.GachaUI>());
         }
 
         [Fact]
-        public void ElevenPremiumGachaSpendsFiftyStonesForElevenCards()
+        public void PremiumGachaShowsTheCardAtItsGateThenItsDetailAndTheCardReachesTheInventory()
+        {
+            string log = Run(Gacha, OnePremium, new[] { "GachaEffector.Touch", "GachaEffector.Jump" });
+            Assert.Contains("POST /plugin/logicServer/gacha/premiumGacha", log);
+            Assert.Equal(95, Account.GetStone());
+            Assert.Equal(5, Account.CharacterInventory.Count);
+            string[] drawn = Drawn();
+            Assert.Equal(drawn, Shown<Shield.Gacha.GachaEffector>());
+            // The next tap ends the draw: a single premium card opens its character detail.
+            Then(() => UnityEngine.StandIn.Runner.Tap("GachaEffector.Jump"), () => Find<CharacterDetailPrefab>() != null);
+            Assert.Equal(drawn[0], Find<CharacterDetailPrefab>().character.characterId);
+            Assert.True(Find<CharacterDetailPrefab>().isGacha);
+            Then(() => UnityEngine.StandIn.Runner.Tap("GachaScene.CloseCharacterDetail"), () => Find<CharacterDetailPrefab>() == null);
+            Assert.Null(Find<CharacterDetailPrefab>());
+            Assert.NotNull(Find<Shield.Gacha.GachaUI>());
+        }
+
+        [Fact]
+        public void ElevenPremiumGachaSpendsFiftyStonesForElevenCardsShownInTheResult()
         {
             Run(Gacha, ElevenPremium);
             Assert.Equal(50, Account.GetStone());
             Assert.Equal(15, Account.CharacterInventory.Count);
+            string[] drawn = Drawn();
+            Assert.Equal(11, drawn.Length);
+            Then(() => UnityEngine.StandIn.Runner.Tap("GachaEffector.Skip"), () => Find<Shield.Gacha.GachaGettingCharacter>() != null);
+            ResultShowsThenOkLeadsBack(drawn);
         }
 
         [Fact]
-        public void NormalGachaSpendsThePointsForAsManyDrawsAsTheyPay()
+        public void NormalGachaSpendsThePointsForAsManyDrawsAsTheyPayAndShowsThemAtTheGate()
         {
-            Run(Gacha, new[] { "GachaScene.NormalGacha", "DialogConfirm.Yes" });
+            Run(Gacha, new[] { "GachaScene.NormalGacha", "DialogConfirm.Yes", "GachaEffector.Touch", "GachaEffector.Jump" });
             Assert.Equal(100, Account.gachaPoint.Value);
             Assert.Equal(6, Account.CharacterInventory.Count);
+            string[] drawn = Drawn();
+            Assert.Equal(drawn, Shown<Shield.Gacha.NormalGachaController>());
+            Then(() => UnityEngine.StandIn.Runner.Tap("GachaEffector.Jump"), () => Find<Shield.Gacha.GachaGettingCharacter>() != null);
+            ResultShowsThenOkLeadsBack(drawn);
         }
 
         [Fact]
         public void TimeGachaGivesACardAndSetsTheNextTime()
         {
-            Run(Gacha, new[] { "GachaScene.TimeGacha" });
+            Run(Gacha, new[] { "GachaScene.TimeGacha", "GachaEffector.Skip" });
             Assert.Equal(5, Account.CharacterInventory.Count);
             Assert.True(Account.expectedNextTimeGachaDate.Value > System.DateTime.Now);
+            string[] drawn = Drawn();
+            Assert.Single(drawn);
+            ResultShowsThenOkLeadsBack(drawn);
         }
 
         [Fact]
@@ -101,6 +138,10 @@ namespace Shield.Tests
             Assert.Equal(gifts, UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList.Count);
             Assert.Equal(stones, Account.GetStone());
             Assert.Equal("GiftAllReciveContent", Dialog());
+            // The list tab shows no row and its empty label.
+            var list = Find<Shield.GiftBox.GiftList>();
+            Assert.Empty(list.grid.GetComponentsInChildren<GiftElement>(true));
+            Assert.True(list.emptyLabel.activeSelf);
         }
 
         [Fact]
@@ -111,7 +152,12 @@ namespace Shield.Tests
             string log = Run(GiftBox, new[] { "GiftList.ReceiveGift:GiftElement" });
             Assert.Contains("POST /plugin/logicServer/gift/receiveGift", log);
             Assert.Equal(gifts - 1, Account.GiftBox.Count);
-            Assert.Single(UnityEngine.Object.FindObjectOfType<GiftBoxScene>().historyList);
+            var history = Find<GiftBoxScene>().historyList;
+            Assert.Single(history);
+            // The rest stay as rows of the list; the taken one is gone from it.
+            var rows = Find<Shield.GiftBox.GiftList>().grid.GetComponentsInChildren<GiftElement>(true);
+            Assert.Equal(gifts - 1, rows.Length);
+            Assert.DoesNotContain(rows, r => r.gift.giftId == history[0].giftId);
         }
     
         [Fact]
@@ -174,6 +220,10 @@ namespace Shield.Tests
                 "UIInput@passwordConfirm.set_value:abc123", "DeviceChange.ValidatePasswordConfirm:abc123", "DeviceChange.GoDeviceChange" });
             Assert.Contains("POST /plugin/logicServer/user/getDeviceChangeKey", log);
             Assert.Equal("DeviceChangeCompleteTitle", UnityEngine.Object.FindObjectOfType<DialogBase>().title.GetComponent<RecursiveLocalize>().key);
+            // The server's console shows the key the dialog shows, for a host user.
+            string key = System.Text.RegularExpressions.Regex.Match(Dialog(), "ffff00\\](\\d+)").Groups[1].Value;
+            Assert.NotEqual("", key);
+            Assert.Contains("device change key for Tester (" + Account.userCode + "): " + key, log);
         }
 
         [Fact]
@@ -192,6 +242,12 @@ namespace Shield.Tests
             Assert.Contains("POST /plugin/logicServer/tutorial/getAchievementList", log);
             Assert.Contains("POST /plugin/logicServer/tutorial/receiveAchievementReward", log);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<RewardPopup>());
+            // Each of the three sets gets its nine rows and set reward from the server; the later two wait locked.
+            Assert.DoesNotContain("servertable count", log);
+            Assert.DoesNotContain("achievementList is null", log);
+            var lists = Find<AchievementScene>().achievementList;
+            Assert.All(lists, l => Assert.Equal(10, l.achievementList.Count));
+            Assert.Equal(new[] { Shield.Achievement.AchievementState.Locked, Shield.Achievement.AchievementState.Locked }, lists.Skip(1).Select(l => l.achievementState));
         }
 
         [Fact]
@@ -233,18 +289,35 @@ namespace Shield.Tests
             "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
             "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
 
-        [Fact]
-        public void APShortageAtTheMissionIsRecoveredWithASmallPotion()
+        /// <summary>Runs with new accounts starting with `ap` AP on the server (as GAMESERVER_AP does).</summary>
+        static string WithStartAP(int ap, System.Func<string> run)
         {
-            Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
-            // The player has spent the AP by the time the deck is chosen.
-            string log = Play.Run(Play.NewAccount.Concat(ToDecks).Concat(new[] { "APBPShortagePopup.UseSmall:Small", "DialogConfirm.Yes" }),
-                l => { if (l.Contains("InitDecks()") && !l.Contains("chargeAP")) AccountManager.Instance.Account.AP.Value = 0; return false; }, 4500);
+            GameServer.Game.StartAP = ap;
+            try { return run(); }
+            finally { GameServer.Game.StartAP = -1; }
+        }
+
+        [Fact]
+        public void APShortageAtTheMissionIsRecoveredWithASmallPotionAndTheMissionStarts()
+        {
+            string log = WithStartAP(0, () => Run(ToDecks, new[] { "APBPShortagePopup.UseSmall:Small", "DialogConfirm.Yes", "SelectMission.OnSelectDeck:startButton" }));
             Assert.Contains("POST /plugin/logicServer/user/chargeAP", log);
             Assert.Equal(2, Account.APPotion.smallPotion);
-            Assert.Null(UnityEngine.Object.FindObjectOfType<APBPShortagePopup>());
+            Assert.Null(Find<APBPShortagePopup>());
+            Assert.Contains("POST /plugin/logicServer/story/startMission", log);
+            Assert.Contains("SceneManager.GoTo : Storymode", log);
         }
-    
+
+        [Fact]
+        public void AMissionTheServerRefusesForWantOfAPOpensTheShortagePopup()
+        {
+            // The client still counts AP the server no longer has (spent elsewhere): the server's refusal opens the popup.
+            string log = WithStartAP(0, () => Play.Run(Play.NewAccount.Concat(ToDecks), l => { if (l.Contains("InitDecks()")) Account.AP.Value = 30; return false; }, 4200));
+            Assert.Contains("-> APNotEnough", log);
+            Assert.NotNull(Find<APBPShortagePopup>());
+            Assert.DoesNotContain("GoTo : Storymode", log);
+        }
+
         [Fact]
         public void TheNinthAchievementRewardBringsTheSetRewardAndOpensTheNextCategory()
         {

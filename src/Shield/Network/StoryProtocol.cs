@@ -256,6 +256,8 @@ namespace Shield.Network {
                         callback(Missioninfo);
 	                } else {
 	                    HandleError(r.errors);
+	                    // The callers handle a refused start too (APNotEnough, the start button).
+	                    callback(r);
 	                }
                 });
         }
