@@ -177,6 +177,9 @@ namespace GameServer
                 Character c = NewCharacter(p, CharacterTemplates[i % CharacterTemplates.Length]);
                 p.decks[0][i] = c.characterId;
             }
+            // Past the tutorial: two spare cards outside the deck (enhancement and transmission
+            // material), with ids unique within the player: "spare1", "spare2".
+            for (int i = 0; SkipTutorial && i < 2; i++) NewCharacter(p, CharacterTemplates[i], "spare" + (i + 1));
             foreach (string t in AccessoryTemplates.Take(2)) NewAccessory(p, t);
             AddMaterial(p, MaterialTemplates[0], 5);
             AddMaterial(p, MaterialTemplates[1], 3);

@@ -81,7 +81,7 @@ namespace GameServer
                 var mats = Ids(r, "materialCharacterIds").Select(id => OwnChara(p, id)).ToList();
                 if (mats.Contains(c) || mats.Count == 0) throw new Fail("MissingParameter", "materialCharacterIds");
                 if (mats.Any(m => m.isProtect)) throw new Fail("ProtectedCharacter", "A protected character cannot be used");
-                PayGold(p, (awaken ? 5000L : 100L * c.level) * mats.Count);
+                PayGold(p, (awaken ? 5000L : 200L * c.level) * mats.Count); // the client's EnhanceGoldCalculator
                 var off = new List<string>();
                 foreach (Character m in mats)
                 {

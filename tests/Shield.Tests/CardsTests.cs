@@ -33,7 +33,7 @@ namespace Shield.Tests
         {
             string log = Play.Run(ToInventory.Concat(new[] { "InventoryScene.ButtonSellMode", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }), frames: 2700);
             Assert.Contains("[Tap] not found: SellPopup.ButtonSell", log);
-            Assert.Equal(4, AccountManager.Instance.Account.CharacterInventory.Count);
+            Assert.Equal(6, AccountManager.Instance.Account.CharacterInventory.Count);
         }
 
         static readonly string[] AutoDeckAndSave = Play.NewAccount.Concat(new[] { "MainLobby.OpenDeckEdit", "DeckEditScene.AutoDeckMake", "DeckEditScene.SaveDeck" }).ToArray();
@@ -102,6 +102,19 @@ namespace Shield.Tests
             Assert.Empty(scene.currentMaterialCharacters);
             Assert.Equal(0, scene.currentBaseCharacter.awakenCount);
             Assert.Equal(10000, AccountManager.Instance.Account.gold.Value);
+        }
+
+        static readonly string[] EnhanceWithSpare = Play.NewAccount.Concat(new[] { "MainLobby.Enhancement", "Enhancement.SelectBaseCharacter",
+            "CharacterElement.OnClick", "Enhancement.SelectMaterialCharacter", "spare1/CharacterElement.OnClick", "Enhancement.CompleteSelectionCharacter", "Enhancement.EvolutionButton" }).ToArray();
+
+        [Fact]
+        public void EnhancingWithASpareCardRaisesTheBaseAndPaysTheShownPrice()
+        {
+            Play.Run(EnhanceWithSpare, frames: 4500);
+            var raised = Assert.Single(AccountManager.Instance.Account.CharacterInventory.Values, c => c.level == 2);
+            Assert.NotEqual("spare1", raised.characterId);
+            Assert.Equal("200", UnityEngine.Object.FindObjectOfType<EnhanceGoldCalculator>().neededGold.text);
+            Assert.Equal(9800, AccountManager.Instance.Account.gold.Value);
         }
 
         [Fact]

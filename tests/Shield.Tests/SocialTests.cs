@@ -52,7 +52,7 @@ namespace Shield.Tests
             string log = Run(Gacha, OnePremium);
             Assert.Contains("POST /plugin/logicServer/gacha/premiumGacha", log);
             Assert.Equal(95, Account.GetStone());
-            Assert.Equal(5, Account.CharacterInventory.Count);
+            Assert.Equal(7, Account.CharacterInventory.Count);
         }
 
         [Fact]
@@ -60,7 +60,7 @@ namespace Shield.Tests
         {
             Run(Gacha, ElevenPremium);
             Assert.Equal(50, Account.GetStone());
-            Assert.Equal(15, Account.CharacterInventory.Count);
+            Assert.Equal(17, Account.CharacterInventory.Count);
         }
 
         [Fact]
@@ -68,14 +68,14 @@ namespace Shield.Tests
         {
             Run(Gacha, new[] { "GachaScene.NormalGacha", "DialogConfirm.Yes" });
             Assert.Equal(100, Account.gachaPoint.Value);
-            Assert.Equal(6, Account.CharacterInventory.Count);
+            Assert.Equal(8, Account.CharacterInventory.Count);
         }
 
         [Fact]
         public void TimeGachaGivesACardAndSetsTheNextTime()
         {
             Run(Gacha, new[] { "GachaScene.TimeGacha" });
-            Assert.Equal(5, Account.CharacterInventory.Count);
+            Assert.Equal(7, Account.CharacterInventory.Count);
             Assert.True(Account.expectedNextTimeGachaDate.Value > System.DateTime.Now);
         }
 
