@@ -15,6 +15,8 @@ namespace GameServer
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
         /// <summary>The tutorial step a new account starts at when the tutorial is not skipped (0: from the start).</summary>
         public static int TutorialStart;
+        /// <summary>The card inventory's size a new account starts with (a test may start it full).</summary>
+        public static int CharacterInventoryStart = 100;
         /// <summary>A raid boss appears after every won story mission (else one time in four).</summary>
         public static bool RaidbossAlways = Environment.GetEnvironmentVariable("GAMESERVER_RAIDBOSS_ALWAYS") == "1";
 
@@ -168,6 +170,7 @@ namespace GameServer
                 loginType = loginType,
                 nickname = nickname,
                 tutorialProgress = SkipTutorial ? 7 : TutorialStart,
+                characterInventoryCount = CharacterInventoryStart,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = p.maxAP;
@@ -177,9 +180,10 @@ namespace GameServer
                 Character c = NewCharacter(p, CharacterTemplates[i % CharacterTemplates.Length]);
                 p.decks[0][i] = c.characterId;
             }
-            // Past the tutorial: two spare cards outside the deck (enhancement and transmission
-            // material), with ids unique within the player: "spare1", "spare2".
-            for (int i = 0; SkipTutorial && i < 2; i++) NewCharacter(p, CharacterTemplates[i], "spare" + (i + 1));
+            // Past the tutorial: two spare cards outside the deck, a pair of the deck's second (R) card
+            // (enhancement, limit break and transmission, which takes a card of the same kind), with
+            // ids unique within the player: "spare1", "spare2".
+            for (int i = 0; SkipTutorial && i < 2; i++) NewCharacter(p, CharacterTemplates[1], "spare" + (i + 1));
             foreach (string t in AccessoryTemplates.Take(2)) NewAccessory(p, t);
             AddMaterial(p, MaterialTemplates[0], 5);
             AddMaterial(p, MaterialTemplates[1], 3);

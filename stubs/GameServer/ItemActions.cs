@@ -68,7 +68,7 @@ namespace GameServer
                 if (c.limitBreakCount >= 4) throw new Fail("CannotLimitBreak", "The limit break is at its maximum");
                 var mats = Materials(r, "materialItems");
                 foreach (var m in mats) if (p.MaterialCount(m.Key) < m.Value) throw new Fail("NotEnoughMaterial", "Not enough material " + m.Key);
-                PayGold(p, 1000L * (c.limitBreakCount + 1));
+                PayGold(p, RankPrice(c.templateId, 1000, 3000, 5000, 7000, 10000) * mats.Count); // the client's LimitBreakGoldCalculator
                 foreach (var m in mats) TakeMaterial(p, m.Key, m.Value);
                 c.limitBreakCount++;
                 c.Recalc();
@@ -81,7 +81,8 @@ namespace GameServer
                 var mats = Ids(r, "materialCharacterIds").Select(id => OwnChara(p, id)).ToList();
                 if (mats.Contains(c) || mats.Count == 0) throw new Fail("MissingParameter", "materialCharacterIds");
                 if (mats.Any(m => m.isProtect)) throw new Fail("ProtectedCharacter", "A protected character cannot be used");
-                PayGold(p, (awaken ? 5000L : 200L * c.level) * mats.Count); // the client's EnhanceGoldCalculator
+                // The client's EnhanceGoldCalculator and TransmissionGoldCalculator.
+                PayGold(p, (awaken ? RankPrice(c.templateId, 1000, 2000, 3000, 5000, 10000) : 200L * c.level) * mats.Count);
                 var off = new List<string>();
                 foreach (Character m in mats)
                 {
@@ -327,6 +328,17 @@ namespace GameServer
             string row = File.ReadAllLines(file).FirstOrDefault(l => l.Contains("\"productId\":\"" + productId + "\""));
             Match m = row == null ? null : Regex.Match(row, "\"price\"\\s*:\\s*([0-9]+)");
             return m != null && m.Success ? int.Parse(m.Groups[1].Value) : fallback;
+        }
+
+        /// <summary>A price by the card's rank (CharacterData's rank): N, R, SR, SSR, UR, as the client's gold calculators show it.</summary>
+        static long RankPrice(string templateId, params long[] prices)
+        {
+            string file = ResourcesDir == null ? null : Path.Combine(ResourcesDir, "data", "CharacterData.json");
+            JsonData rows = file != null && File.Exists(file) ? JsonMapper.ToObject(File.ReadAllText(file)) : null;
+            for (int i = 0; rows != null && i < rows.Count; i++)
+                if (rows[i]["templateId"].ToString() == templateId)
+                    return prices[Math.Max(0, Array.IndexOf(new[] { "N", "R", "SR", "SSR", "UR" }, rows[i]["rank"].ToString()))];
+            return prices[0];
         }
 
         static int Bought(Player p, string id) { int n; p.bundlesBought.TryGetValue(id, out n); return n; }

@@ -76,7 +76,7 @@ namespace Shield.Tests
         }
 
         static readonly string[] LimitBreakFirst = Play.NewAccount.Concat(new[] { "MainLobby.LimitBreak", "LimitBreakScene.SelectBaseCharacter",
-            "CharacterElement.OnClick", "LimitBreakScene.EvolutionButton" }).ToArray();
+            "LimitBreakInventory.SortList:sortingMenu/Rank", "CharacterElement.OnClick", "LimitBreakScene.EvolutionButton" }).ToArray();
 
         [Fact]
         public void LimitBreakWithoutEnoughGoldShowsThePriceAndSendsNothing()
@@ -115,6 +115,58 @@ namespace Shield.Tests
             Assert.NotEqual("spare1", raised.characterId);
             Assert.Equal("200", UnityEngine.Object.FindObjectOfType<EnhanceGoldCalculator>().neededGold.text);
             Assert.Equal(9800, AccountManager.Instance.Account.gold.Value);
+        }
+
+        static readonly string[] LimitBreakSpare = Play.NewAccount.Concat(new[] { "MainLobby.LimitBreak", "LimitBreakScene.SelectBaseCharacter",
+            "spare2/CharacterElement.OnClick", "LimitBreakScene.EvolutionButton" }).ToArray();
+
+        [Fact]
+        public void LimitBreakOfARareSpendsTheTableMaterialsAndTheShownGold()
+        {
+            Play.Run(LimitBreakSpare, frames: 3600);
+            Assert.Equal(1, AccountManager.Instance.Account.CharacterInventory["spare2"].limitBreakCount);
+            // The R price (3000) for one material kind: two Training Stones of five.
+            Assert.Equal(7000, AccountManager.Instance.Account.gold.Value);
+            Assert.Equal(3, AccountManager.Instance.Account.MaterialInventory.Values.Single(m => m.templateId == "600000").count);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LimitBreakResult>());
+        }
+
+        static readonly string[] TransmitSpare = Play.NewAccount.Concat(new[] { "MainLobby.Transmission", "TransmissionScene.SelectBaseCharacter",
+            "spare2/CharacterElement.OnClick", "TransmissionScene.SelectMaterialCharacter", "spare1/CharacterElement.OnClick",
+            "TransmissionScene.CompleteSelectionCharacter", "TransmissionScene.EvolutionButton", "DialogConfirm.Yes" }).ToArray();
+
+        [Fact]
+        public void TransmissionWithACardOfTheSameKindAwakensTheBase()
+        {
+            Play.Run(TransmitSpare, frames: 4500);
+            Assert.Equal(1, AccountManager.Instance.Account.CharacterInventory["spare2"].awakenCount);
+            Assert.DoesNotContain("spare1", AccountManager.Instance.Account.CharacterInventory.Keys);
+            Assert.Equal(8000, AccountManager.Instance.Account.gold.Value);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<TransmissionResult>());
+        }
+
+        [Fact]
+        public void TheRankSortButtonOrdersTheInventoryRarestFirst()
+        {
+            Play.Run(ToInventory.Concat(new[] { "WarriorInventory.SortList:sortingMenu/Rank" }), frames: 2000);
+            var ranks = UnityEngine.Object.FindObjectOfType<Shield.Inventory.WarriorInventory>().itemList.Select(o => o.GetComponent<CharacterElement>().characterData.rank).ToList();
+            Assert.Equal(ranks.OrderByDescending(r => r), ranks);
+            Assert.Equal(CharacterData.CardRank.SSR, ranks[0]);
+        }
+
+        [Fact]
+        public void AFullCardInventoryIsExtendedForAStoneFromTheGacha()
+        {
+            GameServer.Game.CharacterInventoryStart = 6;
+            try
+            {
+                string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Gacha", "GachaScene.OnePremiumGacha", "DialogExtendInventory.Extension", "DialogConfirm.Yes" }), frames: 2700);
+                Assert.Contains("POST /plugin/logicServer/inventory/extendInventory", log);
+                Assert.Equal(11, AccountManager.Instance.Account.inventory.characterInventoryMaxCount);
+                Assert.Equal(99, AccountManager.Instance.Account.GetStone());
+                Assert.Equal(6, AccountManager.Instance.Account.CharacterInventory.Count);
+            }
+            finally { GameServer.Game.CharacterInventoryStart = 100; }
         }
 
         [Fact]

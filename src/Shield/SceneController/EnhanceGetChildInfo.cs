@@ -26,6 +26,9 @@ namespace Shield.SceneController
                 if (widgets == null)
                 {
                     widgets = (MaterialObject != null ? MaterialObject : gameObject).GetComponentsInChildren<UIWidget>(true);
+                    // The target's own widgets only: materials moved under the card (the limit break) keep
+                    // theirs, else both sides step together and never part.
+                    if (MaterialObject == null) widgets = System.Array.FindAll(widgets, w => w.GetComponentsInParent<EnhanceGetChildInfo>(true)[0] == this);
                 }
                 return widgets;
             }
