@@ -184,7 +184,8 @@ namespace GameServer
             // (enhancement, limit break and transmission, which takes a card of the same kind), with
             // ids unique within the player: "spare1", "spare2".
             for (int i = 0; SkipTutorial && i < 2; i++) NewCharacter(p, CharacterTemplates[1], "spare" + (i + 1));
-            foreach (string t in AccessoryTemplates.Take(2)) NewAccessory(p, t);
+            // Two accessories with ids unique within the player: "accessory1", "accessory2".
+            for (int i = 0; i < 2; i++) NewAccessory(p, AccessoryTemplates[i], "accessory" + (i + 1));
             AddMaterial(p, MaterialTemplates[0], 5);
             AddMaterial(p, MaterialTemplates[1], 3);
             AddGift(p, "freeStone", null, null, 50, "Welcome");

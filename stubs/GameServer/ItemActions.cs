@@ -172,7 +172,7 @@ namespace GameServer
                 Accessory a = OwnAcc(p, Param(r, "accessoryId"));
                 var mats = Ids(r, "materialAccessoryIds").Select(id => OwnAcc(p, id)).ToList();
                 if (mats.Contains(a) || mats.Count == 0) throw new Fail("MissingParameter", "materialAccessoryIds");
-                PayGold(p, 100L * a.level * mats.Count);
+                PayGold(p, 200L * a.level * mats.Sum(m => Rank("AccessoryData", m.templateId))); // the client's AccessoryEnhancementResult price
                 foreach (Accessory m in mats) { a.EXP += 100 * m.level; RemoveAccessory(p, m); }
                 while (a.level < 20 && a.EXP >= 100L * a.level) a.level++;
                 a.Recalc();
@@ -330,16 +330,19 @@ namespace GameServer
             return m != null && m.Success ? int.Parse(m.Groups[1].Value) : fallback;
         }
 
-        /// <summary>A price by the card's rank (CharacterData's rank): N, R, SR, SSR, UR, as the client's gold calculators show it.</summary>
-        static long RankPrice(string templateId, params long[] prices)
+        /// <summary>A template's rank in a table (CharacterData, AccessoryData): 1 (N), 2 (R), 3 (SR), 4 (SSR), 5 (UR), as the client's CardRank.</summary>
+        static int Rank(string table, string templateId)
         {
-            string file = ResourcesDir == null ? null : Path.Combine(ResourcesDir, "data", "CharacterData.json");
+            string file = ResourcesDir == null ? null : Path.Combine(ResourcesDir, "data", table + ".json");
             JsonData rows = file != null && File.Exists(file) ? JsonMapper.ToObject(File.ReadAllText(file)) : null;
             for (int i = 0; rows != null && i < rows.Count; i++)
                 if (rows[i]["templateId"].ToString() == templateId)
-                    return prices[Math.Max(0, Array.IndexOf(new[] { "N", "R", "SR", "SSR", "UR" }, rows[i]["rank"].ToString()))];
-            return prices[0];
+                    return 1 + Math.Max(0, Array.IndexOf(new[] { "N", "R", "SR", "SSR", "UR" }, rows[i]["rank"].ToString()));
+            return 1;
         }
+
+        /// <summary>A price by the card's rank, N to UR, as the client's gold calculators show it.</summary>
+        static long RankPrice(string templateId, params long[] prices) { return prices[Rank("CharacterData", templateId) - 1]; }
 
         static int Bought(Player p, string id) { int n; p.bundlesBought.TryGetValue(id, out n); return n; }
 

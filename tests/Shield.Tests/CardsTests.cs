@@ -169,6 +169,21 @@ namespace Shield.Tests
             finally { GameServer.Game.CharacterInventoryStart = 100; }
         }
 
+        static readonly string[] EnhanceAccessory = Play.NewAccount.Concat(new[] { "MainLobby.Accessory", "AccessoryEnhancement.OnBaseCardButton",
+            "accessory1/AccessoryElement.OnClick", "AccessoryEnhancement.OnMaterialAccessoryButton", "accessory2/AccessoryElement.OnClick",
+            "AccessoryEnhancement.CompleteSelectionMaterials", "AccessoryEnhancement.OnEnhanceButton", "AccessoryEnhancementResult.Enhance" }).ToArray();
+
+        [Fact]
+        public void EnhancingAnAccessoryWithAnotherRaisesItAndPaysThePopupsPrice()
+        {
+            Play.Run(EnhanceAccessory, frames: 4000);
+            var left = Assert.Single(AccountManager.Instance.Account.AccessoryInventory.Values);
+            Assert.Equal("accessory1", left.accessoryId);
+            Assert.Equal(2, left.level);
+            // Level 1 x 200 x the material's rank (R: 2).
+            Assert.Equal(9600, AccountManager.Instance.Account.gold.Value);
+        }
+
         [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
