@@ -153,7 +153,7 @@ namespace GameServer
                 Player p = Need(r);
                 Accessory a = OwnAcc(p, Param(r, "accessoryId"));
                 RemoveAccessory(p, a);
-                return AddMaterial(p, MaterialTemplates[rnd.Next(MaterialTemplates.Length)], 1 + a.level / 5);
+                return Merge(AddMaterial(p, MaterialTemplates[rnd.Next(MaterialTemplates.Length)], 1 + a.level / 5), "isHighExtract", false);
             });
             On("accessory/craftAccessory", r =>
             {

@@ -185,6 +185,15 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void ExtractingAnAccessoryTurnsItIntoMaterial()
+        {
+            Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Accessory", "accessory2/AccessoryElement.OnClick", "ItemDetailPopup.Yes", "AccessoryExtractPopup.OnExtractButton" }), frames: 2700);
+            Assert.Equal("accessory1", Assert.Single(AccountManager.Instance.Account.AccessoryInventory.Values).accessoryId);
+            Assert.Equal(9, AccountManager.Instance.Account.MaterialInventory.Values.Sum(m => m.count));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Shield.Accessory.AccessoryExtractResult>());
+        }
+
+        [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
             string log = Play.Run(ToInventory, l => l.Contains("SaveTutorialFlag() : Inventory") && l.Split("Loading complete").Length > 2);
