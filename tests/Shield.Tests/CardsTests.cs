@@ -194,6 +194,15 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void AnAccessoryIsEquippedFromTheEquipmentTabsCharacterDetail()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Accessory", "spare1/CharacterElement.OnClick", "AccessoryDetail.OpenAccessoryInventory:0", "accessory1/AccessoryElement.OnClick" }), frames: 2700);
+            Assert.Contains("SceneManager.GoTo : CharacterDetail", log);
+            Assert.True(AccountManager.Instance.Account.AccessoryInventory["accessory1"].equipped);
+            Assert.Equal("accessory1", AccountManager.Instance.Account.CharacterInventory["spare1"].accessories[0].accessoryId);
+        }
+
+        [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
             string log = Play.Run(ToInventory, l => l.Contains("SaveTutorialFlag() : Inventory") && l.Split("Loading complete").Length > 2);

@@ -39,6 +39,8 @@ namespace Shield.CharacterDetail
             accessoryInventory.accessoryDetail = this;
             accessoryInventory.isEquipMode = true;
             accessoryInventory.gameObject.SetActive(true);
+            // The list is built (or its rows set again) in equip mode.
+            accessoryInventory.Initialize();
         }
 
         /// <summary>The accessory list's tap in equip mode: equips the accessory and closes the list.</summary>
