@@ -17,6 +17,8 @@ namespace GameServer
         public static int TutorialStart;
         /// <summary>The card inventory's size a new account starts with (a test may start it full).</summary>
         public static int CharacterInventoryStart = 100;
+        /// <summary>The gold a new account starts with.</summary>
+        public static long GoldStart = 10000;
         /// <summary>A raid boss appears after every won story mission (else one time in four).</summary>
         public static bool RaidbossAlways = Environment.GetEnvironmentVariable("GAMESERVER_RAIDBOSS_ALWAYS") == "1";
 
@@ -170,7 +172,7 @@ namespace GameServer
                 loginType = loginType,
                 nickname = nickname,
                 tutorialProgress = SkipTutorial ? 7 : TutorialStart,
-                characterInventoryCount = CharacterInventoryStart,
+                characterInventoryCount = CharacterInventoryStart, gold = GoldStart,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = p.maxAP;

@@ -162,7 +162,7 @@ namespace GameServer
                 var mats = Materials(r, "materialItems");
                 foreach (var m in mats) if (p.MaterialCount(m.Key) < m.Value) throw new Fail("NotEnoughMaterial", "Not enough material " + m.Key);
                 CheckRoom(p, 0, 1);
-                PayGold(p, 500);
+                PayGold(p, 50000 + 10000L * Rank("AccessoryData", t)); // the client's AccessoryCraftMaterialThumbnail
                 foreach (var m in mats) TakeMaterial(p, m.Key, m.Value);
                 return Merge(NewAccessory(p, t), "gold", p.gold);
             });

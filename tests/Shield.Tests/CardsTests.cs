@@ -203,6 +203,22 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void CraftingTheRareAccessorySpendsItsMaterialsAndTheShownGold()
+        {
+            GameServer.Game.GoldStart = 70000;
+            try
+            {
+                // The craft list's first (the rank sort): 800002 (R), 3 Training Stones and a Spirit Stone, 70000 gold.
+                Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Accessory", "ItemTemplate(Clone)/AccessoryElement.OnClick", "AccessoryCraft.Yes" }), frames: 2700);
+                Assert.Equal(3, AccountManager.Instance.Account.AccessoryInventory.Count);
+                Assert.Equal(2, AccountManager.Instance.Account.AccessoryInventory.Values.Count(a => a.templateId == "800002"));
+                Assert.Equal(0, AccountManager.Instance.Account.gold.Value);
+                Assert.Equal(4, AccountManager.Instance.Account.MaterialInventory.Values.Sum(m => m.count));
+            }
+            finally { GameServer.Game.GoldStart = 10000; }
+        }
+
+        [Fact]
         public void InventoryOpensFromTheLobbyWithTheAccountsCharacters()
         {
             string log = Play.Run(ToInventory, l => l.Contains("SaveTutorialFlag() : Inventory") && l.Split("Loading complete").Length > 2);
