@@ -203,6 +203,15 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void ALockedSlotOpensNoAccessoryListAndEquipsNothing()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Accessory", "spare1/CharacterElement.OnClick", "AccessoryDetail.OpenAccessoryInventory:1", "accessory1/AccessoryElement.OnClick" }), frames: 2700);
+            Assert.Contains("[Tap] not found: accessory1/AccessoryElement.OnClick", log);
+            Assert.DoesNotContain("accessory/equipAccessory", log);
+            Assert.All(AccountManager.Instance.Account.AccessoryInventory.Values, a => Assert.False(a.equipped));
+        }
+
+        [Fact]
         public void CraftingTheRareAccessorySpendsItsMaterialsAndTheShownGold()
         {
             GameServer.Game.GoldStart = 70000;
