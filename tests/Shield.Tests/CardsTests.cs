@@ -154,13 +154,15 @@ namespace Shield.Tests
             Assert.Equal(CharacterData.CardRank.SSR, ranks[0]);
         }
 
+        static readonly string[] FullAtTheGacha = Play.NewAccount.Concat(new[] { "MainLobby.Gacha", "GachaScene.OnePremiumGacha" }).ToArray();
+
         [Fact]
         public void AFullCardInventoryIsExtendedForAStoneFromTheGacha()
         {
             GameServer.Game.CharacterInventoryStart = 6;
             try
             {
-                string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Gacha", "GachaScene.OnePremiumGacha", "DialogExtendInventory.Extension", "DialogConfirm.Yes" }), frames: 2700);
+                string log = Play.Run(FullAtTheGacha.Concat(new[] { "DialogExtendInventory.Extension", "DialogConfirm.Yes" }), frames: 2700);
                 Assert.Contains("POST /plugin/logicServer/inventory/extendInventory", log);
                 Assert.Equal(11, AccountManager.Instance.Account.inventory.characterInventoryMaxCount);
                 Assert.Equal(99, AccountManager.Instance.Account.GetStone());
@@ -225,6 +227,20 @@ namespace Shield.Tests
                 Assert.Equal(4, AccountManager.Instance.Account.MaterialInventory.Values.Sum(m => m.count));
             }
             finally { GameServer.Game.GoldStart = 10000; }
+        }
+
+        [Fact]
+        public void AFullCardInventorysSellChoiceOpensTheInventoryAndDrawsNothing()
+        {
+            GameServer.Game.CharacterInventoryStart = 6;
+            try
+            {
+                string log = Play.Run(FullAtTheGacha.Append("DialogExtendInventory.Sell"), frames: 2400);
+                Assert.Equal("Inventory", SceneManager.Instance.GetLastScene());
+                Assert.DoesNotContain("gacha/premiumGacha", log);
+                Assert.Equal(6, AccountManager.Instance.Account.inventory.characterInventoryMaxCount);
+            }
+            finally { GameServer.Game.CharacterInventoryStart = 100; }
         }
 
         [Fact]
