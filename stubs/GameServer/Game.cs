@@ -15,6 +15,10 @@ namespace GameServer
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
         /// <summary>The tutorial step a new account starts at when the tutorial is not skipped (0: from the start).</summary>
         public static int TutorialStart;
+        /// <summary>The card inventory's size a new account starts with (a test may start it full).</summary>
+        public static int CharacterInventoryStart = 100;
+        /// <summary>The gold a new account starts with.</summary>
+        public static long GoldStart = 10000;
         /// <summary>A raid boss appears after every won story mission (else one time in four).</summary>
         public static bool RaidbossAlways = Environment.GetEnvironmentVariable("GAMESERVER_RAIDBOSS_ALWAYS") == "1";
         /// <summary>The AP a new account starts with (GAMESERVER_AP; else the max), e.g. 0 to meet the AP shortage at the first mission.</summary>
@@ -172,6 +176,7 @@ namespace GameServer
                 loginType = loginType,
                 nickname = nickname,
                 tutorialProgress = SkipTutorial ? 7 : TutorialStart,
+                characterInventoryCount = CharacterInventoryStart, gold = GoldStart,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = StartAP >= 0 ? Math.Min(StartAP, p.maxAP) : p.maxAP;
@@ -181,7 +186,12 @@ namespace GameServer
                 Character c = NewCharacter(p, CharacterTemplates[i % CharacterTemplates.Length]);
                 p.decks[0][i] = c.characterId;
             }
-            foreach (string t in AccessoryTemplates.Take(2)) NewAccessory(p, t);
+            // Past the tutorial: two spare cards outside the deck, a pair of the deck's second (R) card
+            // (enhancement, limit break and transmission, which takes a card of the same kind), with
+            // ids unique within the player: "spare1", "spare2".
+            for (int i = 0; SkipTutorial && i < 2; i++) NewCharacter(p, CharacterTemplates[1], "spare" + (i + 1));
+            // Two accessories with ids unique within the player: "accessory1", "accessory2".
+            for (int i = 0; i < 2; i++) NewAccessory(p, AccessoryTemplates[i], "accessory" + (i + 1));
             AddMaterial(p, MaterialTemplates[0], 5);
             AddMaterial(p, MaterialTemplates[1], 3);
             AddGift(p, "freeStone", null, null, 50, "Welcome");

@@ -68,7 +68,7 @@ namespace GameServer
                 if (c.limitBreakCount >= 4) throw new Fail("CannotLimitBreak", "The limit break is at its maximum");
                 var mats = Materials(r, "materialItems");
                 foreach (var m in mats) if (p.MaterialCount(m.Key) < m.Value) throw new Fail("NotEnoughMaterial", "Not enough material " + m.Key);
-                PayGold(p, 1000L * (c.limitBreakCount + 1));
+                PayGold(p, RankPrice(c.templateId, 1000, 3000, 5000, 7000, 10000) * mats.Count); // the client's LimitBreakGoldCalculator
                 foreach (var m in mats) TakeMaterial(p, m.Key, m.Value);
                 c.limitBreakCount++;
                 c.Recalc();
@@ -81,7 +81,8 @@ namespace GameServer
                 var mats = Ids(r, "materialCharacterIds").Select(id => OwnChara(p, id)).ToList();
                 if (mats.Contains(c) || mats.Count == 0) throw new Fail("MissingParameter", "materialCharacterIds");
                 if (mats.Any(m => m.isProtect)) throw new Fail("ProtectedCharacter", "A protected character cannot be used");
-                PayGold(p, (awaken ? 5000L : 100L * c.level) * mats.Count);
+                // The client's EnhanceGoldCalculator and TransmissionGoldCalculator.
+                PayGold(p, (awaken ? RankPrice(c.templateId, 1000, 2000, 3000, 5000, 10000) : 200L * c.level) * mats.Count);
                 var off = new List<string>();
                 foreach (Character m in mats)
                 {
@@ -152,7 +153,7 @@ namespace GameServer
                 Player p = Need(r);
                 Accessory a = OwnAcc(p, Param(r, "accessoryId"));
                 RemoveAccessory(p, a);
-                return AddMaterial(p, MaterialTemplates[rnd.Next(MaterialTemplates.Length)], 1 + a.level / 5);
+                return Merge(AddMaterial(p, MaterialTemplates[rnd.Next(MaterialTemplates.Length)], 1 + a.level / 5), "isHighExtract", false);
             });
             On("accessory/craftAccessory", r =>
             {
@@ -161,7 +162,7 @@ namespace GameServer
                 var mats = Materials(r, "materialItems");
                 foreach (var m in mats) if (p.MaterialCount(m.Key) < m.Value) throw new Fail("NotEnoughMaterial", "Not enough material " + m.Key);
                 CheckRoom(p, 0, 1);
-                PayGold(p, 500);
+                PayGold(p, 50000 + 10000L * Rank("AccessoryData", t)); // the client's AccessoryCraftMaterialThumbnail
                 foreach (var m in mats) TakeMaterial(p, m.Key, m.Value);
                 return Merge(NewAccessory(p, t), "gold", p.gold);
             });
@@ -171,7 +172,7 @@ namespace GameServer
                 Accessory a = OwnAcc(p, Param(r, "accessoryId"));
                 var mats = Ids(r, "materialAccessoryIds").Select(id => OwnAcc(p, id)).ToList();
                 if (mats.Contains(a) || mats.Count == 0) throw new Fail("MissingParameter", "materialAccessoryIds");
-                PayGold(p, 100L * a.level * mats.Count);
+                PayGold(p, 200L * a.level * mats.Sum(m => Rank("AccessoryData", m.templateId))); // the client's AccessoryEnhancementResult price
                 foreach (Accessory m in mats) { a.EXP += 100 * m.level; RemoveAccessory(p, m); }
                 while (a.level < 20 && a.EXP >= 100L * a.level) a.level++;
                 a.Recalc();
@@ -328,6 +329,20 @@ namespace GameServer
             Match m = row == null ? null : Regex.Match(row, "\"price\"\\s*:\\s*([0-9]+)");
             return m != null && m.Success ? int.Parse(m.Groups[1].Value) : fallback;
         }
+
+        /// <summary>A template's rank in a table (CharacterData, AccessoryData): 1 (N), 2 (R), 3 (SR), 4 (SSR), 5 (UR), as the client's CardRank.</summary>
+        static int Rank(string table, string templateId)
+        {
+            string file = ResourcesDir == null ? null : Path.Combine(ResourcesDir, "data", table + ".json");
+            JsonData rows = file != null && File.Exists(file) ? JsonMapper.ToObject(File.ReadAllText(file)) : null;
+            for (int i = 0; rows != null && i < rows.Count; i++)
+                if (rows[i]["templateId"].ToString() == templateId)
+                    return 1 + Math.Max(0, Array.IndexOf(new[] { "N", "R", "SR", "SSR", "UR" }, rows[i]["rank"].ToString()));
+            return 1;
+        }
+
+        /// <summary>A price by the card's rank, N to UR, as the client's gold calculators show it.</summary>
+        static long RankPrice(string templateId, params long[] prices) { return prices[Rank("CharacterData", templateId) - 1]; }
 
         static int Bought(Player p, string id) { int n; p.bundlesBought.TryGetValue(id, out n); return n; }
 

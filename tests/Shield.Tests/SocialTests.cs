@@ -69,7 +69,7 @@ namespace Shield.Tests
             string log = Run(Gacha, OnePremium, new[] { "GachaEffector.Touch", "GachaEffector.Jump" });
             Assert.Contains("POST /plugin/logicServer/gacha/premiumGacha", log);
             Assert.Equal(95, Account.GetStone());
-            Assert.Equal(5, Account.CharacterInventory.Count);
+            Assert.Equal(7, Account.CharacterInventory.Count);
             string[] drawn = Drawn();
             Assert.Equal(drawn, Shown<Shield.Gacha.GachaEffector>());
             // The next tap ends the draw: a single premium card opens its character detail.
@@ -86,7 +86,7 @@ namespace Shield.Tests
         {
             Run(Gacha, ElevenPremium);
             Assert.Equal(50, Account.GetStone());
-            Assert.Equal(15, Account.CharacterInventory.Count);
+            Assert.Equal(17, Account.CharacterInventory.Count);
             string[] drawn = Drawn();
             Assert.Equal(11, drawn.Length);
             Then(() => UnityEngine.StandIn.Runner.Tap("GachaEffector.Skip"), () => Find<Shield.Gacha.GachaGettingCharacter>() != null);
@@ -98,7 +98,7 @@ namespace Shield.Tests
         {
             Run(Gacha, new[] { "GachaScene.NormalGacha", "DialogConfirm.Yes", "GachaEffector.Touch", "GachaEffector.Jump" });
             Assert.Equal(100, Account.gachaPoint.Value);
-            Assert.Equal(6, Account.CharacterInventory.Count);
+            Assert.Equal(8, Account.CharacterInventory.Count);
             string[] drawn = Drawn();
             Assert.Equal(drawn, Shown<Shield.Gacha.NormalGachaController>());
             Then(() => UnityEngine.StandIn.Runner.Tap("GachaEffector.Jump"), () => Find<Shield.Gacha.GachaGettingCharacter>() != null);
@@ -109,7 +109,7 @@ namespace Shield.Tests
         public void TimeGachaGivesACardAndSetsTheNextTime()
         {
             Run(Gacha, new[] { "GachaScene.TimeGacha", "GachaEffector.Skip" });
-            Assert.Equal(5, Account.CharacterInventory.Count);
+            Assert.Equal(7, Account.CharacterInventory.Count);
             Assert.True(Account.expectedNextTimeGachaDate.Value > System.DateTime.Now);
             string[] drawn = Drawn();
             Assert.Single(drawn);
