@@ -57,7 +57,7 @@ namespace Host
 
             // tutorial
             Runner.RegisterScene("Storymode", typeof(Shield.Story.StoryCall));
-            Runner.RegisterScene("TutorialGameview", typeof(Shield.InGame.Core.TutorialBattle), typeof(SkillLabelViewer), typeof(HideandSeek));
+            Runner.RegisterScene("TutorialGameview");
             Runner.RegisterScene("TutorialLobby", typeof(TutorialMainLobby));
             Runner.RegisterScene("TutorialGacha", typeof(TutorialGachaScene));
             Runner.RegisterScene("TutorialDeckEdit", typeof(TutorialDeckEditScene));

@@ -759,8 +759,9 @@ namespace UnityEngine.StandIn
                     var arr = Array.CreateInstance(et, named ? a.Value.GetArrayLength() : each ? a.Value.GetProperty("count").GetInt32() : a.Value.GetInt32());
                     for (int i = 0; i < arr.Length; i++)
                     {
-                        var child = new GameObject(named ? a.Value[i].GetString() : a.Name + i);
-                        child.tr.SetParent(go.tr, false);
+                        // A named element that is already a child (or a path to one) is that object.
+                        var child = named ? go.tr.Find(a.Value[i].GetString())?.go : null;
+                        if (child == null) { child = new GameObject(named ? a.Value[i].GetString() : a.Name + i); child.tr.SetParent(go.tr, false); }
                         var made = new List<Component>();
                         if (each) Apply(child, a.Value, made);
                         bool asset = !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);

@@ -34,6 +34,7 @@ namespace Shield.InGame
             CharacterDataLoad();
             yield return null;
             GameData.Instance.Initialize();
+            GameData.Instance.ItemDrop.Initialize();
             yield return null;
             GameData.Instance.currentWave = 0;
             GameData.Instance.turnState = GameData.TurnState.GameStart;
