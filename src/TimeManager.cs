@@ -95,9 +95,10 @@ public class TimeManager
         }
     }
 
+    /// <summary>A pause held by an object (a popup); the tutorial's null pauses stop time but not taps.</summary>
     public bool ExistPausedObject()
     {
-        return pausedObjects.Count > 0;
+        return pausedObjects.Exists(o => o != null);
     }
 
     void Set(TimeState state, float scale)
