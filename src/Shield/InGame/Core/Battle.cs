@@ -461,9 +461,9 @@ namespace Shield.InGame.Core
                 GameObject enemy = GameData.Instance.enemyData[GameData.Instance.enemyAttackEndCount];
                 currentAttackingEnemy = enemy;
                 Enemy_Character enemycharacter = enemy.GetComponent<Enemy_Character>();
-                // Only an enemy whose attack turn count has reached 0 attacks; any other is
+                // Only a live enemy whose attack turn count has reached 0 attacks; any other is
                 // skipped by moving the index on.
-                if (enemycharacter.currentAttackTurnCount == 0 && GameData.Instance.unitedCharacter != null)
+                if (enemycharacter.CurrentHP > 0 && enemycharacter.currentAttackTurnCount == 0 && GameData.Instance.unitedCharacter != null)
                 {
                     Enemy_Controller enemy_controller = enemy.AddComponent<Enemy_Controller>();
                     enemy_controller.targetObject = GameData.Instance.unitedCharacter.gameObject;

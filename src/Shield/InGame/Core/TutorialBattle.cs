@@ -278,7 +278,8 @@ namespace Shield.InGame.Core
                                         // flag is cleared elsewhere. breakSkillUse limits the
                                         // cut-in to once per wave; it is reset on wave change and
                                         // on continue.
-                                        GameObject breakskill = Instantiate(ObjectLoader.Load("Prefabs/Cutin/BreakSkill")) as GameObject;
+                                        // Under the UI root, where the TUTORIAL45 and TUTORIAL46 steps look for it.
+                                        GameObject breakskill = NGUITools.AddChild(UIRoot.list[0].gameObject, ObjectLoader.Load("Prefabs/Cutin/BreakSkill") as GameObject);
 										GameData.Instance.BreakSkillActive = true;
 										breakSkillUse = true;
 									}
@@ -741,7 +742,7 @@ namespace Shield.InGame.Core
         void EnemyCombat()
         {
             // Enemies act one at a time in enemyData order; enemyAttackEndCount is the index of
-            // the next one. An enemy whose currentAttackTurnCount is not 0 is skipped, one per
+            // the next one. A dead enemy, or one whose currentAttackTurnCount is not 0, is skipped, one per
             // frame. While the united character has no HP, the turn never leaves EnemyTurn and
             // only the log below runs.
             if (GameData.Instance.unitedCharacter.CurrentHP > 0 && GameData.Instance.enemyAttackEndCount != GameData.Instance.enemyData.Count && !GameData.Instance.enemyAttackActive)
@@ -751,7 +752,7 @@ namespace Shield.InGame.Core
 				currentAttackingEnemy = currentEnemy;
 				
                 Enemy_Character enemyCharacter = currentEnemy.GetComponent<Enemy_Character>();
-                if (enemyCharacter.currentAttackTurnCount == 0 && GameData.Instance.unitedCharacter != null)
+                if (enemyCharacter.CurrentHP > 0 && enemyCharacter.currentAttackTurnCount == 0 && GameData.Instance.unitedCharacter != null)
                 {
 					// A fresh Enemy_Controller is added for each attack, aimed at the united
 					// character. enemyAttackActive is set before the watcher starts, so
