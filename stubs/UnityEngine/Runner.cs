@@ -42,6 +42,7 @@ namespace UnityEngine.StandIn
 
         public static bool Tap(string spec)
         {
+            if (spec == "-") return true; // no tap: the player waits the settle frames out
             string arg = null, head = spec;
             int colon = spec.IndexOf(':');
             if (colon >= 0) { arg = spec.Substring(colon + 1); head = spec.Substring(0, colon); }

@@ -301,13 +301,14 @@ namespace Shield.InGame.Character {
 		}
 
 		/// <summary>
-		/// Runs once per action; marks every enemy with zero or less HP and no death effect for
+		/// Runs once per action; marks every enemy still on the field (not back in the pool) with
+		/// zero or less HP and no death effect for
 		/// removal and credits this unit.
 		/// </summary>
 		void ActionEndInit(){
 			if ( moveStart == false ) {
 				foreach ( GameObject enemy in GameData.Instance.enemyData ){
-					if ( enemy.GetComponent<Base_Character>().CurrentHP <= 0 && enemy.GetComponent<CharacterDie>() == null) {
+					if ( enemy.activeInHierarchy && enemy.GetComponent<Base_Character>().CurrentHP <= 0 && enemy.GetComponent<CharacterDie>() == null) {
 						CharacterDie die;
 						die = enemy.AddComponent<CharacterDie>();
 						enemy.GetComponent<Base_Character>().Destroyer = gameObject;
@@ -381,7 +382,7 @@ namespace Shield.InGame.Character {
 				return;
 			foreach ( GameObject enemy in GameData.Instance.enemyData )
 			{
-				if(enemy.GetComponent<Base_Character>().CurrentHP <= 0 && enemy.GetComponent<CharacterDie>() == null) {
+				if(enemy.activeInHierarchy && enemy.GetComponent<Base_Character>().CurrentHP <= 0 && enemy.GetComponent<CharacterDie>() == null) {
 					CharacterDie die;
 					die = enemy.AddComponent<CharacterDie>();
 					enemy.GetComponent<Base_Character>().Destroyer = gameObject;
