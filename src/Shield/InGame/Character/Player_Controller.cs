@@ -302,8 +302,7 @@ namespace Shield.InGame.Character {
 
 		/// <summary>
 		/// Runs once per action; marks every enemy still on the field (not back in the pool) with
-		/// zero or less HP and no death effect for
-		/// removal and credits this unit.
+		/// zero or less HP and no death effect for removal and credits this unit.
 		/// </summary>
 		void ActionEndInit(){
 			if ( moveStart == false ) {
