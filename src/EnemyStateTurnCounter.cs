@@ -46,6 +46,8 @@ public class EnemyStateTurnCounter
                 EnemyBar bar = enemy.enemyBar != null ? enemy.enemyBar.GetComponent<EnemyBar>() : null;
                 if (bar != null && bar.barBreak != null)
                 {
+                    // The break bar is shown while broken; its BreakEventIO counts the break.
+                    bar.barBreak.gameObject.SetActive(true);
                     bar.barBreak.enabled = true;
                     bar.barBreak.StartAniamtion();
                 }
@@ -85,6 +87,7 @@ public class EnemyStateTurnCounter
         if (bar != null && bar.barBreak != null)
         {
             bar.barBreak.enabled = false;
+            bar.barBreak.gameObject.SetActive(false);
         }
         SetAnimation(enemy, AnimationController.AnimationState.Idle);
     }
