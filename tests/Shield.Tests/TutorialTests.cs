@@ -14,6 +14,18 @@ namespace Shield.Tests
         static readonly string[] LimitBreak = { "WarriorsButton/ExtButton.OnClick", "LimitBreakButton/UIButton.OnClick" };
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
+        // The tutorial battle: F is the talk box's Next (wired to TutorialCommon.FinishTutorial) and
+        // a tap on a guided enemy; C taps a character button, S swipes it (its skill); W waits.
+        const string F = "TutorialCommon.FinishTutorial", W = "-";
+        static string C(int n) => "CharacterButton" + n + "/SlingButton.OnClick";
+        static string S(int n) => "CharacterButton" + n + "/SlingButton.Sling";
+        static readonly string[] Battle = {
+            F, F, C(5), F, C(2), C(1), C(3), C(4), F, F, F, F, F, Next, Next, Next, F, F, C(3), Next, // wave 1
+            C(5), W, C(5), C(5), W, C(5), C(5), W, W, F, F, S(5), Next, Next, S(4), Next, C(5), W, C(5), W, // wave 2
+            Next, F, F, C(3), W, W, W, Next, F, F, F, C(4), F, S(2), W, F, F, C(1), W, C(2), W, C(3), W, // wave 3: all broken
+            "BreakSkill.ButtonActiveTrue", "BreakSkill.SelectBreakSkill", W, "BreakSkill.TweenReverse", "BreakSkill.DestorySkillEffect", W, // the friend's break skill
+            Next, C(5), W, "QuestResult.closeResult" }; // the boss
+
         [Fact]
         public void NewAccountStartsTheTutorialBattleAfterTheOpeningStory()
         {
@@ -34,6 +46,30 @@ namespace Shield.Tests
             Assert.Contains("Finish Tutorial Skip.", log);
             Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
             Assert.DoesNotContain("GoTo : Storymode", log);
+        }
+
+        [Fact]
+        public void ANewAccountPlaysTheTutorialBattleAndTheLobbyStepsFromTheStart()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(Battle).Concat(new[] { W, W }).Concat(Gacha).Concat(new[] { "GachaEffector.Skip", "GachaGettingCharacter.OK" }).Concat(DeckEdit),
+                l => l.Contains("currentTutorial : TUTORIAL4"), 34000, false);
+            Assert.Contains("ForceTutorialFSM FinishTutorial() Next : TUTORIAL49", log);
+            Assert.True(log.IndexOf("GoTo : TutorialGameview") < log.IndexOf("GoTo : TutorialLobby"));
+            Assert.Contains("tutorialprocess : DECKEDIT", log);
+            Assert.Equal(4, log.Split("tutorial/saveTutorialProgress").Length - 1); // steps 1 to 4, each saved
+            Assert.Equal(4, AccountManager.Instance.Account.tutorialProgress);
+        }
+
+        [Fact]
+        public void TheMissionHelpTipShowsOnTheFirstVisitOnly()
+        {
+            string[] toMission = { "DialogConfirm.No", "Title.OnTouchToPlay", "MainLobby.OnGo" };
+            Play.Run(Play.NewAccount.Append("MainLobby.OnGo"), l => l.Contains("SaveTutorialFlag() : SelectMission"));
+            Assert.NotNull(UnityEngine.GameObject.Find("SelectionTutorial"));
+            string log = Play.Run(toMission, l => l.Contains("IsAlreadyVisited()"), relaunch: true);
+            Assert.Contains("currentFlag : SelectMission(8) / result : 8", log);
+            Assert.DoesNotContain("SaveTutorialFlag()", log);
+            Assert.Null(UnityEngine.GameObject.Find("SelectionTutorial"));
         }
 
         /// <summary>A new account made on a server that starts new accounts at the given step, then the taps.</summary>
