@@ -109,7 +109,7 @@ namespace UnityEngine.StandIn
             foreach (var o in Resources.cache.Values) Engine.DestroyNow(o);
             Resources.cache.Clear();
             Engine.roots.Clear(); Engine.behaviours.Clear(); Engine.pendingStart.Clear(); Engine.coroutines.Clear();
-            Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear(); Engine.unset.Clear();
+            Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear();
             Engine.quit = false; Engine.loadedScene = null; Engine.firstScene = null;
             Time.now = Time.unscaledNow = 0f; Time.frames = 0; Time.scale = 1f;
             if (!keepPlayerPrefs) PlayerPrefs.prefs.Clear();
@@ -146,7 +146,6 @@ namespace UnityEngine.StandIn
         internal static readonly Dictionary<string, Type[]> loaders = new Dictionary<string, Type[]>();
         internal static readonly List<string> sceneOrder = new List<string>();
         internal static readonly List<string> requests = new List<string>();
-        internal static readonly HashSet<(GameObject, string)> unset = new HashSet<(GameObject, string)>();
         internal static string loadedScene, firstScene;
         internal static bool quit;
         static int tick;
@@ -654,7 +653,7 @@ namespace UnityEngine.StandIn
             var spec = Resources.Spec("Scenes/" + name);
             if (spec.HasValue) Apply(root, spec.Value, added);
             foreach (var c in added) Fill(c, 0, None(spec));
-            if (spec.HasValue) Unset(spec.Value, added);
+            if (spec.HasValue) SetFields(spec.Value, added);
             loadedScene = name;
             root.SetActive(true);
         }
@@ -680,32 +679,19 @@ namespace UnityEngine.StandIn
         // null serialized fields are filled as a scene's would be.
         internal static GameObject BuildPrefab(string name, System.Text.Json.JsonElement spec, GameObject parent)
         {
-            // A child given as null marks a field the scene leaves unset (the code makes it at run time).
-            if (spec.ValueKind == System.Text.Json.JsonValueKind.Null) { unset.Add((parent, name)); return null; }
             var go = parent == null ? new GameObject(name, true) : new GameObject(name);
             if (parent != null) go.tr.SetParent(parent.tr, false);
             if (spec.TryGetProperty("active", out var active)) go.selfActive = active.GetBoolean(); // a template kept hidden
             var added = new List<Component>();
             Apply(go, spec, added);
             foreach (var c in added) Fill(c, 0, None(spec));
-            Unset(spec, added);
+            SetFields(spec, added);
             return go;
         }
 
-        // "nulls": fields the editor left unset (a scene or prefab keeps them null); "fields": values set in the editor.
-        static void Unset(System.Text.Json.JsonElement spec, List<Component> added)
+        // "fields": values set in the editor.
+        static void SetFields(System.Text.Json.JsonElement spec, List<Component> added)
         {
-            if (spec.TryGetProperty("nulls", out var nulls))
-                foreach (var n in nulls.EnumerateArray())
-                    foreach (var c in added)
-                        for (var t = c.GetType(); t != null; t = t.BaseType)
-                            if (t.GetField(n.GetString(), All) is FieldInfo f)
-                            {
-                                // The fresh object Fill made for it goes too.
-                                var g = f.GetValue(c) as GameObject ?? (f.GetValue(c) as Component)?.go;
-                                if (g != null && g.name == f.Name && g.tr.parentTr == c.go.tr) DestroyNow(g);
-                                f.SetValue(c, null);
-                            }
             if (spec.TryGetProperty("fields", out var fields))
                 foreach (var p in fields.EnumerateObject())
                     foreach (var c in added)
@@ -808,7 +794,6 @@ namespace UnityEngine.StandIn
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (depth >= 3 || ft.IsAbstract) continue;
-                        if (unset.Contains((c.go, f.Name))) continue;
                         if (assetRefs.TryGetValue((c.go, f.Name), out var asset)) { f.SetValue(c, Resources.Load(asset, ft)); continue; }
                         var named = c.go.tr.Find(f.Name);
                         if (named != null && (ft == typeof(GameObject) || named.GetComponent(ft) != null))
