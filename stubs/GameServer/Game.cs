@@ -176,14 +176,16 @@ namespace GameServer
                 loginType = loginType,
                 nickname = nickname,
                 tutorialProgress = SkipTutorial ? 7 : TutorialStart,
-                characterInventoryCount = CharacterInventoryStart, gold = GoldStart,
+                // The tutorial's limit break of its gacha's UR card costs 20000.
+                characterInventoryCount = CharacterInventoryStart, gold = SkipTutorial ? GoldStart : GoldStart * 3,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = StartAP >= 0 ? Math.Min(StartAP, p.maxAP) : p.maxAP;
             p.BP = p.maxBP;
             for (int i = 0; i < 4; i++)
             {
-                Character c = NewCharacter(p, CharacterTemplates[i % CharacterTemplates.Length]);
+                // In the tutorial, whose steps name the rows to tap: "card1" to "card4".
+                Character c = NewCharacter(p, CharacterTemplates[i % CharacterTemplates.Length], SkipTutorial ? null : "card" + (i + 1));
                 p.decks[0][i] = c.characterId;
             }
             // Past the tutorial: two spare cards outside the deck, a pair of the deck's second (R) card

@@ -126,7 +126,8 @@ namespace GameServer
             On("tutorial/tutorialGacha", r =>
             {
                 Player p = Need(r);
-                var got = Enumerable.Range(0, 3).Select(i => NewCharacter(p, CharacterTemplates[(4 + i) % CharacterTemplates.Length])).ToList();
+                // Six cards named "gacha1" to "gacha6": the enhancement step picks rows down to the ninth.
+                var got = Enumerable.Range(0, 6).Select(i => NewCharacter(p, CharacterTemplates[(4 + i) % CharacterTemplates.Length], "gacha" + (i + 1))).ToList();
                 return new List<object> { got };
             });
             On("tutorial/getAchievementList", r =>

@@ -40,6 +40,9 @@ namespace UnityEngine.StandIn
             return n;
         }
 
+        /// <summary>The object the last tap was sent to (NGUI's UICamera.lastHit reads its collider).</summary>
+        public static GameObject Tapped;
+
         public static bool Tap(string spec)
         {
             if (spec == "-") return true; // no tap: the player waits the settle frames out
@@ -72,6 +75,7 @@ namespace UnityEngine.StandIn
                     if (m == null && many != null) { m = many; vals = split; }
                     if (m == null) continue;
                     Console.Out.WriteLine("[Tap] " + spec);
+                    Tapped = c.gameObject;
                     var ps2 = m.GetParameters();
                     object[] args = ps2.Length == 0 ? null : Array.ConvertAll(ps2, p => p.Position < vals.Length ? Convert(vals[p.Position], p.ParameterType) : p.DefaultValue);
                     var r = Engine.Invoke(c, m, args, out _);
@@ -110,7 +114,7 @@ namespace UnityEngine.StandIn
             Resources.cache.Clear();
             Engine.roots.Clear(); Engine.behaviours.Clear(); Engine.pendingStart.Clear(); Engine.coroutines.Clear();
             Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear(); Engine.unset.Clear();
-            Engine.quit = false; Engine.loadedScene = null; Engine.firstScene = null;
+            Engine.quit = false; Engine.loadedScene = null; Engine.firstScene = null; Tapped = null;
             Time.now = Time.unscaledNow = 0f; Time.frames = 0; Time.scale = 1f;
             if (!keepPlayerPrefs) PlayerPrefs.prefs.Clear();
             Random.rng = new System.Random(12345);

@@ -12,6 +12,15 @@ namespace Shield.Tests
         static readonly string[] Achievement = { "PanelButton/UIButton.OnClick", Next, Next, Next, Next };
         static readonly string[] Enhancement = { "WarriorsButton/ExtButton.OnClick", "EnhancementButton/UIButton.OnClick", Next, Next };
         static readonly string[] LimitBreak = { "WarriorsButton/ExtButton.OnClick", "LimitBreakButton/UIButton.OnClick" };
+        // From the deck-edit step on, each step's taps to its end; the rows are named after the
+        // server's tutorial card ids (card1-4 to start with, gacha1-6 from the tutorial gacha).
+        static string R(string id) => id + "/LongTimePressButton.OnClick";
+        static readonly string[] DeckEditEnd = { R("card4"), R("card3"), R("gacha6"), "TutorialDeckEditScene.SetLocalDeck", "setLocalDeckButton/ExtButton.OnClick", "saveDeckButton/UIButton.OnClick", "TutorialDeckEditScene.SaveDeck" };
+        static readonly string[] EnhancementEnd = { "TutorialEnhancement.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("gacha1"), "gacha1/CharacterElement.OnClick",
+            "EmptyTemplate(Clone)/ExtButton.OnClick", R("gacha6"), R("card2"), R("gacha2"), R("gacha5"), R("card1"), "TutorialEnhancement.CompleteSelectionCharacter", "SelectButtonInEnhancementInventory/UIButton.OnClick",
+            "buttonEnhance[0]/ExtButton.OnClick", "TutorialEnhancement.EvolutionButton", "DialogConfirm.Yes", "-", "-", "EnhanceResult.EnhanceResultEnd", "-", "Back/ExtButton.OnClick", "TutorialEnhancement.Close" };
+        static readonly string[] LimitBreakEnd = { Next, Next, "TutorialLimitBreakScene.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("gacha1"), Next,
+            "buttonLimitBreak[0]/ExtButton.OnClick", "TutorialLimitBreakScene.EvolutionButton", "-", "-", "-", "LimitBreakResult.EnhanceResultEnd", "-", "Back/ExtButton.OnClick", "TutorialLimitBreakScene.Close" };
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
         // The tutorial battle: F is the talk box's Next (wired to TutorialCommon.FinishTutorial) and
@@ -49,15 +58,22 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void ANewAccountPlaysTheTutorialBattleAndTheLobbyStepsFromTheStart()
+        public void ANewAccountPlaysTheWholeTutorialFromTheStartToTheLobby()
         {
-            string log = Play.Run(Play.NewAccount.Concat(Battle).Concat(new[] { W, W }).Concat(Gacha).Concat(new[] { "GachaEffector.Skip", "GachaGettingCharacter.OK" }).Concat(DeckEdit),
-                l => l.Contains("currentTutorial : TUTORIAL4"), 34000, false);
+            var taps = Play.NewAccount.Concat(Battle).Concat(new[] { W, W }).Concat(Gacha).Concat(new[] { "GachaEffector.Skip", "GachaGettingCharacter.OK" })
+                .Concat(DeckEdit).Concat(DeckEditEnd).Concat(Enhancement).Concat(EnhancementEnd).Concat(LimitBreak).Concat(LimitBreakEnd).Concat(Achievement);
+            string log = Play.Run(taps, l => l.Contains("GoTo : LoadTitle") && l.IndexOf("Loading complete", l.IndexOf("GoTo : LoadTitle")) > 0, 60000, false);
             Assert.Contains("ForceTutorialFSM FinishTutorial() Next : TUTORIAL49", log);
             Assert.True(log.IndexOf("GoTo : TutorialGameview") < log.IndexOf("GoTo : TutorialLobby"));
-            Assert.Contains("tutorialprocess : DECKEDIT", log);
-            Assert.Equal(4, log.Split("tutorial/saveTutorialProgress").Length - 1); // steps 1 to 4, each saved
-            Assert.Equal(4, AccountManager.Instance.Account.tutorialProgress);
+            foreach (string step in new[] { "DeckEdit", "Enhancement", "LimitBreak" }) Assert.Contains("Finish " + step + " Tutorial.", log);
+            Assert.Contains("MeasureEvent: Tutorial Compleate", log);
+            Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
+            Assert.Equal(7, log.Split("tutorial/saveTutorialProgress").Length - 1); // steps 1 to 7, each saved
+            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
+            // The server's enhancement took the five materials; its limit break raised the UR card.
+            var cards = AccountManager.Instance.Account.CharacterInventory;
+            Assert.DoesNotContain("gacha6", cards.Keys);
+            Assert.Equal(1, cards["gacha1"].limitBreakCount);
         }
 
         [Fact]
@@ -88,7 +104,7 @@ namespace Shield.Tests
             Assert.Contains("GoTo : TutorialGacha", log);
             Assert.Contains("Tutorial Gacha Success.", log);
             Assert.Equal(3, AccountManager.Instance.Account.tutorialProgress);
-            Assert.Equal(7, AccountManager.Instance.Account.CharacterInventory.Count);
+            Assert.Equal(10, AccountManager.Instance.Account.CharacterInventory.Count);
         }
 
         [Fact]

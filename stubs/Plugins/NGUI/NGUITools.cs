@@ -77,8 +77,8 @@ public class UICamera : MonoBehaviour
         public Collider collider;
     }
 
-    // The collider hit by the last touch; the host sets it when it delivers a tap.
-    public static RaycastHit lastHit;
+    // The collider hit by the last touch: that of the object the host's last tap went to.
+    public static RaycastHit lastHit => new RaycastHit { collider = UnityEngine.StandIn.Runner.Tapped ? UnityEngine.StandIn.Runner.Tapped.collider : null };
 
     // Camera of the first active UICamera, else the scene's main camera.
     public static Camera mainCamera
