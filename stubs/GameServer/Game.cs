@@ -15,10 +15,10 @@ namespace GameServer
         public static bool SkipTutorial = Environment.GetEnvironmentVariable("GAMESERVER_SKIP_TUTORIAL") == "1";
         /// <summary>The tutorial step a new account starts at when the tutorial is not skipped (0: from the start).</summary>
         public static int TutorialStart;
-        /// <summary>The card inventory's size a new account starts with (a test may start it full).</summary>
-        public static int CharacterInventoryStart = 100;
-        /// <summary>The gold a new account starts with.</summary>
-        public static long GoldStart = 10000;
+        /// <summary>The card inventory's size a new account starts with (GAMESERVER_CARD_SLOTS; a test may start it full).</summary>
+        public static int CharacterInventoryStart = int.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_CARD_SLOTS"), out int slots) ? slots : 100;
+        /// <summary>The gold a new account starts with (GAMESERVER_GOLD).</summary>
+        public static long GoldStart = long.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_GOLD"), out long gold) ? gold : 10000;
         /// <summary>A raid boss appears after every won story mission (else one time in four).</summary>
         public static bool RaidbossAlways = Environment.GetEnvironmentVariable("GAMESERVER_RAIDBOSS_ALWAYS") == "1";
         /// <summary>The AP a new account starts with (GAMESERVER_AP; else the max), e.g. 0 to meet the AP shortage at the first mission.</summary>
