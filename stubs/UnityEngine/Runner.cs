@@ -679,13 +679,12 @@ namespace UnityEngine.StandIn
             return typesByName[name] = null;
         }
 
-        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}, "active": false (optional)}; the
+        // Builds a prefab asset from {"components": [type names], "children": {name: {...}}} (Apply reads the keys); the
         // null serialized fields are filled as a scene's would be.
         internal static GameObject BuildPrefab(string name, System.Text.Json.JsonElement spec, GameObject parent)
         {
             var go = parent == null ? new GameObject(name, true) : new GameObject(name);
             if (parent != null) go.tr.SetParent(parent.tr, false);
-            if (spec.TryGetProperty("active", out var active)) go.selfActive = active.GetBoolean(); // a template kept hidden
             var added = new List<Component>();
             Apply(go, spec, added);
             foreach (var c in added) Fill(c, 0, None(spec));
