@@ -176,17 +176,21 @@ namespace GameServer
                 loginType = loginType,
                 nickname = nickname,
                 tutorialProgress = SkipTutorial ? 7 : TutorialStart,
-                // The tutorial's limit break of its gacha's UR card costs 20000.
+                // The tutorial's limit break of its leader's UR card costs 20000.
                 characterInventoryCount = CharacterInventoryStart, gold = SkipTutorial ? GoldStart : GoldStart * 3,
             };
             p.loginId = loginType == "none" ? p.deviceId : loginId;
             p.AP = StartAP >= 0 ? Math.Min(StartAP, p.maxAP) : p.maxAP;
             p.BP = p.maxBP;
+            // In the tutorial, whose steps name the rows to tap: "card1" to "card4". Its inventories sort
+            // by rank, then obtain order (the ids), and pick fixed rows: the deck holds only its leader,
+            // card1 (UR, row 0: the enhanced and limit-broken card); the deck edit adds rows 1-3 (the
+            // tutorial gacha's best); the enhancement takes rows 4-8 (the gacha's spare R cards, then card2-3, N).
+            bool tutorial = !SkipTutorial && loginType != "npc";
             for (int i = 0; i < 4; i++)
             {
-                // In the tutorial, whose steps name the rows to tap: "card1" to "card4".
-                Character c = NewCharacter(p, CharacterTemplates[i % CharacterTemplates.Length], SkipTutorial ? null : "card" + (i + 1));
-                p.decks[0][i] = c.characterId;
+                Character c = NewCharacter(p, CharacterTemplates[tutorial ? (i == 0 ? 4 : 0) : i], SkipTutorial ? null : "card" + (i + 1));
+                if (!tutorial || i == 0) p.decks[0][i] = c.characterId;
             }
             // Past the tutorial: two spare cards outside the deck, a pair of the deck's second (R) card
             // (enhancement, limit break and transmission, which takes a card of the same kind), with

@@ -126,8 +126,9 @@ namespace GameServer
             On("tutorial/tutorialGacha", r =>
             {
                 Player p = Need(r);
-                // Six cards named "gacha1" to "gacha6": the enhancement step picks rows down to the ninth.
-                var got = Enumerable.Range(0, 6).Select(i => NewCharacter(p, CharacterTemplates[(4 + i) % CharacterTemplates.Length], "gacha" + (i + 1))).ToList();
+                // Six cards named "gacha1" to "gacha6" (SSR, SR, R, then three spare R): the first three go
+                // to the deck, the others into the enhancement (see CreatePlayer).
+                var got = new[] { 3, 2, 1, 5, 1, 5 }.Select((t, i) => NewCharacter(p, CharacterTemplates[t], "gacha" + (i + 1))).ToList();
                 return new List<object> { got };
             });
             On("tutorial/getAchievementList", r =>

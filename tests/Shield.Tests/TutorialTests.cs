@@ -13,14 +13,20 @@ namespace Shield.Tests
         static readonly string[] Enhancement = { "WarriorsButton/ExtButton.OnClick", "EnhancementButton/UIButton.OnClick", Next, Next };
         static readonly string[] LimitBreak = { "WarriorsButton/ExtButton.OnClick", "LimitBreakButton/UIButton.OnClick" };
         // From the deck-edit step on, each step's taps to its end; the rows are named after the
-        // server's tutorial card ids (card1-4 to start with, gacha1-6 from the tutorial gacha).
+        // server's tutorial card ids (card1-4 to start with, card1 the deck's leader; gacha1-6 from
+        // the tutorial gacha). The deck edit adds gacha1-3; the enhancement raises card1 with
+        // gacha4-6, card2 and card3; the limit break raises card1.
         static string R(string id) => id + "/LongTimePressButton.OnClick";
-        static readonly string[] DeckEditEnd = { R("card4"), R("card3"), R("gacha6"), "TutorialDeckEditScene.SetLocalDeck", "setLocalDeckButton/ExtButton.OnClick", "saveDeckButton/UIButton.OnClick", "TutorialDeckEditScene.SaveDeck" };
-        static readonly string[] EnhancementEnd = { "TutorialEnhancement.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("gacha1"), "gacha1/CharacterElement.OnClick",
-            "EmptyTemplate(Clone)/ExtButton.OnClick", R("gacha6"), R("card2"), R("gacha2"), R("gacha5"), R("card1"), "TutorialEnhancement.CompleteSelectionCharacter", "SelectButtonInEnhancementInventory/UIButton.OnClick",
-            "buttonEnhance[0]/ExtButton.OnClick", "TutorialEnhancement.EvolutionButton", "DialogConfirm.Yes", "-", "-", "EnhanceResult.EnhanceResultEnd", "-", "Back/ExtButton.OnClick", "TutorialEnhancement.Close" };
-        static readonly string[] LimitBreakEnd = { Next, Next, "TutorialLimitBreakScene.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("gacha1"), Next,
+        static readonly string[] DeckEditEnd = { R("gacha1"), R("gacha2"), R("gacha3"), "TutorialDeckEditScene.SetLocalDeck", "setLocalDeckButton/ExtButton.OnClick", "saveDeckButton/UIButton.OnClick", "TutorialDeckEditScene.SaveDeck" };
+        static readonly string[] EnhancementEnd = { "TutorialEnhancement.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("card1"), "card1/CharacterElement.OnClick",
+            "EmptyTemplate(Clone)/ExtButton.OnClick", R("gacha4"), R("gacha5"), R("gacha6"), R("card2"), R("card3"), "TutorialEnhancement.CompleteSelectionCharacter", "SelectButtonInEnhancementInventory/UIButton.OnClick",
+            "buttonEnhance[0]/ExtButton.OnClick", "TutorialEnhancement.EvolutionButton", "-", "-", "-", "EnhanceResult.EnhanceResultEnd", "-", "Back/ExtButton.OnClick", "TutorialEnhancement.Close" };
+        static readonly string[] LimitBreakEnd = { Next, Next, "TutorialLimitBreakScene.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("card1"), Next,
             "buttonLimitBreak[0]/ExtButton.OnClick", "TutorialLimitBreakScene.EvolutionButton", "-", "-", "-", "LimitBreakResult.EnhanceResultEnd", "-", "Back/ExtButton.OnClick", "TutorialLimitBreakScene.Close" };
+        // After the tutorial: the lobby's story tab to the first mission's start, with the first companion.
+        static readonly string[] ToMission = { W, W, "MainLobby.OnGo", "SelectStory.StoryAwake", "SelectStory.SelectPart:StoryPartTemplate(Clone)",
+            "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
+            "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
         // The tutorial battle: F is the talk box's Next (wired to TutorialCommon.FinishTutorial) and
@@ -61,8 +67,9 @@ namespace Shield.Tests
         public void ANewAccountPlaysTheWholeTutorialFromTheStartToTheLobby()
         {
             var taps = Play.NewAccount.Concat(Battle).Concat(new[] { W, W }).Concat(Gacha).Concat(new[] { "GachaEffector.Skip", "GachaGettingCharacter.OK" })
-                .Concat(DeckEdit).Concat(DeckEditEnd).Concat(Enhancement).Concat(EnhancementEnd).Concat(LimitBreak).Concat(LimitBreakEnd).Concat(Achievement);
-            string log = Play.Run(taps, l => l.Contains("GoTo : LoadTitle") && l.IndexOf("Loading complete", l.IndexOf("GoTo : LoadTitle")) > 0, 60000, false);
+                .Concat(DeckEdit).Concat(DeckEditEnd).Concat(Enhancement).Concat(EnhancementEnd).Concat(LimitBreak).Concat(LimitBreakEnd).Concat(Achievement).Concat(ToMission);
+            string log = Play.Run(taps, l => l.Contains("GoTo : Gameview") && UnityEngine.Object.FindObjectOfType<Shield.InGame.Core.Battle>() != null
+                && GameData.Instance.unitedCharacter != null, 66000, false);
             Assert.Contains("ForceTutorialFSM FinishTutorial() Next : TUTORIAL49", log);
             Assert.True(log.IndexOf("GoTo : TutorialGameview") < log.IndexOf("GoTo : TutorialLobby"));
             foreach (string step in new[] { "DeckEdit", "Enhancement", "LimitBreak" }) Assert.Contains("Finish " + step + " Tutorial.", log);
@@ -70,10 +77,17 @@ namespace Shield.Tests
             Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
             Assert.Equal(7, log.Split("tutorial/saveTutorialProgress").Length - 1); // steps 1 to 7, each saved
             Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
-            // The server's enhancement took the five materials; its limit break raised the UR card.
+            // The server's enhancement took the five materials; its limit break raised the leader's UR card;
+            // the deck the tutorial saved (none of it consumed) goes into the first story mission's battle.
             var cards = AccountManager.Instance.Account.CharacterInventory;
             Assert.DoesNotContain("gacha6", cards.Keys);
-            Assert.Equal(1, cards["gacha1"].limitBreakCount);
+            Assert.Equal(1, cards["card1"].limitBreakCount);
+            var deck = AccountManager.Instance.Account.party.GetParty(0);
+            Assert.Equal(new[] { "card1", "gacha1", "gacha2", "gacha3" }, deck.Select(c => c.characterId));
+            Assert.All(deck, c => Assert.Contains(c.characterId, cards.Keys));
+            Assert.Contains("story/startMission", log);
+            Assert.Equal(0, GameData.Instance.Select_Party);
+            Assert.Equal(deck.Select(c => c.templateId), GameData.Instance.characterData.Cast<CharacterData>().Take(4).Select(d => d.templateId.ToString()));
         }
 
         [Fact]
