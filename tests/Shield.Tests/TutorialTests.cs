@@ -91,6 +91,17 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void AnAccountThatSkippedTheTutorialGoesIntoAStoryBattleWithItsLeaderAlone()
+        {
+            string log = Play.Run(SkipTaps.Concat(ToMission), l => l.Contains("GoTo : Gameview") && UnityEngine.Object.FindObjectOfType<Shield.InGame.Core.Battle>() != null
+                && GameData.Instance.unitedCharacter != null, 8000, false);
+            Assert.Contains("Finish Tutorial Skip.", log);
+            Assert.Equal(new[] { "card1", "", "", "" }, AccountManager.Instance.Account.party.GetParty(0).Select(c => c.characterId));
+            Assert.Equal("100005", GameData.Instance.characterData.Cast<CharacterData>().First().templateId.ToString());
+            Assert.Equal(3, GameData.Instance.characterData.Cast<CharacterData>().Take(4).Count(d => d == null));
+        }
+
+        [Fact]
         public void TheMissionHelpTipShowsOnTheFirstVisitOnly()
         {
             string[] toMission = { "DialogConfirm.No", "Title.OnTouchToPlay", "MainLobby.OnGo" };
