@@ -47,9 +47,8 @@ public class EnemyStateTurnCounter
                 if (bar != null && bar.barBreak != null)
                 {
                     // The break bar is shown while broken; its BreakEventIO counts the break for the
-                    // break skill. Only the tutorial's battle takes the break skill through for now.
-                    if (GameData.Instance.selectedEpisode.selectedGame == Shield.StoryLink.Struct.SelectedGame.Tutorial)
-                        bar.barBreak.gameObject.SetActive(true);
+                    // break skill.
+                    bar.barBreak.gameObject.SetActive(true);
                     bar.barBreak.enabled = true;
                     bar.barBreak.StartAniamtion();
                 }

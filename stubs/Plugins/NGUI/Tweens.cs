@@ -14,6 +14,9 @@ public abstract class UITweener : MonoBehaviour
     [SerializeField] float delay;
     [SerializeField] bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
+    // NGUI's editor-set finish message (a prefab's "fields"): eventReceiver.SendMessage(callWhenFinished). Not filled with a fresh object.
+    [NonSerialized] public GameObject eventReceiver;
+    public string callWhenFinished;
 
     bool mStarted;
     float mWait;
@@ -74,6 +77,7 @@ public abstract class UITweener : MonoBehaviour
                     foreach (var ed in list) if (ed != null && !ed.oneShot) EventDelegate.Add(onFinished, ed, ed.oneShot);
                     current = before;
                 }
+                if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
             }
         }
         else Sample(mFactor, false);
