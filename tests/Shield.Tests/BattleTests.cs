@@ -64,9 +64,14 @@ namespace Shield.Tests
         public void AWonBattleEndsTheMissionAndAfterTheResultAndAFriendRequestToTheCompanionTheEndingLeadsToTheLobby()
         {
             long gold = 0;
+            bool broken = false, cutIn = false, breakAttack = false;
             string log = Fight(false, Result("Yes"), l =>
             {
                 if (gold == 0 && l.Contains("startMission")) gold = AccountManager.Instance.Account.gold.Value;
+                // A full break gauge breaks the enemy; the break skill's cut-in then hands a party member its break skill.
+                broken |= GameData.Instance.enemyData?.Any(e => e != null && e.GetComponent<Enemy_Character>()?.enemyState == Enemy_Character.EnemyState.Break) == true;
+                cutIn |= Object.FindObjectOfType<BreakSkill>() != null;
+                breakAttack |= GameData.Instance.player?.Any(p => p != null && p.GetComponent<Shield.InGame.Character.Player_Controller>()?.useAttackTypes == Shield.InGame.Character.Character_Controller.UseAttackType.BreakSkill) == true;
                 return l.Contains("friend/requestFriend") && l.IndexOf("LoadDefaultData", l.IndexOf("friend/requestFriend")) > 0;
             }, 16000);
             // The lobby (its data loaded) sends a player back from a story on to the latest story's missions.
@@ -76,6 +81,7 @@ namespace Shield.Tests
             Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
             Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
             Assert.True(AccountManager.Instance.Account.gold.Value > gold);
+            Assert.True(broken && cutIn && breakAttack);
         }
 
         [Fact]
@@ -105,6 +111,7 @@ namespace Shield.Tests
             Raidboss boss = AccountManager.Instance.Account.Raidboss.Values.Single();
             Assert.Equal(Raidboss.RaidState.Cleared, boss.State);
             Assert.Equal(0, boss.HP);
+            Assert.DoesNotContain("NullReferenceException", log);
             Assert.True(AccountManager.Instance.Account.raidPoint.Value > 0);
         }
 
