@@ -68,10 +68,10 @@ namespace Shield.Tests
             string log = Fight(false, Result("Yes"), l =>
             {
                 if (gold == 0 && l.Contains("startMission")) gold = AccountManager.Instance.Account.gold.Value;
-                // A full break gauge breaks the enemy; the break skill's cut-in then hands a party member its break skill.
+                // A full break gauge breaks the enemy; the break skill's cut-in, untouched, then hands the leader its break skill.
                 broken |= GameData.Instance.enemyData?.Any(e => e != null && e.GetComponent<Enemy_Character>()?.enemyState == Enemy_Character.EnemyState.Break) == true;
                 cutIn |= Object.FindObjectOfType<BreakSkill>() != null;
-                breakAttack |= GameData.Instance.player?.Any(p => p != null && p.GetComponent<Shield.InGame.Character.Player_Controller>()?.useAttackTypes == Shield.InGame.Character.Character_Controller.UseAttackType.BreakSkill) == true;
+                breakAttack |= BreakAttacker() == 0;
                 return l.Contains("friend/requestFriend") && l.IndexOf("LoadDefaultData", l.IndexOf("friend/requestFriend")) > 0;
             }, 16000);
             // The lobby (its data loaded) sends a player back from a story on to the latest story's missions.
@@ -82,6 +82,24 @@ namespace Shield.Tests
             Assert.NotEqual(Shield.StoryLink.Struct.EpisodeClearedLevel.None, GameData.Instance.selectedEpisode.clearState);
             Assert.True(AccountManager.Instance.Account.gold.Value > gold);
             Assert.True(broken && cutIn && breakAttack);
+        }
+
+        /// <summary>The party slot whose controller is taking the break skill (the leader 0, the companion 4), or -1.</summary>
+        static int BreakAttacker() => GameData.Instance.player?.FindIndex(p => p != null &&
+            p.GetComponent<Shield.InGame.Character.Player_Controller>()?.useAttackTypes == Shield.InGame.Character.Character_Controller.UseAttackType.BreakSkill) ?? -1;
+
+        [Fact]
+        public void TappingTheBreakSkillCutInAfterItsEntryHandsTheBreakSkillToTheCompanion()
+        {
+            bool tapped = false;
+            Fight(false, new (string, string)[0], l =>
+            {
+                BreakSkill cutIn = Object.FindObjectOfType<BreakSkill>();
+                if (!tapped && cutIn != null && cutIn.timeCount.second < 1.5f) tapped = Runner.Tap("BreakSkill.SelectBreakSkill");
+                return BreakAttacker() >= 0;
+            });
+            Assert.True(tapped);
+            Assert.Equal(4, BreakAttacker());
         }
 
         [Fact]
