@@ -38,7 +38,7 @@ namespace Shield.Tests
             F, F, C(5), F, C(2), C(1), C(3), C(4), F, F, F, F, F, Next, Next, Next, F, F, C(3), Next, // wave 1
             C(5), W, C(5), C(5), W, C(5), C(5), W, W, F, F, S(5), Next, Next, S(4), Next, C(5), W, C(5), W, // wave 2
             Next, F, F, C(3), W, W, W, Next, F, F, F, C(4), F, S(2), W, F, F, C(1), W, C(2), W, C(3), W, // wave 3: all broken
-            "BreakSkill.ButtonActiveTrue", "BreakSkill.SelectBreakSkill", W, "BreakSkill.TweenReverse", "BreakSkill.DestorySkillEffect", W, // the friend's break skill
+            W, "BreakSkill.SelectBreakSkill", W, W, W, W, // the friend's break skill
             Next, C(5), W, "QuestResult.closeResult" }; // the boss
 
         [Fact]
