@@ -510,9 +510,14 @@ namespace UnityEngine.StandIn
         {
             for (var t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(All))
-                    if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(dst, Remap(f.GetValue(src), map));
+                    if (Serialized(f)) f.SetValue(dst, Remap(f.GetValue(src), map));
             if (src is Behaviour b) ((Behaviour)dst).isEnabled = b.isEnabled;
         }
+
+        // As Unity's copy, fields of a kind it doesn't serialize (delegates, dictionaries and other generic
+        // collections but List) keep what the new object's constructor set.
+        static bool Serialized(FieldInfo f) =>
+            !typeof(Delegate).IsAssignableFrom(f.FieldType) && !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>));
 
         static object Remap(object v, Dictionary<Object, Object> map)
         {

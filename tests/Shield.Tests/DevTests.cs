@@ -65,9 +65,8 @@ namespace Shield.Tests
         [Fact]
         public void GameManagerTestListsTheTableCharactersThatHaveSkillDistances()
         {
-            string log = Run("GameManagerTest", new[] { "GameManagerTest.ToggleShowCutin", "GameManagerTest.DoubleTimeScale" });
-            Assert.Contains("[Error] SkillDistanceData is empty!! : 159999", log);
-            Assert.Equal("bato,yuri,rao,toki,rei,ken", Names("playerGrid"));
+            Run("GameManagerTest", new[] { "GameManagerTest.ToggleShowCutin", "GameManagerTest.DoubleTimeScale" });
+            Assert.Equal("guest,bato,yuri,rao,toki,rei,ken", Names("playerGrid"));
             Assert.Equal("enemy_biker,enemy_thug", Names("enemyGrid"));
             Assert.Equal("CutIn\n(On)", GameObject.Find("skillCutinButton").GetComponentInChildren<UILabel>().text);
             Assert.Equal(2f, Time.timeScale);

@@ -68,8 +68,7 @@ namespace Shield.Tests
         {
             var taps = Play.NewAccount.Concat(Battle).Concat(new[] { W, W }).Concat(Gacha).Concat(new[] { "GachaEffector.Skip", "GachaGettingCharacter.OK" })
                 .Concat(DeckEdit).Concat(DeckEditEnd).Concat(Enhancement).Concat(EnhancementEnd).Concat(LimitBreak).Concat(LimitBreakEnd).Concat(Achievement).Concat(ToMission);
-            string log = Play.Run(taps, l => l.Contains("GoTo : Gameview") && UnityEngine.Object.FindObjectOfType<Shield.InGame.Core.Battle>() != null
-                && GameData.Instance.unitedCharacter != null, 66000, false);
+            string log = Play.Run(taps, l => l.Contains("GoTo : Gameview") && l.IndexOf("Game_Start", l.IndexOf("GoTo : Gameview")) > 0, 66000, false);
             Assert.Contains("ForceTutorialFSM FinishTutorial() Next : TUTORIAL49", log);
             Assert.True(log.IndexOf("GoTo : TutorialGameview") < log.IndexOf("GoTo : TutorialLobby"));
             foreach (string step in new[] { "DeckEdit", "Enhancement", "LimitBreak" }) Assert.Contains("Finish " + step + " Tutorial.", log);
@@ -86,6 +85,7 @@ namespace Shield.Tests
             Assert.Equal(new[] { "card1", "gacha1", "gacha2", "gacha3" }, deck.Select(c => c.characterId));
             Assert.All(deck, c => Assert.Contains(c.characterId, cards.Keys));
             Assert.Contains("story/startMission", log);
+            Assert.DoesNotContain("Exception", log.Substring(log.LastIndexOf("GoTo : Gameview"))); // a second battle's enemies are new objects
             Assert.Equal(0, GameData.Instance.Select_Party);
             Assert.Equal(deck.Select(c => c.templateId), GameData.Instance.characterData.Cast<CharacterData>().Take(4).Select(d => d.templateId.ToString()));
         }
