@@ -163,10 +163,12 @@ namespace Shield.Tests
             string log = Fight(true, new[] { ("Dialog_GameOver(Clone)", "Dialog_GameOver(Clone)/DialogConfirm.Yes") }, l =>
             {
                 if (stones == 0 && l.Contains("startMission")) stones = AccountManager.Instance.Account.freeStone.Value;
-                return l.Contains("continueMission") && GameData.Instance.ContinuedGame;
-            });
+                return l.Contains("story/endMission");
+            }, 20000);
             Assert.Equal(stones - 1, AccountManager.Instance.Account.freeStone.Value);
-            Assert.DoesNotContain("endMission", log);
+            // The revived party plays on (auto) to the mission's end.
+            Assert.DoesNotContain("Exception", log.Substring(log.IndexOf("continueMission")));
+            Assert.True(log.IndexOf("continueMission") < log.IndexOf("story/endMission"));
         }
 
         [Fact]
