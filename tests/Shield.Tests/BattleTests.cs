@@ -11,10 +11,7 @@ namespace Shield.Tests
     public class BattleTests
     {
         /// <summary>The story taps to the first mission's battle, in auto mode.</summary>
-        static readonly string[] ToBattle = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.StoryAwake",
-            "SelectStory.SelectPart:StoryPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
-            "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
-            "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
+        static readonly string[] ToBattle = Play.NewAccount.Concat(Play.ToMission).Append("ButtonListener.AutoMode:AutoSprite").ToArray();
 
         /// <summary>
         /// The first mission cleared at once (the developer's button) with a boss on every win; the

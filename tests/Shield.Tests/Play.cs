@@ -23,6 +23,11 @@ namespace Shield.Tests
         /// <summary>The three taps that take a new player from the title to the created account.</summary>
         public static readonly string[] NewAccount = { "DialogConfirm.No", "Title.OnTouchToPlay", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
+        /// <summary>Lobby -> story tab -> part 1, chapter 1, episode 1, Normal -> the first companion -> the deck step's start.</summary>
+        public static readonly string[] ToMission = { "MainLobby.OnGo", "SelectStory.StoryAwake", "SelectStory.SelectPart:StoryPartTemplate(Clone)",
+            "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
+            "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
+
         static void StartServer()
         {
             if (started) return;

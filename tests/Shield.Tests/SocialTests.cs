@@ -285,10 +285,6 @@ namespace Shield.Tests
         }
     
 
-        static readonly string[] ToDecks = { "MainLobby.OnGo", "SelectStory.StoryAwake", "SelectStory.SelectPart:StoryPartTemplate(Clone)",
-            "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
-            "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
-
         /// <summary>Runs with new accounts starting with `ap` AP on the server (as GAMESERVER_AP does).</summary>
         static string WithStartAP(int ap, System.Func<string> run)
         {
@@ -300,7 +296,7 @@ namespace Shield.Tests
         [Fact]
         public void APShortageAtTheMissionIsRecoveredWithASmallPotionAndTheMissionStarts()
         {
-            string log = WithStartAP(0, () => Run(ToDecks, new[] { "APBPShortagePopup.UseSmall:Small", "DialogConfirm.Yes", "SelectMission.OnSelectDeck:startButton" }));
+            string log = WithStartAP(0, () => Run(Play.ToMission, new[] { "APBPShortagePopup.UseSmall:Small", "DialogConfirm.Yes", "SelectMission.OnSelectDeck:startButton" }));
             Assert.Contains("POST /plugin/logicServer/user/chargeAP", log);
             Assert.Equal(2, Account.APPotion.smallPotion);
             Assert.Null(Find<APBPShortagePopup>());
@@ -312,7 +308,7 @@ namespace Shield.Tests
         public void AMissionTheServerRefusesForWantOfAPOpensTheShortagePopup()
         {
             // The client still counts AP the server no longer has (spent elsewhere): the server's refusal opens the popup.
-            string log = WithStartAP(0, () => Play.Run(Play.NewAccount.Concat(ToDecks), l => { if (l.Contains("InitDecks()")) Account.AP.Value = 30; return false; }, 4200));
+            string log = WithStartAP(0, () => Play.Run(Play.NewAccount.Concat(Play.ToMission), l => { if (l.Contains("InitDecks()")) Account.AP.Value = 30; return false; }, 4200));
             Assert.Contains("-> APNotEnough", log);
             Assert.NotNull(Find<APBPShortagePopup>());
             Assert.DoesNotContain("GoTo : Storymode", log);

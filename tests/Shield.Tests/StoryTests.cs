@@ -8,10 +8,7 @@ namespace Shield.Tests
     public class StoryTests
     {
         /// <summary>Lobby -> story tab -> part 1, chapter 1, episode 1, Normal -> the first companion: the deck step.</summary>
-        static readonly string[] ToDecks = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.StoryAwake",
-            "SelectStory.SelectPart:StoryPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
-            "ItemChapter.SelectEpisode:episodeTemplate(Clone)", "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal",
-            "SelectMission.OnSelectFriend:rowTemplate(Clone)" }).ToArray();
+        static readonly string[] ToDecks = Play.NewAccount.Concat(Play.ToMission.SkipLast(1)).ToArray();
         static readonly string[] Start = { "SelectMission.OnSelectDeck:startButton" };
         /// <summary>The developer's instant clear on the deck step: a button shows it, its own button starts it.</summary>
         static readonly string[] Clear = { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart" };

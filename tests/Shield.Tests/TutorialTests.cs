@@ -24,9 +24,7 @@ namespace Shield.Tests
         static readonly string[] LimitBreakEnd = { Next, Next, "TutorialLimitBreakScene.SelectBaseCharacter", "BaseCharacterButton/ExtButton.OnClick", R("card1"), Next,
             "buttonLimitBreak[0]/ExtButton.OnClick", "TutorialLimitBreakScene.EvolutionButton", "-", "-", "-", "LimitBreakResult.EnhanceResultEnd", "-", "Back/ExtButton.OnClick", "TutorialLimitBreakScene.Close" };
         // After the tutorial: the lobby's story tab to the first mission's start, with the first companion.
-        static readonly string[] ToMission = { W, W, "MainLobby.OnGo", "SelectStory.StoryAwake", "SelectStory.SelectPart:StoryPartTemplate(Clone)",
-            "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
-            "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
+        static readonly string[] ToMission = new[] { W, W }.Concat(Play.ToMission).ToArray();
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
         // The tutorial battle: F is the talk box's Next (wired to TutorialCommon.FinishTutorial) and
