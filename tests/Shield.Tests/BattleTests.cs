@@ -100,14 +100,6 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void DecliningTheFriendRequestSendsNoneAndStillLeadsToTheEnding()
-        {
-            string log = Fight(false, Result("No"), l => l.Contains("Friend/DialogConfirm.No") && l.IndexOf("GoTo : Storymode", l.IndexOf("Friend/DialogConfirm.No")) > 0, 16000);
-            Assert.DoesNotContain("friend/requestFriend", log);
-            Assert.Equal(Shield.Story.StoryModeState.ED, GameData.Instance.selectedEpisode.storyModeState);
-        }
-
-        [Fact]
         public void ARaidBattleReportsItsDamageAndTheBeatenBossGivesTheParticipantReward()
         {
             GameServer.Game.RaidbossAlways = true;

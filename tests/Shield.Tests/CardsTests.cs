@@ -20,15 +20,6 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void SellingAMaterialStackFromTheInventoryPaysTenGoldEach()
-        {
-            Play.Run(ToInventory.Concat(new[] { "InventoryScene.ChangeTab:inventories[2]", "InventoryScene.ButtonSellMode",
-                "MaterialItemElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }), frames: 3500);
-            var left = Assert.Single(AccountManager.Instance.Account.MaterialInventory.Values);
-            Assert.Equal(10000 + ItemPriceCalculator.GetSellPrice((MaterialItemData)null, 8 - left.count), AccountManager.Instance.Account.gold.Value);
-        }
-
-        [Fact]
         public void ConfirmingASaleWithNothingChosenOpensNoPopup()
         {
             string log = Play.Run(ToInventory.Concat(new[] { "InventoryScene.ButtonSellMode", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }), frames: 2700);

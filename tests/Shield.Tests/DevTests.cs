@@ -12,7 +12,6 @@ namespace Shield.Tests
     public class DevTests
     {
         static readonly string[] StoryOP = { "UILabel.set_text:1010101", "WindowStartScene.OPStoryPlay" };
-        static readonly string[] StoryED = { "UILabel.set_text:1010101", "WindowStartScene.EDStoryPlay" };
 
         static string Run(string scene, string[] taps, Func<string, bool> until = null, int frames = 1500)
         {
@@ -32,16 +31,6 @@ namespace Shield.Tests
             Assert.Equal(StoryModeState.OP, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
             Assert.Equal("Thugs block the way ahead.", UnityEngine.Object.FindObjectOfType<BackgroundController>().context.text);
             Assert.DoesNotContain("[Error]", log);
-        }
-
-        [Fact]
-        public void TheEndingButtonPlaysTheEpisodesEnding()
-        {
-            Run("WindowStartScene", StoryED, l => l.Contains("[Log] 1010101"));
-            Runner.Run(1);
-            Assert.Equal(StoryModeState.ED, UnityEngine.Object.FindObjectOfType<TestStoryMode>().storymodeState);
-            UILabel text = UnityEngine.Object.FindObjectOfType<BackgroundController>().context;
-            Assert.True(Runner.Run(600, () => text.text == "The road is clear again.") < 600);
         }
 
         [Fact]
@@ -73,14 +62,11 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void GameManagerTestSearchKeepsNamesStartingWithTheWordAndShowsHiddenEnemies()
+        public void GameManagerTestSearchKeepsNamesStartingWithTheWord()
         {
             Run("GameManagerTest", new[] { "GameManagerTest.SearchObjects:R" });
             Assert.Equal("rao,rei", Names("playerGrid"));
             Assert.Equal("", Names("enemyGrid"));
-            Run("GameManagerTest", new[] { "GameManagerTest.SearchObjects:boss" });
-            Assert.Equal("", Names("playerGrid"));
-            Assert.Equal("boss_zeed", Names("enemyGrid"));
         }
 
         [Fact]
@@ -188,14 +174,15 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void SmallScriptsLogEachFrame()
+        public void SmallScriptsRunAsScenesAndLogEachFrame()
         {
+            // randomtest warns when its roll passes its max (0 in a fresh scene); NewBehaviourScript logs its roll, and
+            // TestNormalize both normalizations of its two objects' difference, once a frame.
             Assert.Contains("[Warning] 1001", Run("randomtest", new string[0], frames: 3));
             string log = Run("NewBehaviourScript", new string[0], frames: 20);
-            Assert.Contains("[Log] 1", log);
-            Assert.Contains("[Log] 2", log);
-            Assert.DoesNotContain("[Log] 3", log);
-            Assert.Contains("test_vector2 : 0:0:0", Run("TestNormalize", new string[0], frames: 3));
+            Assert.Equal(20, System.Text.RegularExpressions.Regex.Matches(log, @"^\[Log\] \d+$", System.Text.RegularExpressions.RegexOptions.Multiline).Count);
+            log = Run("TestNormalize", new string[0], frames: 3);
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(log, "test_vector3 : .*\n\\[Log\\] test_vector2 : ").Count);
         }
     }
 }

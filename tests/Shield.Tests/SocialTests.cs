@@ -214,19 +214,6 @@ namespace Shield.Tests
         }
     
         [Fact]
-        public void DeviceChangeWithAMatchingPasswordGetsAKeyFromTheServer()
-        {
-            string log = Run(Settings, new[] { "ConfigurationPopup.OnDeviceChangeButton", "UIInput@password.set_value:abc123", "DeviceChange.ValidatePassword:abc123",
-                "UIInput@passwordConfirm.set_value:abc123", "DeviceChange.ValidatePasswordConfirm:abc123", "DeviceChange.GoDeviceChange" });
-            Assert.Contains("POST /plugin/logicServer/user/getDeviceChangeKey", log);
-            Assert.Equal("DeviceChangeCompleteTitle", UnityEngine.Object.FindObjectOfType<DialogBase>().title.GetComponent<RecursiveLocalize>().key);
-            // The server's console shows the key the dialog shows, for a host user.
-            string key = System.Text.RegularExpressions.Regex.Match(Dialog(), "ffff00\\](\\d+)").Groups[1].Value;
-            Assert.NotEqual("", key);
-            Assert.Contains("device change key for Tester (" + Account.userCode + "): " + key, log);
-        }
-
-        [Fact]
         public void HelpDeskAndLegalPagesOpenFromTheSettings()
         {
             string log = Run(Settings, new[] { "WebViewManager.EndWebView", "ConfigurationPopup.OnQuestionsButton", "ConfigurationPopup.OnPrivacyPolicyButton" });
@@ -347,15 +334,6 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void AFriendRequestAcceptedFromTheListMakesAFriend()
-        {
-            string log = Befriended(Requests, Accept);
-            Assert.Contains("POST /plugin/logicServer/friend/acceptFriend", log);
-            Assert.Empty(Account.RequestFriendList);
-            Assert.Single(Account.FriendList);
-        }
-    
-        [Fact]
         public void ARejectedFriendRequestLeavesNoRequestAndNoFriend()
         {
             string log = Befriended(Requests, new[] { "FriendListScene.PopupRejectFriend:rowTemplate(Clone)", "DialogItemConfirm.Yes" });
@@ -369,7 +347,9 @@ namespace Shield.Tests
         public void BreakingUpWithAFriendRemovesItFromTheListAndTheServer()
         {
             string log = Befriended(Requests, Accept, new[] { "FriendListScene.OnTabButton:FriendList", "FriendListScene.PopupRemoveFriend:rowTemplate(Clone)", "DialogItemConfirm.Yes" });
+            Assert.Contains("POST /plugin/logicServer/friend/acceptFriend", log);
             Assert.Contains("POST /plugin/logicServer/friend/breakUpFriend", log);
+            Assert.Empty(Account.RequestFriendList);
             Assert.Empty(Account.FriendList);
             string list = Play.Server.Handle("/plugin/logicServer/friend/getFriendList", new System.Collections.Generic.Dictionary<string, string> { { "sessionKey", CServer.Instance.SessionKey } }, null, null);
             Assert.Contains("\"result\":[]", list);
@@ -488,8 +468,12 @@ namespace Shield.Tests
         {
             string log = Run(Settings, KeyTaps);
             string userId = AccountManager.Instance.GetUserID();
-            // The completion dialog shows the key the server gave.
+            Assert.Contains("POST /plugin/logicServer/user/getDeviceChangeKey", log);
+            Assert.Equal("DeviceChangeCompleteTitle", UnityEngine.Object.FindObjectOfType<DialogBase>().title.GetComponent<RecursiveLocalize>().key);
+            // The completion dialog shows the key the server gave; the server's console shows it too, for a host user.
             string key = System.Text.RegularExpressions.Regex.Match(Dialog(), "ffff00\\](\\d+)").Groups[1].Value;
+            Assert.NotEqual("", key);
+            Assert.Contains("device change key for Tester (" + Account.userCode + "): " + key, log);
             log = Play.Run(Continue(key).Append("DialogAccount.GoContinue"), l => l.Contains("Loading complete"), 3000);
             Assert.Contains("POST /plugin/logicServer/user/deviceChange", log);
             Assert.DoesNotContain("user/createUser", log);

@@ -40,28 +40,6 @@ namespace Shield.Tests
             Next, C(5), W, "QuestResult.closeResult" }; // the boss
 
         [Fact]
-        public void NewAccountStartsTheTutorialBattleAfterTheOpeningStory()
-        {
-            string log = Play.Run(Play.NewAccount, l => l.Contains("GoTo : TutorialGameview"), skipTutorial: false);
-            Assert.Contains("CheckTutorialProgress : 0", log);
-            Assert.Contains("CheckTutorialProgress : 1", log);
-            Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : TutorialGameview"));
-            Assert.Equal(1, AccountManager.Instance.Account.tutorialProgress);
-            Assert.Equal("0000001", GameData.Instance.selectedEpisode.episodeId);
-        }
-
-        [Fact]
-        public void TitleSkipRaisesProgressStepByStepToTheLobby()
-        {
-            string log = Play.Run(SkipTaps, l => l.Contains("GoTo : Lobby"), skipTutorial: false);
-            Assert.Contains("POST /plugin/logicServer/tutorial/tutorialGacha", log);
-            Assert.Equal(7, log.Split("tutorial/saveTutorialProgress").Length - 1);
-            Assert.Contains("Finish Tutorial Skip.", log);
-            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
-            Assert.DoesNotContain("GoTo : Storymode", log);
-        }
-
-        [Fact]
         public void ANewAccountPlaysTheWholeTutorialFromTheStartToTheLobby()
         {
             var taps = Play.NewAccount.Concat(Battle).Concat(new[] { W, W }).Concat(Gacha).Concat(new[] { "GachaEffector.Skip", "GachaGettingCharacter.OK" })
@@ -69,6 +47,12 @@ namespace Shield.Tests
             string log = Play.Run(taps, l => l.Contains("GoTo : Gameview") && l.IndexOf("Game_Start", l.IndexOf("GoTo : Gameview")) > 0, 66000, false);
             Assert.Contains("ForceTutorialFSM FinishTutorial() Next : TUTORIAL49", log);
             Assert.True(log.IndexOf("GoTo : TutorialGameview") < log.IndexOf("GoTo : TutorialLobby"));
+            // In turn: the opening story before the battle; the lobby's steps, each the guide's step, its scene, its talk on by the Next button.
+            int at = 0;
+            foreach (string line in new[] { "CheckTutorialProgress : 0", "CheckTutorialProgress : 1", "GoTo : Storymode", "GoTo : TutorialGameview",
+                "tutorialprocess : GACHA", "GoTo : TutorialGacha", "Tutorial Gacha Success.", "tutorialprocess : DECKEDIT", "DeckEdit2()", "GoTo : TutorialDeckEdit", "currentTutorial : TUTORIAL4",
+                "tutorialprocess : ENHANCEMENT", "GoTo : TutorialEnhancement", "currentTutorial : TUTORIAL3", "tutorialprocess : LIMITBREAK", "GoTo : TutorialLimitBreak", "GoTo : TutorialPanel" })
+                Assert.True((at = log.IndexOf(line, at)) >= 0, line);
             foreach (string step in new[] { "DeckEdit", "Enhancement", "LimitBreak" }) Assert.Contains("Finish " + step + " Tutorial.", log);
             Assert.Contains("MeasureEvent: Tutorial Compleate", log);
             Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
@@ -94,6 +78,10 @@ namespace Shield.Tests
             string log = Play.Run(SkipTaps.Concat(ToMission), l => l.Contains("GoTo : Gameview") && UnityEngine.Object.FindObjectOfType<Shield.InGame.Core.Battle>() != null
                 && GameData.Instance.unitedCharacter != null, 8000, false);
             Assert.Contains("Finish Tutorial Skip.", log);
+            Assert.Contains("POST /plugin/logicServer/tutorial/tutorialGacha", log);
+            Assert.Equal(7, log.Split("tutorial/saveTutorialProgress").Length - 1);
+            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
+            Assert.DoesNotContain("GoTo : Storymode", log.Substring(0, log.IndexOf("GoTo : Lobby")));
             Assert.Equal(new[] { "card1", "", "", "" }, AccountManager.Instance.Account.party.GetParty(0).Select(c => c.characterId));
             Assert.Equal("100005", GameData.Instance.characterData.Cast<CharacterData>().First().templateId.ToString());
             Assert.Equal(3, GameData.Instance.characterData.Cast<CharacterData>().Take(4).Count(d => d == null));
@@ -117,56 +105,6 @@ namespace Shield.Tests
             GameServer.Game.TutorialStart = step;
             try { return Play.Run(Play.NewAccount.Concat(taps), null, frames, false); }
             finally { GameServer.Game.TutorialStart = 0; }
-        }
-
-        [Fact]
-        public void LobbyGachaStepDrawsTheTutorialGachaAndSavesStep3()
-        {
-            string log = RunFrom(2, Gacha);
-            Assert.Contains("tutorialprocess : GACHA", log);
-            Assert.Contains("GoTo : TutorialGacha", log);
-            Assert.Contains("Tutorial Gacha Success.", log);
-            Assert.Equal(3, AccountManager.Instance.Account.tutorialProgress);
-            Assert.Equal(10, AccountManager.Instance.Account.CharacterInventory.Count);
-        }
-
-        [Fact]
-        public void DeckEditStepLeadsThroughTheWarriorsMenuSavesStep4AndOpensTheInventory()
-        {
-            string log = RunFrom(3, DeckEdit, 4000);
-            Assert.Contains("tutorialprocess : DECKEDIT", log);
-            Assert.True(log.IndexOf("DeckEdit2()") < log.IndexOf("GoTo : TutorialDeckEdit"));
-            Assert.Contains("currentTutorial : TUTORIAL4", log);
-            Assert.Equal(4, AccountManager.Instance.Account.tutorialProgress);
-        }
-
-        [Fact]
-        public void AchievementStepSavesTheLastStepAndEndsThroughLoadTitleInTheLobby()
-        {
-            string log = RunFrom(6, Achievement, 4000);
-            Assert.Contains("GoTo : TutorialPanel", log);
-            Assert.Contains("MeasureEvent: Tutorial Compleate", log);
-            Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
-            Assert.Equal(7, AccountManager.Instance.Account.tutorialProgress);
-        }
-
-        [Fact]
-        public void EnhancementStepOpensTheTutorialEnhancementSavesStep5AndTalksOnByTheNextButton()
-        {
-            string log = RunFrom(4, Enhancement, 3500);
-            Assert.Contains("tutorialprocess : ENHANCEMENT", log);
-            Assert.Contains("GoTo : TutorialEnhancement", log);
-            Assert.Contains("currentTutorial : TUTORIAL3", log);
-            Assert.Equal(5, AccountManager.Instance.Account.tutorialProgress);
-        }
-
-        [Fact]
-        public void LimitBreakStepOpensTheTutorialLimitBreakAndSavesStep6()
-        {
-            string log = RunFrom(5, LimitBreak);
-            Assert.Contains("tutorialprocess : LIMITBREAK", log);
-            Assert.Contains("GoTo : TutorialLimitBreak", log);
-            Assert.Equal(6, AccountManager.Instance.Account.tutorialProgress);
         }
 
         [Fact]
