@@ -33,6 +33,8 @@ namespace GameServer
         public static string[] RaidbossTemplates = { "700001" };
         const int TimeGachaMinutes = 240;
 
+        /// <summary>This server's own address (http://127.0.0.1:port): its pages' URLs start with it.</summary>
+        public string Origin = "";
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
         readonly Dictionary<string, Raidboss> raidbosses = new Dictionary<string, Raidboss>();

@@ -145,7 +145,7 @@ namespace GameServer
                 Player p = Need(r);
                 var accs = Ids(r, "accessoryIds").Select(id => OwnAcc(p, id)).ToList();
                 if (accs.Any(a => a.isProtect)) throw new Fail("ProtectedAccessory", "A protected accessory cannot be sold");
-                foreach (Accessory a in accs) { p.gold += 50 * a.level; RemoveAccessory(p, a); }
+                foreach (Accessory a in accs) { p.gold += 50; RemoveAccessory(p, a); }
                 return J("gold", p.gold);
             });
             On("accessory/extractItemFromAccessory", r =>

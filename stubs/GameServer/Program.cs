@@ -45,6 +45,7 @@ namespace GameServer
         /// <summary>Answers requests until the listener is closed.</summary>
         public static void Loop(HttpListener listener, Game game)
         {
+            foreach (string prefix in listener.Prefixes) game.Origin = prefix.TrimEnd('/');
             while (listener.IsListening)
             {
                 HttpListenerContext ctx;

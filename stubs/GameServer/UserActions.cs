@@ -143,8 +143,8 @@ namespace GameServer
                 "timeGachaBannerPath", "banner/gacha_time", "shopBannerPath", "banner/shop",
                 "raidbossImagePath", "banner/raidboss", "raidbossPageBulletinId", "bulletin-raid",
                 "raidMode", J("startDate", D(DateTime.Today.AddDays(-1)), "endDate", D(DateTime.Today.AddDays(14)), "closeDate", D(DateTime.Today.AddDays(15))),
-                "privacyPolicyUrl", "/web/privacy", "termsOfServiceUrl", "/web/terms", "gachaCharacterListUrl", "/web/gacha",
-                "actOnFundSettlementUrl", "/web/fund", "actOnSpecifiedCommercialTransactionsUrl", "/web/commerce"));
+                "privacyPolicyUrl", Origin + "/web/privacy", "termsOfServiceUrl", Origin + "/web/terms", "gachaCharacterListUrl", Origin + "/web/gacha",
+                "actOnFundSettlementUrl", Origin + "/web/fund", "actOnSpecifiedCommercialTransactionsUrl", Origin + "/web/commerce"));
             On("common/checkMaintenance", r => J("maintenance", Maintenance, "content", Maintenance ? "Maintenance" : "",
                 "startDate", D(DateTime.Today.AddDays(-2)), "endDate", D(DateTime.Today.AddDays(-1))));
             On("common/getBundleList", r =>

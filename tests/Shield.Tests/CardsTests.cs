@@ -8,15 +8,16 @@ namespace Shield.Tests
     {
         static readonly string[] ToInventory = Play.NewAccount.Concat(new[] { "MainLobby.Inventory" }).ToArray();
 
-        static readonly string[] SellFirstAccessory = ToInventory.Concat(new[] { "InventoryScene.ChangeTab:inventories[1]", "InventoryScene.ButtonSellMode",
-            "AccessoryElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" }).ToArray();
+        static readonly string[] SellFirstAccessory = { "AccessoryScene.Close", "MainLobby.Inventory", "InventoryScene.ChangeTab:inventories[1]", "InventoryScene.ButtonSellMode",
+            "AccessoryElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" };
 
         [Fact]
         public void SellingAnAccessoryFromTheInventoryRemovesItAndAddsItsPrice()
         {
-            Play.Run(SellFirstAccessory, frames: 3500);
-            Assert.Single(AccountManager.Instance.Account.AccessoryInventory);
-            Assert.Equal(10000 + ItemPriceCalculator.GetSellPrice((AccessoryData)null), AccountManager.Instance.Account.gold.Value);
+            // A levelled one (the enhanced accessory1, level 2, 9600 gold left): the server pays the popup's price.
+            Play.Run(EnhanceAccessory.Concat(SellFirstAccessory), frames: 7000);
+            Assert.Empty(AccountManager.Instance.Account.AccessoryInventory);
+            Assert.Equal(9600 + ItemPriceCalculator.GetSellPrice((AccessoryData)null), AccountManager.Instance.Account.gold.Value);
         }
 
         [Fact]
@@ -164,6 +165,7 @@ namespace Shield.Tests
             {
                 string log = Play.Run(FullAtTheGacha.Concat(new[] { "DialogExtendInventory.Extension", "DialogConfirm.Yes" }), frames: 2700);
                 Assert.Contains("POST /plugin/logicServer/inventory/extendInventory", log);
+                Assert.DoesNotContain("at DialogBase.Init", log);
                 Assert.Equal(11, AccountManager.Instance.Account.inventory.characterInventoryMaxCount);
                 Assert.Equal(99, AccountManager.Instance.Account.GetStone());
                 Assert.Equal(6, AccountManager.Instance.Account.CharacterInventory.Count);

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +63,34 @@ namespace Shield.Tests
             AttendancePopup popup = Object.FindObjectOfType<AttendancePopup>();
             Assert.NotNull(popup);
             Assert.Equal("daily", popup.loginBonusData.loginBonusId);
+        }
+
+        [Fact]
+        public void OnATestServerTheDeveloperSendsTheNextRequestsToAnotherServer()
+        {
+            // The settings name a test server; a second server stand-in listens on another port.
+            Play.StartServer();
+            string settings = Path.Combine(UnityEngine.StandIn.Runner.ResourcesPath, "settings.json"), main = File.ReadAllText(settings);
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = GameServer.Program.Start(port, settings);
+            var other = new GameServer.Game();
+            new System.Threading.Thread(() => GameServer.Program.Loop(listener, other)) { IsBackground = true }.Start();
+            File.WriteAllText(settings, main.Replace("\"MAIN\"", "\"TESTINTERNAL\""));
+            try
+            {
+                Play.Run(new[] { "CreateInputArea.InputAreaCreate", "UILabel@ServerUrlInputText.set_text:http://127.0.0.1:" + port, "ServerUrlInput.ApplyServerUrl" }.Concat(Play.NewAccount), l => l.Contains("Loading complete"));
+                var session = new Dictionary<string, string> { { "sessionKey", CServer.Instance.SessionKey } };
+                Assert.StartsWith("{\"status\":\"ok\"", other.Handle("/plugin/logicServer/inventory/getCharacterList", session, null, null));
+                Assert.DoesNotContain("\"ok\"", Play.Server.Handle("/plugin/logicServer/inventory/getCharacterList", session, null, null));
+            }
+            finally
+            {
+                File.WriteAllText(settings, main);
+                listener.Close();
+            }
         }
 
         [Fact]

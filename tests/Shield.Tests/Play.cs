@@ -28,7 +28,7 @@ namespace Shield.Tests
             "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
             "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
 
-        static void StartServer()
+        public static void StartServer()
         {
             if (started) return;
             started = true;

@@ -232,7 +232,7 @@ namespace Shield.Tests
             string log = Run(Settings, new[] { "WebViewManager.EndWebView", "ConfigurationPopup.OnQuestionsButton", "ConfigurationPopup.OnPrivacyPolicyButton" });
             Assert.Contains("Helpshift.updateMetaData", log);
             Assert.Contains("Helpshift.showFAQs", log);
-            Assert.Contains("Editor Webview Start" + Configuration.Instance.CommonConfig.privacyPolicyUrl, log);
+            Assert.Contains("Editor Webview Start" + CServer.Instance.ServerURL + "/web/privacy", log);
         }
     
         [Fact]
