@@ -77,6 +77,8 @@ namespace Host
             Runner.RegisterScene("Test_fightspirit_make", typeof(Test_fightspirit_make));
             foreach (Type script in new[] { typeof(randomtest), typeof(testmove), typeof(NewBehaviourScript), typeof(TestNormalize), typeof(TestJsonReader), typeof(VictoryTest) })
                 Runner.RegisterScene(script.Name, script);
+            // Slicekensiro reads its drags through the main camera.
+            Runner.RegisterScene("Slicekensiro", typeof(UnityEngine.Camera), typeof(Slicekensiro));
         }
 
         public static int Main(string[] args)

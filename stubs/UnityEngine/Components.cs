@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): assets (Sprite, Texture2D, Material, ...) and built-in components as plain state holders; Input, Physics2D.
+// Stand-in for the Unity engine (UnityEngine): assets (Sprite, Texture2D, Material, ...) and built-in components as plain state holders; Input (what the host's taps press), Physics2D (raycasts against the 2D colliders' outlines).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -125,8 +125,23 @@ namespace UnityEngine
 
     public class Collider : Component { public bool enabled { get; set; } = true; }
     public sealed class BoxCollider : Collider { }
-    public class Collider2D : Behaviour { }
-    public sealed class PolygonCollider2D : Collider2D { public Vector2[] points { get; set; } = new Vector2[0]; }
+    // A 2D collider is its outline in world points (the stand-in's transforms only move), for Physics2D.Raycast.
+    public class Collider2D : Behaviour { internal virtual Vector2[] Outline() => new Vector2[0]; }
+    public sealed class PolygonCollider2D : Collider2D
+    {
+        public Vector2[] points { get; set; } = new Vector2[0];
+        internal override Vector2[] Outline() => Array.ConvertAll(points, p => p + (Vector2)transform.position);
+    }
+    // A prefab sets its box in the editor ("fields": {"size": "w,h", "offset": "x,y"}).
+    public sealed class BoxCollider2D : Collider2D
+    {
+        internal Vector2 size = Vector2.one, offset;
+        internal override Vector2[] Outline()
+        {
+            Vector2 c = (Vector2)transform.position + offset, e = size * 0.5f;
+            return new[] { c - e, new Vector2(c.x + e.x, c.y - e.y), c + e, new Vector2(c.x - e.x, c.y + e.y) };
+        }
+    }
 
     public sealed class Animator : Behaviour
     {
@@ -181,29 +196,80 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
+        internal RaycastHit2D(Vector2 point, Collider2D collider) { this.point = point; this.collider = collider; }
         public Vector2 point { get; }
-        public Collider2D collider => null;
-        public Transform transform => null;
+        public Collider2D collider { get; }
+        public Transform transform => collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
+        // The nearest active collider along the ray (one that holds the origin is hit there, at
+        // distance 0); of equal ones the topmost, nearest the camera (least z). A zero direction
+        // asks only what lies under the origin.
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+        {
+            RaycastHit2D best = default;
+            float bestDistance = float.MaxValue, bestZ = 0f;
+            foreach (var c in Engine.FindAll<Collider2D>())
+            {
+                if (!c.isEnabled) continue;
+                Vector2[] o = c.Outline();
+                float d = Holds(o, origin) ? 0f : direction == Vector2.zero ? float.MaxValue : Along(o, origin, direction / direction.magnitude);
+                float z = c.transform.position.z;
+                if (d < bestDistance || d == bestDistance && d < float.MaxValue && z < bestZ)
+                {
+                    best = new RaycastHit2D(origin + direction * (direction == Vector2.zero ? 0f : d / direction.magnitude), c);
+                    bestDistance = d;
+                    bestZ = z;
+                }
+            }
+            return best;
+        }
+
+        static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;
+
+        // Even-odd rule; a point on a bottom or left edge counts as inside.
+        static bool Holds(Vector2[] o, Vector2 p)
+        {
+            bool inside = false;
+            for (int i = 0, j = o.Length - 1; i < o.Length; j = i++)
+                if ((o[i].y > p.y) != (o[j].y > p.y) && p.x < (o[j].x - o[i].x) * (p.y - o[i].y) / (o[j].y - o[i].y) + o[i].x) inside = !inside;
+            return inside;
+        }
+
+        // The distance along a unit direction to the outline's nearest edge, or float.MaxValue.
+        static float Along(Vector2[] o, Vector2 origin, Vector2 dir)
+        {
+            float best = float.MaxValue;
+            for (int i = 0, j = o.Length - 1; i < o.Length; j = i++)
+            {
+                Vector2 e = o[i] - o[j], w = o[j] - origin;
+                float den = Cross(dir, e);
+                if (Math.Abs(den) < 1e-6f) continue;
+                float t = Cross(w, e) / den, s = Cross(w, dir) / den;
+                if (t >= 0f && s >= 0f && s <= 1f && t < best) best = t;
+            }
+            return best;
+        }
     }
 
     public struct LayerMask
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
-            { ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5 };
-        // Names the project's tag manager would define get user layers 8..31 as first asked for.
+            { ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5, ["Tutorial"] = 16 };
+        // The project's layers: the battle's enemies are on 10, the tutorial's guided one on "Tutorial", 16
+        // (EventListener's immovable layer); other names its tag manager would define get the free user
+        // layers 8..31 as first asked for.
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
             lock (layers)
             {
                 if (layers.TryGetValue(layerName, out var l)) return l;
-                int n = 8 + layers.Count - 5;
+                int n = 8;
+                while (n == 10 || layers.ContainsValue(n)) n++;
                 return n > 31 ? -1 : layers[layerName] = n;
             }
         }
@@ -220,12 +286,31 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => default;
-        public static Vector3 mousePosition => Vector3.zero;
+        // What the host's taps press (Runner.Tap): one frame's key down and touch each, in turn. A touch
+        // is mouse button 0 too, as Unity's player makes of a touch; a key stays held until the next tap.
+        internal sealed class State { public KeyCode? down; public Touch? touch; }
+        internal static readonly Queue<State> queued = new Queue<State>();
+        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static State now = new State();
+        static Vector3 mouse;
+
+        internal static void NextFrame()
+        {
+            now = queued.Count > 0 ? queued.Dequeue() : new State();
+            if (now.touch.HasValue) mouse = now.touch.Value.position;
+        }
+
+        internal static void Reset()
+        {
+            queued.Clear(); held.Clear(); now = new State(); mouse = Vector3.zero;
+        }
+
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => now.down == key;
+        public static bool GetMouseButtonDown(int button) => button == 0 && now.touch?.phase == TouchPhase.Began;
+        public static bool GetMouseButtonUp(int button) => button == 0 && now.touch?.phase == TouchPhase.Ended;
+        public static int touchCount => now.touch.HasValue ? 1 : 0;
+        public static Touch GetTouch(int index) => index == 0 && now.touch.HasValue ? now.touch.Value : throw new ArgumentException("Index out of bounds.");
+        public static Vector3 mousePosition => mouse;
     }
 }

@@ -46,9 +46,11 @@ namespace UnityEngine.StandIn
         public static bool Tap(string spec)
         {
             if (spec == "-") return true; // no tap: the player waits the settle frames out
+            Input.held.Clear(); // a key is let go when the next tap comes
             string arg = null, head = spec;
             int colon = spec.IndexOf(':');
             if (colon >= 0) { arg = spec.Substring(colon + 1); head = spec.Substring(0, colon); }
+            if (arg != null && (head == "key" || head == "touch" || head == "drag")) return Press(head, arg, spec);
             int dot = head.LastIndexOf('.');
             if (dot <= 0) { Console.Out.WriteLine("[Tap] bad spec: " + spec); return false; }
             string typeName = head.Substring(0, dot), method = head.Substring(dot + 1), objName = null;
@@ -86,6 +88,40 @@ namespace UnityEngine.StandIn
             return false;
         }
 
+        // "key:Escape": the key goes down on the next frame and stays held until the next tap. "touch:Name": a
+        // touch at that object's screen point, Began on the next frame and Ended on the one after (mouse button 0
+        // down, then up). "drag:x1,y1,x2,y2": the same, down at the first screen point and up at the second.
+        static bool Press(string kind, string arg, string spec)
+        {
+            if (kind == "key")
+            {
+                if (!Enum.TryParse(arg, out KeyCode key)) { Console.Out.WriteLine("[Tap] bad spec: " + spec); return false; }
+                Input.held.Add(key);
+                Input.queued.Enqueue(new Input.State { down = key });
+                Console.Out.WriteLine("[Tap] " + spec);
+                return true;
+            }
+            Vector2 from, to;
+            if (kind == "touch")
+            {
+                var g = (GameObject)Convert(arg, typeof(GameObject));
+                if (g == null) { Console.Out.WriteLine("[Tap] not found: " + spec); return false; }
+                var cam = Camera.main;
+                from = to = cam != null ? cam.WorldToScreenPoint(g.transform.position) : g.transform.position;
+            }
+            else
+            {
+                var v = Array.ConvertAll(arg.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+                if (v.Length != 4) { Console.Out.WriteLine("[Tap] bad spec: " + spec); return false; }
+                from = new Vector2(v[0], v[1]);
+                to = new Vector2(v[2], v[3]);
+            }
+            Input.queued.Enqueue(new Input.State { touch = new Touch { phase = TouchPhase.Began, position = from } });
+            Input.queued.Enqueue(new Input.State { touch = new Touch { phase = TouchPhase.Ended, position = to } });
+            Console.Out.WriteLine("[Tap] " + spec);
+            return true;
+        }
+
         internal static object Convert(string s, Type t)
         {
             if (t == typeof(string) || t == typeof(object)) return s;
@@ -100,6 +136,7 @@ namespace UnityEngine.StandIn
                 return g;
             }
             if (t.IsEnum) return Enum.Parse(t, s, true);
+            if (t == typeof(Vector2)) { var v = s.Split(','); return new Vector2(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture)); }
             if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, CultureInfo.InvariantCulture);
         }
@@ -115,6 +152,7 @@ namespace UnityEngine.StandIn
             Engine.roots.Clear(); Engine.behaviours.Clear(); Engine.pendingStart.Clear(); Engine.coroutines.Clear();
             Engine.invokes.Clear(); Engine.destroyQueue.Clear(); Engine.pendingScenes.Clear(); Engine.requests.Clear();
             Engine.quit = false; Engine.loadedScene = null; Engine.firstScene = null; Tapped = null;
+            Input.Reset();
             Time.now = Time.unscaledNow = 0f; Time.frames = 0; Time.scale = 1f;
             if (!keepPlayerPrefs) PlayerPrefs.prefs.Clear();
             Random.rng = new System.Random(12345);
@@ -733,6 +771,7 @@ namespace UnityEngine.StandIn
             if (spec.TryGetProperty("name", out var nm)) go.name = nm.GetString();
             // "active": false, an object the scene keeps hidden until the code shows it.
             if (spec.TryGetProperty("active", out var act) && !act.GetBoolean()) go.selfActive = false;
+            if (spec.TryGetProperty("layer", out var layer)) go.layerNo = layer.GetInt32();
             if (spec.TryGetProperty("components", out var comps))
                 foreach (var c in comps.EnumerateArray())
                 {
@@ -885,6 +924,7 @@ namespace UnityEngine.StandIn
         internal static bool Frame()
         {
             if (quit) return false;
+            Input.NextFrame();
             LoadPendingScenes();
             RunStarts();
             CallAll(Callback.FixedUpdate);

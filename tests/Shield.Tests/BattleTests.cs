@@ -168,6 +168,47 @@ namespace Shield.Tests
             Assert.True(log.IndexOf("continueMission") < log.IndexOf("story/endMission"));
         }
 
+        /// <summary>
+        /// The first episode cleared at once (the developer's button), then the second episode's mission in
+        /// auto mode: its second wave is a thug and a biker.
+        /// </summary>
+        static readonly string[] ToSecondEpisode = ToBattle.Take(11).Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart", "-", "-", "-" })
+            .Concat(Play.ToMission.Skip(1)).Append("ButtonListener.AutoMode:AutoSprite").ToArray();
+
+        [Fact]
+        public void ATouchOnTheEnemyTheDefaultTargetingPassesOverMakesItTheTargetOfTheNextNormalAttack()
+        {
+            Companion();
+            GameObject touched = null, passed = null;
+            EventListener listener = null;
+            bool targeted = false, attacked = false;
+            string log = Play.Run(ToSecondEpisode, l =>
+            {
+                GameData data = GameData.Instance;
+                if (data.currentWave != 1 || Object.FindObjectOfType<Battle>() == null) return false;
+                // The second wave: auto mode off, then in the player's turn a touch on the enemy the targeting would not pick.
+                if (data.autoGame) { Runner.Tap("ButtonListener.AutoMode:AutoSprite"); return false; }
+                listener ??= Object.FindObjectOfType<EventListener>();
+                if (touched == null && data.turnState == GameData.TurnState.Player && data.enemyData.Count == 2 && listener.currentTargetEnemy != null)
+                {
+                    passed = Shield.InGame.CharacterAI.FindEnemyObject(data.enemyPosition);
+                    touched = data.enemyData.Single(e => e != passed);
+                    Runner.Tap("touch:" + touched.transform.parent.name);
+                }
+                else if (touched != null && !targeted && listener.currentTargetEnemy == touched)
+                {
+                    targeted = listener.targetArrow != null && listener.targetArrow.transform.parent == touched.transform;
+                    Runner.Tap("ButtonListener.button_click:CharacterButton1");
+                }
+                attacked = touched != null && touched.GetComponent<Enemy_Character>().CurrentHP < touched.GetComponent<Enemy_Character>().maxHp;
+                return attacked;
+            }, frames: 20000);
+            Assert.True(targeted && attacked);
+            Assert.Equal(touched, GameData.Instance.old_target);
+            Assert.Equal(passed.GetComponent<Enemy_Character>().maxHp, passed.GetComponent<Enemy_Character>().CurrentHP);
+            Assert.DoesNotContain("Exception", log.Substring(log.IndexOf("[Tap] touch:Enemy_"))); // the weakness marks show
+        }
+
         [Fact]
         public void PropertiesMultiplyDamageInTheirCycleAndTheDamageNumbersAgree()
         {

@@ -63,6 +63,22 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void TheBackKeyClosesTheOpenedScreenAndInTheLobbyAsksToQuit()
+        {
+            bool inLobby = false;
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.Shop", "key:Escape", "key:Escape" }), l =>
+            {
+                // Before the second press: the shop closed, the lobby's menu back, nothing asked.
+                if (l.Split("[Tap] key:Escape").Length == 2)
+                    inLobby = Object.FindObjectOfType<ShopScene>() == null && SceneManager.Instance.MainMenu.activeSelf && Object.FindObjectOfType<DialogConfirm>() == null;
+                return false;
+            }, 2400);
+            Assert.True(inLobby);
+            Assert.NotNull(Object.FindObjectOfType<DialogConfirm>());
+            Assert.False(UnityEngine.StandIn.Runner.Quitting);
+        }
+
+        [Fact]
         public void InformationListsTheServersNotices()
         {
             string log = Play.Run(ToInformation, l => l.Contains("GoTo : Information") && l.LastIndexOf("Loading complete") > l.IndexOf("GoTo : Information"));
