@@ -169,11 +169,12 @@ namespace Shield.Tests
         }
 
         /// <summary>
-        /// The first episode cleared at once (the developer's button), then the second episode's mission in
-        /// auto mode: its second wave is a thug and a biker.
+        /// The first episode cleared at once (the developer's button) with a boss on the win: the raid list's
+        /// meeting closed, the back key to the lobby; then the second episode's mission (its row first) in auto
+        /// mode: its second wave is a thug and a biker.
         /// </summary>
-        static readonly string[] ToSecondEpisode = ToBattle.Take(11).Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart", "-", "-", "-" })
-            .Concat(Play.ToMission.Skip(1)).Append("ButtonListener.AutoMode:AutoSprite").ToArray();
+        static readonly string[] ToSecondEpisode = ToBattle.Take(11).Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart",
+            "RaidbossMeeting.Close", "key:Escape" }).Concat(Play.ToMission).Append("ButtonListener.AutoMode:AutoSprite").ToArray();
 
         [Fact]
         public void ATouchOnTheEnemyTheDefaultTargetingPassesOverMakesItTheTargetOfTheNextNormalAttack()
@@ -182,7 +183,7 @@ namespace Shield.Tests
             GameObject touched = null, passed = null;
             EventListener listener = null;
             bool targeted = false, attacked = false;
-            string log = Play.Run(ToSecondEpisode, l =>
+            System.Func<string, bool> play = l =>
             {
                 GameData data = GameData.Instance;
                 if (data.currentWave != 1 || Object.FindObjectOfType<Battle>() == null) return false;
@@ -202,7 +203,11 @@ namespace Shield.Tests
                 }
                 attacked = touched != null && touched.GetComponent<Enemy_Character>().CurrentHP < touched.GetComponent<Enemy_Character>().maxHp;
                 return attacked;
-            }, frames: 20000);
+            };
+            GameServer.Game.RaidbossAlways = true;
+            string log;
+            try { log = Play.Run(ToSecondEpisode, play, frames: 20000); }
+            finally { GameServer.Game.RaidbossAlways = false; }
             Assert.True(targeted && attacked);
             Assert.Equal(touched, GameData.Instance.old_target);
             Assert.Equal(passed.GetComponent<Enemy_Character>().maxHp, passed.GetComponent<Enemy_Character>().CurrentHP);

@@ -180,6 +180,15 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void ADragAcrossSlicekensirosSquareCutsOffTheCornerItCrosses()
+        {
+            // The 100 x 100 square from (0,0); the drag's line x + y = 80 crosses its left and bottom edges.
+            Run("Slicekensiro", new[] { "drag:-10,90,90,-10" }, null, 310);
+            Vector2[] points = GameObject.Find("mesh_line").GetComponent<PolygonCollider2D>().points;
+            Assert.Equal("0,80 80,0 100,0 100,100 0,100", string.Join(" ", points.Select(p => (int)Math.Round(p.x) + "," + (int)Math.Round(p.y))));
+        }
+
+        [Fact]
         public void FightspiritMakeBuildsItsTemplateAndOneBoomPerCall()
         {
             AfterTap("Test_fightspirit_make", "Test_fightspirit_make.start");

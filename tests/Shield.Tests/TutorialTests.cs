@@ -27,15 +27,15 @@ namespace Shield.Tests
         static readonly string[] ToMission = new[] { W, W }.Concat(Play.ToMission).ToArray();
         static readonly string[] SkipTaps = { "DialogConfirm.No", "Title.SkipTutorial", "DialogPolicy.yes", "DialogAccount.GoNew:Tester" };
 
-        // The tutorial battle: F is the talk box's Next (wired to TutorialCommon.FinishTutorial) and
-        // a tap on a guided enemy; C taps a character button, S swipes it (its skill); W waits.
+        // The tutorial battle: F is the talk box's Next (wired to TutorialCommon.FinishTutorial); a guided
+        // enemy gets a touch; C taps a character button, S swipes it (its skill); W waits.
         const string F = "TutorialCommon.FinishTutorial", W = "-";
         static string C(int n) => "CharacterButton" + n + "/SlingButton.OnClick";
         static string S(int n) => "CharacterButton" + n + "/SlingButton.Sling";
         static readonly string[] Battle = {
-            F, F, C(5), F, C(2), C(1), C(3), C(4), F, F, F, F, F, Next, Next, Next, F, F, C(3), Next, // wave 1
+            F, F, C(5), F, C(2), C(1), C(3), C(4), F, F, F, F, F, Next, Next, Next, F, "touch:Enemy_4", C(3), Next, // wave 1
             C(5), W, C(5), C(5), W, C(5), C(5), W, W, F, F, S(5), Next, Next, S(4), Next, C(5), W, C(5), W, // wave 2
-            Next, F, F, C(3), W, W, W, Next, F, F, F, C(4), F, S(2), W, F, F, C(1), W, C(2), W, C(3), W, // wave 3: all broken
+            Next, F, F, C(3), W, W, W, Next, F, F, "touch:Enemy_5", C(4), "touch:Enemy_5", S(2), W, F, F, C(1), W, C(2), W, C(3), W, // wave 3: all broken
             W, "BreakSkill.SelectBreakSkill", W, W, W, W, // the friend's break skill
             Next, C(5), W, "QuestResult.closeResult" }; // the boss
 
