@@ -160,6 +160,52 @@ namespace Shield.Tests
             Assert.True(log.IndexOf("continueMission") < log.IndexOf("story/endMission"));
         }
 
+        /// <summary>
+        /// The first episode cleared at once (the developer's button) with a boss on the win: the raid list's
+        /// meeting closed, the back key to the lobby; then the second episode's mission (its row first) in auto
+        /// mode: its second wave is a thug and a biker.
+        /// </summary>
+        static readonly string[] ToSecondEpisode = ToBattle.Take(11).Concat(new[] { "EnableObjectArray.EnableObjectActive:selectDeck/missionClear", "MissonClear.MissionStart",
+            "RaidbossMeeting.Close", "key:Escape" }).Concat(Play.ToMission).Append("ButtonListener.AutoMode:AutoSprite").ToArray();
+
+        [Fact]
+        public void ATouchOnTheEnemyTheDefaultTargetingPassesOverMakesItTheTargetOfTheNextNormalAttack()
+        {
+            Companion();
+            GameObject touched = null, passed = null;
+            EventListener listener = null;
+            bool targeted = false, attacked = false;
+            System.Func<string, bool> play = l =>
+            {
+                GameData data = GameData.Instance;
+                if (data.currentWave != 1 || Object.FindObjectOfType<Battle>() == null) return false;
+                // The second wave: auto mode off, then in the player's turn a touch on the enemy the targeting would not pick.
+                if (data.autoGame) { Runner.Tap("ButtonListener.AutoMode:AutoSprite"); return false; }
+                listener ??= Object.FindObjectOfType<EventListener>();
+                if (touched == null && data.turnState == GameData.TurnState.Player && data.enemyData.Count == 2 && listener.currentTargetEnemy != null)
+                {
+                    passed = Shield.InGame.CharacterAI.FindEnemyObject(data.enemyPosition);
+                    touched = data.enemyData.Single(e => e != passed);
+                    Runner.Tap("touch:" + touched.transform.parent.name);
+                }
+                else if (touched != null && !targeted && listener.currentTargetEnemy == touched)
+                {
+                    targeted = listener.targetArrow != null && listener.targetArrow.transform.parent == touched.transform;
+                    Runner.Tap("ButtonListener.button_click:CharacterButton1");
+                }
+                attacked = touched != null && touched.GetComponent<Enemy_Character>().CurrentHP < touched.GetComponent<Enemy_Character>().maxHp;
+                return attacked;
+            };
+            GameServer.Game.RaidbossAlways = true;
+            string log;
+            try { log = Play.Run(ToSecondEpisode, play, frames: 20000); }
+            finally { GameServer.Game.RaidbossAlways = false; }
+            Assert.True(targeted && attacked);
+            Assert.Equal(touched, GameData.Instance.old_target);
+            Assert.Equal(passed.GetComponent<Enemy_Character>().maxHp, passed.GetComponent<Enemy_Character>().CurrentHP);
+            Assert.DoesNotContain("Exception", log.Substring(log.IndexOf("[Tap] touch:Enemy_"))); // the weakness marks show
+        }
+
         [Fact]
         public void PropertiesMultiplyDamageInTheirCycleAndTheDamageNumbersAgree()
         {
