@@ -67,7 +67,7 @@ public class TagEffect : MonoBehaviour
         // Heal types heal the party instead of hurting the enemy.
         if (attacker.characterType == Base_Character.CharacterType.Heal && GameData.Instance.unitedCharacter != null)
         {
-            GameData.Instance.unitedCharacter.CurrentHP += damage;
+            new HealCalculater().DamageCalculation(attacker, GameData.Instance.unitedCharacter);
             GameData.Instance.HPEffector.ApplyHPEffect(GameData.Instance.unitedCharacter);
             return;
         }

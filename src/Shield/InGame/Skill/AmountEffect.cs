@@ -12,9 +12,9 @@ namespace Shield.InGame.Skill{
 		/// </summary>
 		public void HPIncrease(List<Base_Character> targetCharacter,SkillData skillData,DamageObject applyValue){
 
-			// When the first target is an enemy, the list passed in is emptied and replaced by the
+			// When the first target is a player, the list passed in is emptied and replaced by the
 			// united character only; an empty list throws here.
-			if(targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Enemy){
+			if(targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Player){
 				TartgetChangeToUnitedCharacter(targetCharacter);
 			}
 			
@@ -31,7 +31,7 @@ namespace Shield.InGame.Skill{
 		
 		public void HPDecrease(List<Base_Character> targetCharacter,SkillData skillData,DamageObject applyValue){
 
-			if(targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Enemy){
+			if(targetCharacter[0].characterCategory == Base_Character.CharacterCategory.Player){
 				TartgetChangeToUnitedCharacter(targetCharacter);
 			}
 			

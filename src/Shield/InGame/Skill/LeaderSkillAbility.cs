@@ -331,7 +331,6 @@ public class PercentEffect : BaseEffect
 		{
 			if (!(item == null))
 			{
-				// This copies the reference, so damageObject and applyValue are one object.
 				DamageObject damageObject = applyValue;
 				damageObject.attackDamage = applyValue.attackDamage;
 				item.CurrentHP -= (int)((float)item.CurrentHP * damageObject.attackDamage);
@@ -361,7 +360,7 @@ public class SkillParameter
 		normalSkillLevel = baseCharacter.normalSkillLevel;
 	}
 }
-public class DamageObject
+public struct DamageObject
 {
 	public float attackDamage;
 

@@ -63,64 +63,45 @@ namespace Shield.InGame.Skill
         }
 
         /// <summary>
-        /// Applies the skill's effect to the targets; players are hit through the united character.
+        /// Applies the skill's effect to the targets through AmountEffect, with the skill's power
+        /// (or, for a buff or debuff, its rate) in a DamageObject.
         /// </summary>
         public void publicSkillActive(Target.TargetType targetType, List<Base_Character> targets, SkillParameter caster, SkillData skillData)
         {
             // Each skill level adds 10% to the skill's power.
             float power = caster.attackDamage * (1f + 0.1f * System.Math.Max(caster.normalSkillLevel - 1, 0));
             const float rate = 0.2f;
-            foreach (Base_Character target in UnitedTargets(targets))
+            AmountEffect effect = new AmountEffect();
+            switch ((SkillType)skillData.skillType)
             {
-                switch ((SkillType)skillData.skillType)
-                {
-                case SkillType.Damage:
-                    target.CurrentHP -= (int)(power + power * target.skillHitDamage);
-                    break;
-                case SkillType.BreakDamage:
-                    target.CurrentHP -= (int)(power + power * target.skillHitDamage);
-                    if (target.characterCategory == Base_Character.CharacterCategory.Enemy)
-                    {
-                        target.CurrentBreakValue += (int)(power + power * target.breakSkillHitDamage);
-                    }
-                    break;
-                case SkillType.Heal:
-                    target.CurrentHP += (int)power;
-                    break;
-                case SkillType.AGoonAttackPowerIncrease:
-                    target.skillAttackDamage += rate;
-                    break;
-                case SkillType.OppositeAttackPowerDecrease:
-                    target.skillAttackDamage -= rate;
-                    break;
-                case SkillType.OppositeBreakDamagedIncrease:
-                    target.breakSkillHitDamage += rate;
-                    break;
-                case SkillType.AGoonBreakDamagedDecrease:
-                    target.breakSkillHitDamage -= rate;
-                    break;
-                case SkillType.AGoonDamagedDecrease:
-                    target.skillHitDamage -= rate;
-                    break;
-                case SkillType.OppositeDamagedIncrease:
-                    target.skillHitDamage += rate;
-                    break;
-                }
+            case SkillType.Damage:
+                effect.HPDecrease(targets, skillData, new DamageObject { attackDamage = power });
+                break;
+            case SkillType.BreakDamage:
+                effect.HPDecrease(targets, skillData, new DamageObject { attackDamage = power, breakDamage = power });
+                break;
+            case SkillType.Heal:
+                effect.HPIncrease(targets, skillData, new DamageObject { attackDamage = power });
+                break;
+            case SkillType.AGoonAttackPowerIncrease:
+                effect.AttackDamage(targets, skillData, new DamageObject { attackDamage = rate });
+                break;
+            case SkillType.OppositeAttackPowerDecrease:
+                effect.AttackDamage(targets, skillData, new DamageObject { attackDamage = -rate });
+                break;
+            case SkillType.OppositeBreakDamagedIncrease:
+                effect.BreakAttackDamage(targets, skillData, new DamageObject { breakDamage = rate });
+                break;
+            case SkillType.AGoonBreakDamagedDecrease:
+                effect.BreakAttackDamage(targets, skillData, new DamageObject { breakDamage = -rate });
+                break;
+            case SkillType.AGoonDamagedDecrease:
+                effect.HitDamage(targets, skillData, new DamageObject { attackDamage = -rate });
+                break;
+            case SkillType.OppositeDamagedIncrease:
+                effect.HitDamage(targets, skillData, new DamageObject { attackDamage = rate });
+                break;
             }
-        }
-
-        private static List<Base_Character> UnitedTargets(List<Base_Character> targets)
-        {
-            List<Base_Character> result = new List<Base_Character>();
-            foreach (Base_Character target in targets)
-            {
-                Base_Character applied = target != null && target.characterCategory == Base_Character.CharacterCategory.Player && GameData.Instance.unitedCharacter != null ? GameData.Instance.unitedCharacter : target;
-                if (applied != null && !result.Contains(applied))
-                {
-                    result.Add(applied);
-                }
-            }
-            return result;
         }
     }
 }
