@@ -10,8 +10,8 @@ using SkillType = Shield.InGame.Skill.Skill.SkillType;
 namespace Shield.Tests
 {
     /// <summary>
-    /// Skills swiped by hand in the first story mission's battle (wave 1: one thug; the party ken,
-    /// rei, toki (a heal type), rao and the companion), applied through AmountEffect.
+    /// Skills swiped by hand in the first story mission's battle (the party ken, rei, toki (a heal
+    /// type), rao and the companion; wave 1 one thug), applied through AmountEffect.
     /// </summary>
     [Collection("engine")]
     public class SkillTests
@@ -31,15 +31,18 @@ namespace Shield.Tests
         static Enemy_Character Thug() => GameData.Instance.enemyData.Single(e => e != null && e.GetComponent<Base_Character>().CurrentHP > 0).GetComponent<Enemy_Character>();
 
         /// <summary>
-        /// At the first player turn that takes taps, `ready` sets the scene, the slot's skill turn
-        /// is brought to 0 and its button swiped; then `step` runs each frame until it returns true.
+        /// `first` runs on the first frame (a test may change the tables there); at the first player
+        /// turn that takes taps, `ready` sets the scene, the slot's skill turn is brought to 0 and its
+        /// button swiped; then `step` runs each frame until it returns true.
         /// </summary>
-        static string Swipe(int slot, Action ready, Func<bool> step, int frames = 6000)
+        static string Swipe(int slot, Action ready, Func<bool> step, int frames = 6000, Action first = null)
         {
             Companion();
             bool set = false, swiped = false;
             return Play.Run(ToBattle, l =>
             {
+                first?.Invoke();
+                first = null;
                 if (swiped) return step();
                 if (UnityEngine.Object.FindObjectOfType<Battle>() == null || GameData.Instance.turnState != GameData.TurnState.PlayerTurn
                     || !GameData.Instance.playerButtons[slot].isEnabled) return false;
@@ -53,21 +56,32 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void ABreakDamageSkillTakesItsPowerFromTheEnemysHPAndAddsItToItsBreakGaugeEachTimesTheEnemysMultiplier()
+        public void ABreakDamageSkillTakesItsPowerFromEachEnemysHPAndAddsItToItsBreakGaugeEachTimesThatEnemysMultiplier()
         {
-            // rei's main skill: break damage on every enemy; the thug takes hits at half again, break at half (as debuffs leave it).
-            Enemy_Character thug = null;
-            int hp = 0, power = 0;
+            // rei's main skill: break damage on every enemy. The first wave holds the second's two enemies,
+            // which take hits at half again and break at half (as debuffs leave them).
+            Base_Character[] enemies = null;
+            int[] hp = null;
+            int power = 0;
             Swipe(1, () =>
             {
-                thug = Thug();
-                thug.skillHitDamage = 0.5f;
-                thug.breakSkillAttackDamage = -0.5f;
-                hp = thug.CurrentHP;
+                enemies = GameData.Instance.enemyData.Select(e => e?.GetComponent<Base_Character>()).Where(e => e != null && e.CurrentHP > 0).ToArray();
+                foreach (Base_Character enemy in enemies)
+                {
+                    enemy.skillHitDamage = 0.5f;
+                    enemy.breakSkillAttackDamage = -0.5f;
+                }
+                hp = enemies.Select(e => e.CurrentHP).ToArray();
                 power = Slot(1).attackDamage;
-            }, () => thug.CurrentHP != hp);
-            Assert.Equal(hp - (int)(power * 1.5f), thug.CurrentHP);
-            Assert.Equal((int)(power * 0.5f), thug.CurrentBreakValue);
+            }, () => enemies[0].CurrentHP != hp[0], first: () =>
+            {
+                EnemyWaveData wave = TableManager.Instance.GetDataByKey<EnemyWaveData>("1"), second = TableManager.Instance.GetDataByKey<EnemyWaveData>("2");
+                wave.wave = second.wave;
+                wave.formationNumber = second.formationNumber;
+            });
+            Assert.Equal(2, enemies.Length);
+            Assert.Equal(hp.Select(h => h - (int)(power * 1.5f)), enemies.Select(e => e.CurrentHP));
+            Assert.All(enemies, e => Assert.Equal((int)(power * 0.5f), e.CurrentBreakValue));
             Assert.Equal(GameData.Instance.unitedCharacter.maxHp, GameData.Instance.unitedCharacter.CurrentHP);
         }
 
