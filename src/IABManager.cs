@@ -2,10 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// The game's bridge to the platform store (in-app billing) for stone packs. PurchaseItem asks the
-/// store; its answer comes back through OnPurchaseSucceeded (paid, with the store's receipt, which
-/// the server checks before crediting the stones) or OnPurchaseFailed. Either way postEventDelegate
+/// store; its answer comes back as a message to OnPurchaseSucceeded (paid, with the store's receipt, which
+/// the server checks before crediting the stones) or OnPurchaseFailed, not a button's. Either way postEventDelegate
 /// runs once the purchase is over. No store SDK is linked in this build, so the store answers every
-/// request as not paid; only a direct call of OnPurchaseSucceeded marks a purchase paid.
+/// request as not paid; only a test's own message to OnPurchaseSucceeded marks a purchase paid.
 /// </summary>
 public class IABManager : MonoBehaviour
 {
@@ -71,7 +71,7 @@ public class IABManager : MonoBehaviour
     /// Store answer: paid. The receipt (JSON naming the productId) goes to the server, which
     /// credits the cash stones.
     /// </summary>
-    public void OnPurchaseSucceeded(string receipt)
+    void OnPurchaseSucceeded(string receipt)
     {
         Debug.Log("IABManager.OnPurchaseSucceeded : " + receipt);
         pendingProductId = null;
@@ -84,7 +84,7 @@ public class IABManager : MonoBehaviour
     /// <summary>
     /// Store answer: cancelled or refused; nothing is bought.
     /// </summary>
-    public void OnPurchaseFailed(string error)
+    void OnPurchaseFailed(string error)
     {
         Debug.Log("IABManager.OnPurchaseFailed : " + error);
         pendingProductId = null;

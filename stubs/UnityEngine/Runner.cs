@@ -68,6 +68,7 @@ namespace UnityEngine.StandIn
                     string[] vals = arg == null ? new string[0] : new[] { arg }, split = arg?.Split(',');
                     foreach (var mi in Engine.Methods(c.GetType(), method))
                     {
+                        if (!Touchable(mi)) continue;
                         var ps = mi.GetParameters();
                         if (ps.Length == argc || (ps.Length > argc && ps[argc].IsOptional)) { m = mi; break; }
                         if (split?.Length > 1 && ps.Length == split.Length) many = many ?? mi;
@@ -85,6 +86,12 @@ namespace UnityEngine.StandIn
             Console.Out.WriteLine("[Tap] not found: " + spec);
             return false;
         }
+
+        // What a player's touch reaches: the game's public methods (a button's wiring, as the editor lists
+        // them) and the touch messages NGUI's UICamera sends the touched object; not what only code sends
+        // (a store's answer) nor the engine's own members (SendMessage).
+        static readonly string[] TouchMessages = { "OnClick", "OnDoubleClick", "OnPress", "OnHover", "OnSelect", "OnDragStart", "OnDrag", "OnDragOver", "OnDragOut", "OnDragEnd", "OnDrop", "OnScroll", "OnKey", "OnTooltip" };
+        static bool Touchable(MethodInfo m) => m.DeclaringType.Assembly != typeof(Engine).Assembly && (m.IsPublic || Array.IndexOf(TouchMessages, m.Name) >= 0);
 
         internal static object Convert(string s, Type t)
         {

@@ -184,12 +184,14 @@ namespace UnityEngine
         }
     }
 
+    // No Java here: an object logs what it is asked to do, as "class.field" for one got from a static field.
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
-        public void Call(string methodName, params object[] args) { }
+        readonly string className;
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public void Call(string methodName, params object[] args) => Debug.Log("AndroidJavaObject.Call: " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
         public T Call<T>(string methodName, params object[] args) => default;
-        public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default;
+        public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + fieldName) : default;
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject

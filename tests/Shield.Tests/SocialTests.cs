@@ -39,7 +39,7 @@ namespace Shield.Tests
         }
 
         /// <summary>The store's answer "paid" for a product: only a test makes it.</summary>
-        static void Paid(string productId) => IABManager.Instance().OnPurchaseSucceeded("{\"productId\":\"" + productId + "\"}");
+        static void Paid(string productId) => IABManager.Instance().SendMessage("OnPurchaseSucceeded", "{\"productId\":\"" + productId + "\"}");
 
         static global::Account Account => AccountManager.Instance.Account;
 
@@ -163,7 +163,11 @@ namespace Shield.Tests
         [Fact]
         public void StonePurchaseTheStoreLeavesUnpaidBuysNothingAndAPaidOneCreditsTheStones()
         {
-            string log = Run(StonePopup, new[] { "SelectAgePopup.OnAge20Button", "DialogConfirm.Yes", "PurchaseStoneElement.onPurchaseButton" });
+            // The store's answer is no player's: a tap reaches it neither as a button nor through SendMessage.
+            string log = Run(StonePopup, new[] { "SelectAgePopup.OnAge20Button", "DialogConfirm.Yes", "PurchaseStoneElement.onPurchaseButton",
+                "IABManager.OnPurchaseSucceeded:{}", "Transform@IABManager.SendMessage:OnPurchaseSucceeded" });
+            Assert.Contains("[Tap] not found: IABManager.OnPurchaseSucceeded:{}", log);
+            Assert.Contains("[Tap] not found: Transform@IABManager.SendMessage:OnPurchaseSucceeded", log);
             Assert.Contains("POST /plugin/logicServer/shop/getCumulativePurchasedCash", log);
             Assert.Contains("IABManager.OnPurchaseFailed : not paid", log);
             Assert.DoesNotContain("shop/buyStone", log);
