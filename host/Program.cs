@@ -55,8 +55,7 @@ namespace Host
             Runner.RegisterScene("FriendList", typeof(FriendListScene));
             Runner.RegisterScene("CheatScene", typeof(CheatScene));
 
-            // tutorial
-            Runner.RegisterScene("Storymode", typeof(Shield.Story.StoryCall));
+            // tutorial (its opening story plays in Storymode, above)
             Runner.RegisterScene("TutorialGameview");
             Runner.RegisterScene("TutorialLobby", typeof(TutorialMainLobby));
             Runner.RegisterScene("TutorialGacha", typeof(TutorialGachaScene));

@@ -9,8 +9,8 @@ using Shield.InGame.Item;
 using Shield.InGame.Skill;
 
 /// <summary>
-/// The state of the battle being played and the battle's shared parts. Members whose types are
-/// not yet in the game are in GameDataBattle.cs.
+/// The state of the battle being played and the battle's shared parts. The chosen episode, the
+/// companion, the leader skill and the battle's parts are in GameDataBattle.cs.
 /// </summary>
 public partial class GameData
 {

@@ -4,7 +4,8 @@ using Shield.InGame.Skill;
 using Shield.InGame.UI;
 
 /// <summary>
-/// The members of GameData whose types are still missing from the game.
+/// The members of GameData for the chosen episode and difficulty, the companion, the leader skill and the
+/// battle's parts (wave viewer, united HP bar, enemy turn counter, buttons).
 /// </summary>
 public partial class GameData
 {

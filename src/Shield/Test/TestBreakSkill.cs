@@ -67,7 +67,7 @@ namespace Shield.Test
         {
             // The table key is the player's templateId as a string, found through the main
             // camera's GameManagerTest.
-            this.characterData = TableManager.Instance.GetDataByKey<CharacterData>((UICamera.mainCamera.GetComponent<GameManagerTest>().PlayerCharacter.GetComponent<Player_Character>().templateId.ToString()));
+            this.characterData = TableManager.Instance.GetDataByKey<CharacterData>((Camera.main.GetComponent<GameManagerTest>().PlayerCharacter.GetComponent<Player_Character>().templateId.ToString()));
 
             this.breakSkillState = BreakSkillState.Leader;
             this.IllustInit();
