@@ -36,6 +36,29 @@ namespace Shield.Tests
             Assert.Equal(6, AccountManager.Instance.Account.CharacterInventory.Count);
         }
 
+        [Fact]
+        public void SellingACardFromTheCardTabOrTheSellScreenRemovesItAndPaysForIt()
+        {
+            foreach (var sell in new[] { new[] { "MainLobby.Inventory", "InventoryScene.ButtonSellMode", "spare1/CharacterElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" },
+                new[] { "MainLobby.OpenSell", "SellScene.selectedCharacter:spare1", "SellScene.sendSell" } })
+            {
+                string log = Play.Run(Play.NewAccount.Concat(sell), frames: 3500);
+                Assert.Contains("POST /plugin/logicServer/character/sellCharacter", log);
+                Assert.Equal(5, AccountManager.Instance.Account.CharacterInventory.Count);
+                Assert.Null(AccountManager.Instance.Account.inventory.FindCharacter("spare1"));
+                Assert.True(AccountManager.Instance.Account.gold.Value > 10000);
+            }
+        }
+
+        [Fact]
+        public void ADeckSlotEditedByHandIsSavedWithTheChosenCard()
+        {
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.OpenDeckEdit", "DeckEditScene.OpenInventoryForOne:1", "spare1/CharacterElement.OnClick",
+                "DeckEditScene.SetLocalDeck", "DeckEditScene.SaveDeck" }), frames: 3000);
+            Assert.Contains("POST /plugin/logicServer/deck/saveAllDeck", log);
+            Assert.Equal("spare1", AccountManager.Instance.Account.party.GetParty(0)[1].characterId);
+        }
+
         static readonly string[] AutoDeckAndSave = Play.NewAccount.Concat(new[] { "MainLobby.OpenDeckEdit", "DeckEditScene.AutoDeckMake", "DeckEditScene.SaveDeck" }).ToArray();
 
         [Fact]

@@ -281,11 +281,16 @@ namespace Shield.Tests
         }
     
         [Fact]
-        public void ScreenSleepOptionIsSavedInPlayerPrefs()
+        public void ScreenSleepLanguageAndVolumeOptionsAreSavedInPlayerPrefs()
         {
-            Run(Settings, new[] { "ConfigurationPopup.OnOptionButton", "CommonOptions.ScreenNeverSleepOFF" });
+            // A slider's volume is saved when its thumb is let go.
+            Run(Settings, new[] { "ConfigurationPopup.OnOptionButton", "CommonOptions.ScreenNeverSleepOFF", "UIPopupList.set_value:English", "CommonOptions.OnChangeLocale",
+                "BGMSoundSlider/UISlider.set_value:0.8", "BGMSoundSlider/UISlider.OnPress:false", "effectSoundSlider/UISlider.set_value:0.2" });
             Assert.Equal("OFF", UnityEngine.PlayerPrefs.GetString("ScreenNeverSleep"));
             Assert.Equal(UnityEngine.SleepTimeout.SystemSetting, UnityEngine.Screen.sleepTimeout);
+            Assert.Equal("English", UnityEngine.PlayerPrefs.GetString("Language"));
+            Assert.Equal(0.8f, UnityEngine.PlayerPrefs.GetFloat("BGMSoundVolume"));
+            Assert.False(UnityEngine.PlayerPrefs.HasKey("EffectSoundVolume"));
         }
     
 

@@ -254,7 +254,11 @@ public class UIProgressBar : MonoBehaviour
     }
 }
 
-public class UISlider : UIProgressBar { }
+public class UISlider : UIProgressBar
+{
+    // The thumb let go after a drag (NGUI's OnPressForeground/Background): the drag is over.
+    void OnPress(bool isPressed) { if (!isPressed && onDragFinished != null) onDragFinished(); }
+}
 
 public class UIInput : MonoBehaviour
 {
