@@ -154,7 +154,8 @@ namespace Shield.Tests
         [Fact]
         public void CreateToukiSendsOneBigOrbAndFifteenSmallOnesPerOtherTarget()
         {
-            AfterTap("Test_Create_Touki", "Test_Create_Touki.create_touki");
+            AfterTap("Test_Create_Touki", "key:Space");
+            Runner.Run(1);
             int orbs = 0, touki = 0;
             for (GameObject orb; (orb = GameObject.Find("circle_prefab(Clone)")) != null; orbs++)
             {
@@ -163,6 +164,18 @@ namespace Shield.Tests
             }
             Assert.Equal(1 + 2 * 15, orbs);
             Assert.Equal(85 + 2 * 15 * 1, touki);
+        }
+
+        [Fact]
+        public void TheDeveloperKeysMoveTestmoveAndSpawnTheVictoryEffect()
+        {
+            // A held arrow key moves testmove 0.4 a frame: ten frames after the tap.
+            Run("testmove", new[] { "key:RightArrow" }, null, 310);
+            Assert.Equal(4f, UnityEngine.Object.FindObjectOfType<testmove>().transform.position.x, 3);
+            AfterTap("VictoryTest", "key:Space");
+            Assert.Null(GameObject.Find("Victory(Clone)"));
+            Runner.Run(1);
+            Assert.NotNull(GameObject.Find("Victory(Clone)"));
         }
 
         [Fact]
