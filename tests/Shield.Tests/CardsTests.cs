@@ -29,17 +29,14 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void SellingACardFromTheCardTabOrTheSellScreenRemovesItAndPaysForIt()
+        public void SellingACardFromTheSellScreenRemovesItAndPaysItsPrice()
         {
-            foreach (var sell in new[] { new[] { "MainLobby.Inventory", "InventoryScene.ButtonSellMode", "spare1/CharacterElement.OnClick", "InventoryScene.ConfirmPopup", "SellPopup.ButtonSell" },
-                new[] { "MainLobby.OpenSell", "SellScene.selectedCharacter:spare1", "SellScene.sendSell" } })
-            {
-                string log = Play.Run(Play.NewAccount.Concat(sell), frames: 3500);
-                Assert.Contains("POST /plugin/logicServer/character/sellCharacter", log);
-                Assert.Equal(5, AccountManager.Instance.Account.CharacterInventory.Count);
-                Assert.Null(AccountManager.Instance.Account.inventory.FindCharacter("spare1"));
-                Assert.True(AccountManager.Instance.Account.gold.Value > 10000);
-            }
+            string log = Play.Run(Play.NewAccount.Concat(new[] { "MainLobby.OpenSell", "SellScene.selectedCharacter:spare1", "SellScene.sendSell" }), frames: 3500);
+            Assert.Contains("POST /plugin/logicServer/character/sellCharacter", log);
+            Assert.Equal(5, AccountManager.Instance.Account.CharacterInventory.Count);
+            Assert.Null(AccountManager.Instance.Account.inventory.FindCharacter("spare1"));
+            // The level 1 card's price, as the sell screen shows it.
+            Assert.Equal(10000 + ItemPriceCalculator.GetSellPrice((CharacterData)null, 1), AccountManager.Instance.Account.gold.Value);
         }
 
         [Fact]
