@@ -21,15 +21,6 @@ namespace Shield.Tests
             "RaidbossMeeting.Close", "RaidbossScene.OnSelectRaidboss:raidbossTemplate(Clone)", "RaidbossScene.OnAttackRaidboss:Normal",
             "RaidbossScene.OnSelectFriend:rowTemplate(Clone)", "RaidbossScene.OnSelectDeck:startButton", "ButtonListener.AutoMode:AutoSprite" }).ToArray();
 
-        static bool companion;
-
-        // The companion list shows other players: one more account on the server gives it a row.
-        static void Companion()
-        {
-            if (!companion) Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
-            companion = true;
-        }
-
         /// <summary>
         /// The battle (with the leader's united character at 1 HP if `lose`, so the first enemy hit
         /// ends it); the player taps each step's tap once the object it names shows (and, a button,
@@ -37,7 +28,7 @@ namespace Shield.Tests
         /// </summary>
         static string Fight(bool lose, (string shown, string tap)[] steps, System.Func<string, bool> until, int frames = 12000, string[] taps = null)
         {
-            Companion();
+            Play.Companion();
             bool weakened = !lose;
             int next = 0;
             return Play.Run(taps ?? ToBattle, l =>
@@ -171,7 +162,7 @@ namespace Shield.Tests
         [Fact]
         public void ATouchOnTheEnemyTheDefaultTargetingPassesOverMakesItTheTargetOfTheNextNormalAttack()
         {
-            Companion();
+            Play.Companion();
             GameObject touched = null, passed = null;
             EventListener listener = null;
             bool targeted = false, attacked = false;

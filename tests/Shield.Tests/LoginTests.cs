@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using UnityEngine;
 using Xunit;
 
@@ -71,13 +70,8 @@ namespace Shield.Tests
             // The settings name a test server; a second server stand-in listens on another port.
             Play.StartServer();
             string settings = Path.Combine(UnityEngine.StandIn.Runner.ResourcesPath, "settings.json"), main = File.ReadAllText(settings);
-            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = GameServer.Program.Start(port, settings);
-            var other = new GameServer.Game();
-            new System.Threading.Thread(() => GameServer.Program.Loop(listener, other)) { IsBackground = true }.Start();
+            int port = Play.FreePort();
+            var other = Play.Serve(port, settings, out var listener);
             File.WriteAllText(settings, main.Replace("\"MAIN\"", "\"TESTINTERNAL\""));
             try
             {

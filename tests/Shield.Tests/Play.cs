@@ -28,14 +28,20 @@ namespace Shield.Tests
             "SelectStory.SelectChapter:chapterTemplate(Clone)", "ItemChapter.SelectEpisode:episodeTemplate(Clone)",
             "SelectStory.SelectMission:episodeTemplate(Clone)/itemMission/normal", "SelectMission.OnSelectFriend:rowTemplate(Clone)", "SelectMission.OnSelectDeck:startButton" };
 
+        static bool companion;
+
+        /// <summary>The companion list shows other players: one more account on the server gives it a row.</summary>
+        public static void Companion()
+        {
+            if (!companion) Run(NewAccount, l => l.Contains("Loading complete"));
+            companion = true;
+        }
+
         public static void StartServer()
         {
             if (started) return;
             started = true;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             string dir = Path.Combine(Path.GetTempPath(), "shield-tests-" + port);
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
             {
@@ -46,9 +52,26 @@ namespace Shield.Tests
             string settings = Path.Combine(dir, "settings.json");
             File.WriteAllText(settings, File.ReadAllText(settings).Replace("127.0.0.1:18080", "127.0.0.1:" + port));
             Runner.ResourcesPath = dir;
-            HttpListener listener = GameServer.Program.Start(port, settings);
-            Server = new GameServer.Game();
-            new Thread(() => GameServer.Program.Loop(listener, Server)) { IsBackground = true }.Start();
+            Server = Serve(port, settings, out _);
+        }
+
+        /// <summary>A port no one on this machine listens on.</summary>
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>A server stand-in on the port, answering on a thread of this process until its listener is closed.</summary>
+        public static GameServer.Game Serve(int port, string settings, out HttpListener listener)
+        {
+            HttpListener l = listener = GameServer.Program.Start(port, settings);
+            var game = new GameServer.Game();
+            new Thread(() => GameServer.Program.Loop(l, game)) { IsBackground = true }.Start();
+            return game;
         }
 
         /// <summary>

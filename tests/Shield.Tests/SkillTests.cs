@@ -17,15 +17,6 @@ namespace Shield.Tests
     public class SkillTests
     {
         static readonly string[] ToBattle = Play.NewAccount.Concat(Play.ToMission).ToArray();
-        static bool companion;
-
-        // The companion list shows other players: one more account on the server gives it a row.
-        static void Companion()
-        {
-            if (!companion) Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
-            companion = true;
-        }
-
         static Player_Character Slot(int slot) => GameData.Instance.player[slot].GetComponent<Player_Character>();
 
         static Enemy_Character Thug() => GameData.Instance.enemyData.Single(e => e != null && e.GetComponent<Base_Character>().CurrentHP > 0).GetComponent<Enemy_Character>();
@@ -37,7 +28,7 @@ namespace Shield.Tests
         /// </summary>
         static string Swipe(int slot, Action ready, Func<bool> step, int frames = 6000, Action first = null)
         {
-            Companion();
+            Play.Companion();
             bool set = false, swiped = false;
             return Play.Run(ToBattle, l =>
             {

@@ -18,19 +18,10 @@ namespace Shield.Tests
         static readonly string[] ToEvent = Play.NewAccount.Concat(new[] { "MainLobby.OnGo", "SelectStory.EventAwake",
             "SelectStory.SelectPart:EventPartTemplate(Clone)", "SelectStory.SelectChapter:chapterTemplate(Clone)",
             "ItemChapter.SelectEpisode:weeklyEpisodeTemplate(Clone)" }).ToArray();
-        static bool companion;
-
-        // The companion list shows other players: one more account on the server gives it a row.
-        static void Companion()
-        {
-            if (!companion) Play.Run(Play.NewAccount, l => l.Contains("Loading complete"));
-            companion = true;
-        }
-
         [Fact]
         public void MissionStartsOnTheServerAndItsOpeningStoryLeadsToTheBattle()
         {
-            Companion();
+            Play.Companion();
             string log = Play.Run(ToDecks.Concat(Start), l => l.Contains("GoTo : Gameview"));
             Assert.Contains("story/startMission", log);
             Assert.True(log.IndexOf("GoTo : Storymode") < log.IndexOf("GoTo : Gameview"));
@@ -43,7 +34,7 @@ namespace Shield.Tests
         [Fact]
         public void EventPartShowsThePointsToTheNextRewardAndItsMissionStartsAsACollectMission()
         {
-            Companion();
+            Play.Companion();
             string log = Play.Run(ToEvent, frames: 2900);
             var thumbnail = Object.FindObjectOfType<EventChapterThumbnail>();
             Assert.Equal("0", thumbnail.currentPoint.text);
@@ -58,7 +49,7 @@ namespace Shield.Tests
         [Fact]
         public void InstantClearEndsTheMissionAndItsClosingStoryLeadsBackThroughTheLobby()
         {
-            Companion();
+            Play.Companion();
             string log = Play.Run(ToDecks.Concat(Clear), frames: 6000);
             log = log.Substring(log.IndexOf("MissionStart"));
             Assert.Contains("story/endMission", log);
@@ -72,7 +63,7 @@ namespace Shield.Tests
         [Fact]
         public void AnEmptyDeckShowsTheLeaderWarningAndSendsNothing()
         {
-            Companion();
+            Play.Companion();
             string log = Play.Run(ToDecks.Concat(new[] { "PageSelect.UpdatePage:1" }).Concat(Start));
             log = log.Substring(log.IndexOf("OnSelectDeck"));
             Assert.NotNull(Object.FindObjectOfType<DialogBase>());
@@ -83,7 +74,7 @@ namespace Shield.Tests
         [Fact]
         public void TooLittleAPShowsTheShortagePopupAndSendsNothing()
         {
-            Companion();
+            Play.Companion();
             // The player has spent the AP by the time the deck is chosen.
             string log = Play.Run(ToDecks.Concat(Start), l => { if (l.Contains("InitDecks()")) AccountManager.Instance.Account.AP.Value = 0; return false; });
             log = log.Substring(log.IndexOf("OnSelectDeck"));
@@ -114,7 +105,7 @@ namespace Shield.Tests
         [Fact]
         public void MetRaidbossIsListedHelpIsAskedForAndTheRaidStartsTheBattle()
         {
-            Companion();
+            Play.Companion();
             string log = WithBoss(ToBoss.Concat(new[] { "RaidbossDetailPopup.RequestToHelp", "RaidbossScene.OnAttackRaidboss:Normal",
                 "RaidbossScene.OnSelectFriend:rowTemplate(Clone)", "RaidbossScene.OnSelectDeck:startButton" }).ToArray(), 8000);
             Assert.Contains("GoTo : Raidboss", log);
@@ -129,7 +120,7 @@ namespace Shield.Tests
         [Fact]
         public void AnAttackCostingMoreBPThanLeftShowsTheShortagePopupAndSendsNothing()
         {
-            Companion();
+            Play.Companion();
             string log = WithBoss(ToBoss.Concat(new[] { "RaidbossScene.OnAttackRaidboss:FullPower" }).ToArray(), 6000);
             log = log.Substring(log.IndexOf("OnAttackRaidboss"));
             Assert.NotNull(Object.FindObjectOfType<APBPShortagePopup>());
