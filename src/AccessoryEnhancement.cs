@@ -187,11 +187,8 @@ public class AccessoryEnhancement : MonoBehaviour
 	// 강화할 악세사리 카드 설정
 	private void SetBaseCard(GameObject selectedCard)
 	{
-		// Runs before the null check and so shows the previous baseInventoryItem; the branch below
-		// changes it without refreshing the info panel again.
-		RefreshBaseAccessoryCard();
-
 		if (selectedCard == null) {
+			baseInventoryItem = null;
 			if (baseCard.transform.childCount > 0) {
 				Destroy (baseCard.transform.GetChild (0).gameObject);
 			}
@@ -228,7 +225,13 @@ public class AccessoryEnhancement : MonoBehaviour
 			// A new base invalidates the earlier material choice, so the material card list starts
 			// empty.
 			materialCardList.ClearCardList ();
+			materialInventoryItems.Clear ();
+			goldViewer.CalculateGold (baseInventoryItem, materialInventoryItems);
+			ButtonisEnabled (false);
 		}
+
+		// Runs after the branch above so the info panel shows the current baseInventoryItem.
+		RefreshBaseAccessoryCard();
 	}
 
 	// 재료 선택 완료
