@@ -33,7 +33,7 @@ public class AccessoryScene : BaseScene
     [SerializeField]
     private GameObject[] inventories;
 
-    private TabType tabType;
+    private TabType tabType = (TabType)(-1);
 
     private void Awake()
     {
@@ -122,12 +122,13 @@ public class AccessoryScene : BaseScene
         if (tabType == (TabType)Enum.Parse(typeof(TabType), tabName))
             return;
         tabType = (TabType)Enum.Parse(typeof(TabType), tabName);
-        // For Enhancement, accessoryEnhancement.Init runs twice: once inside SetTitleImage and
-        // once just below.
         SetTitleImage(tabType, tabName);
         if (tabType == TabType.Enhancement)
         {
-            accessoryEnhancement.Init();
+            // From this scene's Awake the panel may not have woken yet (its Awake makes the
+            // material list); its own OnEnable runs Init then.
+            if (accessoryEnhancement.materialInventoryItems != null)
+                accessoryEnhancement.Init();
         }
         else
         {
@@ -189,7 +190,6 @@ public class AccessoryScene : BaseScene
             case TabType.Enhancement:
                 titleImageSingle.SetActive(false);
                 titleImageMultiple.SetActive(true);
-                accessoryEnhancement.Init();
                 break;
             case TabType.Craft:
                 titleImageSingle.SetActive(false);

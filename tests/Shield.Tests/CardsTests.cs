@@ -191,7 +191,11 @@ namespace Shield.Tests
         [Fact]
         public void EnhancingAnAccessoryWithAnotherRaisesItAndPaysThePopupsPrice()
         {
-            Play.Run(EnhanceAccessory, frames: 4000);
+            string log = Play.Run(EnhanceAccessory, frames: 4000);
+            // The scene opened on its enhancement tab with that tab's title.
+            Assert.DoesNotContain("Exception", log);
+            Assert.False(((UnityEngine.GameObject)typeof(AccessoryScene).GetField("titleImageSingle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(UnityEngine.Object.FindObjectOfType<AccessoryScene>())).activeSelf);
             var left = Assert.Single(AccountManager.Instance.Account.AccessoryInventory.Values);
             Assert.Equal("accessory1", left.accessoryId);
             Assert.Equal(2, left.level);
