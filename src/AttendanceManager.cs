@@ -97,9 +97,9 @@ public class AttendanceManager : MonoBehaviour
 			
 			loginBonusData.Append("\"objectId\":\"" + data.loginBonusId);
 			loginBonusData.Append("\"");
-			// The date uses the device culture's default format. It has to be read back under the
-			// same culture.
-			loginBonusData.Append(",\"lastCheckDate\":\"" + DateTime.Now.ToString());
+			// The date uses the invariant culture format, so it reads back the same on every
+			// device.
+			loginBonusData.Append(",\"lastCheckDate\":\"" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			loginBonusData.Append("\"");
 
 			loginBonusData.Append("}");

@@ -65,6 +65,26 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void LoginBonusesSeenTodayOnADeviceInAnotherLanguageShowNoPopupOnTheNextLaunch()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+            try
+            {
+                Play.Run(Play.NewAccount.Concat(new[] { "AttendancePopup.CloseAttendance", "AttendancePopup.CloseAttendance" }), null, 2400);
+                string log = Play.Run(new[] { "DialogConfirm.No", "Title.OnTouchToPlay" }, null, 1500, relaunch: true);
+                Assert.Contains("SceneManager.GoTo : Lobby", log);
+                Assert.DoesNotContain("Exception", log);
+                Assert.DoesNotContain("getUserLoginBonus", log);
+                Assert.Null(Object.FindObjectOfType<AttendancePopup>());
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void OnATestServerTheDeveloperSendsTheNextRequestsToAnotherServer()
         {
             // The settings name a test server; a second server stand-in listens on another port.
