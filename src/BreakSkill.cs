@@ -359,14 +359,15 @@ public class BreakSkill : MonoBehaviour ,IBaseSkill {
 		while(true)
 		{
 			x += transSpeed;
-			// Here the increment comes before the check, so the final angle stops short of 180.
-			// For example, with transSpeed 10 the last angle set is startAngle + 170.
+			// Here the increment comes before the check, so the loop stops short of 180.
+			// For example, with transSpeed 10 the last angle set in the loop is startAngle + 170.
 			if(x >= 180)
 				break;
 			transObject.transform.localEulerAngles = startAngle + Vector3.right * x;
 			yield return null;
 
         }
+		transObject.transform.localEulerAngles = startAngle + Vector3.right * 180f;
 	}
 
 	void ApplySelectedBreakSkill()
