@@ -41,7 +41,7 @@ public class CGetBundleList : CResponse
             // The PlayerPrefs key is the bundle name itself, so whatever saves these versions must
             // use the same names.
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(RaidFile.version))
+            if (bundleVersion != null && bundleVersion.Contains(RaidFile.version))
             {
                 ret = true;
             }
@@ -49,7 +49,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "DataFile")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(DataFile.version))
+            if (bundleVersion != null && bundleVersion.Contains(DataFile.version))
             {
                 ret = true;
             }
@@ -57,7 +57,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "SoundData")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(SoundData.version))
+            if (bundleVersion != null && bundleVersion.Contains(SoundData.version))
             {
                 ret = true;
             }
@@ -65,7 +65,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "VoiceSoundData")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(VoiceSoundData.version))
+            if (bundleVersion != null && bundleVersion.Contains(VoiceSoundData.version))
             {
                 ret = true;
             }
@@ -73,7 +73,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "ResourceData")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(ResourceData.version))
+            if (bundleVersion != null && bundleVersion.Contains(ResourceData.version))
             {
                 ret = true;
             }
@@ -81,7 +81,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "SceneBundle")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(SceneBundle.version))
+            if (bundleVersion != null && bundleVersion.Contains(SceneBundle.version))
             {
                 ret = true;
             }
@@ -89,7 +89,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "ImageFile")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(ImageFile.version))
+            if (bundleVersion != null && bundleVersion.Contains(ImageFile.version))
             {
                 ret = true;
             }
@@ -97,7 +97,7 @@ public class CGetBundleList : CResponse
         else if (bundlename == "StoryImageFile")
         {
             bundleVersion = UnityEngine.PlayerPrefs.GetString(bundlename, null);
-            if (bundleVersion.Contains(StoryImageFile.version))
+            if (bundleVersion != null && bundleVersion.Contains(StoryImageFile.version))
             {
                 ret = true;
             }
