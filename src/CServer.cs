@@ -818,15 +818,18 @@ public class CServer : MonoBehaviour
     }
 
     /// <summary>
-    /// This uses Android Java interop and calls OpenMarketReview on the current activity, then
-    /// returns to the title scene.
+    /// On Android this uses Java interop and calls OpenMarketReview on the current activity. It
+    /// then returns to the title scene.
     /// </summary>
     public void OpenApplicationMarket()
     {
         Debug.Log("OpenApplicationMarket()");
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        activity.Call("OpenMarketReview");
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+            activity.Call("OpenMarketReview");
+        }
         ReStartApplication();
     }
 }
