@@ -62,8 +62,8 @@ public class AccessoryElement : BaseElement
 		rank = baseElement.rank;
 		protectImage = baseElement.protectImage;
 
-		onClickDelegate = onClickDelegate;
-		onLongTimePressDelegate = onLongTimePressDelegate;
+		onClickDelegate = baseElement.onClickDelegate;
+		onLongTimePressDelegate = baseElement.onLongTimePressDelegate;
 		// Existing long-press handlers are cleared so only this element's LongTimePass fires.
 		this.GetComponent<LongTimePressButton>().LongTimePress.Clear();
 		this.GetComponent<LongTimePressButton>().LongTimePress.Add(new EventDelegate(delegate

@@ -68,8 +68,8 @@ public class CharacterElement : BaseElement
 		rank = baseElement.rank;
 		protectImage = baseElement.protectImage;
 
-		onClickDelegate = onClickDelegate;
-		onLongTimePressDelegate = onLongTimePressDelegate;
+		onClickDelegate = baseElement.onClickDelegate;
+		onLongTimePressDelegate = baseElement.onLongTimePressDelegate;
 		this.GetComponent<LongTimePressButton>().LongTimePress.Clear();
 		this.GetComponent<LongTimePressButton>().LongTimePress.Add(new EventDelegate(delegate
 		{
