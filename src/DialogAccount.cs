@@ -81,8 +81,8 @@ public class DialogAccount : MonoBehaviour
 
 	public void GoNew(string newNickname)
 	{
-		// The collider is turned back on only on the invalid paths. After a request is sent it
-		// stays off, which blocks a second create.
+		// The collider is turned back on on the invalid paths and when the request fails. After a
+		// successful request it stays off, which blocks a second create.
 		ConfirmButton.enabled = false;
 		if (string.IsNullOrEmpty(newNickname))
 		{
@@ -110,6 +110,10 @@ public class DialogAccount : MonoBehaviour
 				{
 					afterSuccessCall();
 				}
+			}
+			else
+			{
+				ConfirmButton.enabled = true;
 			}
 		});
 	}
