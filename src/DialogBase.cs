@@ -143,6 +143,7 @@ public class DialogBase : MonoBehaviour
         // Any type other than Alert maps to the confirm prefab.
         string typeName = dialogType == Shield.Dialog.DialogType.Alert ? "alert" : "confirm";
 
+        BackButtonManager.Instance.PopDialog();
         GameObject replaceDialog = Instantiate(
             Resources.Load("Prefabs/UI/Dialog_" + typeName)) as GameObject;
         // Passes the current displayed text, not the original keys, into the new dialog's Init.
@@ -156,8 +157,7 @@ public class DialogBase : MonoBehaviour
         replaceDialog.GetComponent<UIPanel>().depth =
             this.gameObject.GetComponent<UIPanel>().depth;
 
-        // The old object is destroyed without PopDialog, so its back-button entry is not removed
-        // here.
+        // The old object's back-button entry was popped before the replacement pushed its own.
         Destroy(this.gameObject);
 
         return replaceDialog;
