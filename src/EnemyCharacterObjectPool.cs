@@ -70,8 +70,7 @@ public class EnemyCharacterObjectPool : MonoBehaviour {
 	/// <param name="characterName">Character name.</param>
 	public GameObject Get(string characterName)
 	{
-		// Always takes the oldest unused copy. When none remain it logs and returns the previously
-		// fetched object, which may already be in use or null.
+		// Always takes the oldest unused copy. When none remain it logs and returns null.
 		if(unUseCharacterDictionary[characterName].Count > 0)
 		{
 			TempGameObject = unUseCharacterDictionary[characterName][FirstIndex];
@@ -81,6 +80,7 @@ public class EnemyCharacterObjectPool : MonoBehaviour {
 		else
 		{
 			Debug.LogError ("EnemyCharacterObjectPool NullCharacter Error = " + characterName);
+			TempGameObject = null;
 		}
 		return TempGameObject;
 	}

@@ -133,8 +133,8 @@ namespace Shield.InGame
 
         /// <summary>
         /// Places and sets up every enemy of the current wave from pooled objects;
-        /// AllCreateEnemyCharacter must have pooled enough copies first, since Get logs an error
-        /// when a name runs out.
+        /// AllCreateEnemyCharacter pools the copies first; when a name runs out, Get logs an error
+        /// and returns null, and a fresh copy is made.
         /// </summary>
         public void CreateEnemyCharacter()
         {
@@ -172,7 +172,8 @@ namespace Shield.InGame
 
                 var enemyData = TableManager.Instance.GetDataByKey<EnemyData>(waveObject.templateId.ToString());	// 出現させる敵のIDから敵data取得
 
-                GameObject characterObject = GameData.Instance.enemyCharacterObjectPool.Get(enemyData.characterName);
+                GameObject characterObject = GameData.Instance.enemyCharacterObjectPool.Get(enemyData.characterName)
+                    ?? UnityEngine.Object.Instantiate(ObjectLoader.Load("Prefabs/EnemyCharacters/" + enemyData.characterName)) as GameObject;
                 characterObject.transform.parent = GameData.Instance.enemyPosition[index].transform;
                 // Parks the enemy at x = 90 in world space, apart from its anchor, after the
                 // anchor has been moved to the formation point.
