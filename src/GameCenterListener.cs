@@ -4,7 +4,7 @@ using Shield.Login;
 public class GameCenterListener : MonoBehaviour {
 	void Awake()
 	{
-		Destroy(this.gameObject);
+		DontDestroyOnLoad(this.gameObject);
 	}
 	
 	public void OnResult(string success){
