@@ -44,7 +44,7 @@ public class InGameBar : MonoBehaviour
 
     public void SetGold(int gold)
     {
-        if (this.gold.Current_Number + gold < maxGoldValue)
+        if (gold < maxGoldValue)
             this.gold.SetNumberNoDororo(gold);
         else
             this.gold.Current_Number = maxGoldValue - 1;
@@ -119,7 +119,7 @@ public class InGameBar : MonoBehaviour
         BoxColor boxcolor = checkBoxColor(dropItem);
         
         DynamicNumbering box = getColorBox(boxcolor);
-        if (box.Current_Number + card < maxCardValue)
+        if (card < maxCardValue)
             box.SetNumberNoDororo(card);
         else
             box.Current_Number = maxCardValue - 1;
