@@ -107,7 +107,7 @@ public class InformationScene : BaseScene
 						break;
 					case Information.InformationType.Friend:
 						go = this.requestedFriend;
-						go.SetActive(false);
+						go.SetActive(true);
 						break;
 					case Information.InformationType.Achievement:
 						go = this.achievement;

@@ -130,5 +130,22 @@ namespace Shield.Tests
             Assert.Contains("common/getInformation", log);
             Assert.NotNull(Object.FindObjectOfType<InformationElement>());
         }
+
+        [Fact]
+        public void InformationShowsTheRowOfAFriendRequest()
+        {
+            GameServer.Game.FriendRequest = true;
+            try
+            {
+                Play.Run(ToInformation, l => l.Contains("GoTo : Information") && l.LastIndexOf("Loading complete") > l.IndexOf("GoTo : Information"));
+                var scene = Object.FindObjectOfType<InformationScene>();
+                var row = (GameObject)typeof(InformationScene).GetField("requestedFriend", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene);
+                Assert.True(row.activeSelf);
+            }
+            finally
+            {
+                GameServer.Game.FriendRequest = false;
+            }
+        }
     }
 }
