@@ -122,6 +122,16 @@ public class InventoryScene : BaseScene
         // selection first.
         if(target.inventoryType != currentInventory.inventoryType)
         {
+            if(currentInventory.itemSelector != null)
+            {
+                currentInventory.itemSelector.AllClear();
+            }
+            currentInventory.isMultiSelect = false;
+            if(currentInventory.inventoryType == Shield.Inventory.InventoryType.Character)
+                inventories[0].GetComponent<WarriorInventory>().UnblockProtectedCharacter();
+            else if(currentInventory.inventoryType == Shield.Inventory.InventoryType.Accessory)
+                inventories[1].GetComponent<AccessoryInventory>().UnblockProtectedAccessoey();
+
             inventoryType = target.inventoryType;
             currentInventory = target;
             SellCancel();
