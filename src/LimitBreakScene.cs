@@ -161,14 +161,18 @@ public class LimitBreakScene : BaseScene, IEvolutionEffect
         selectedBaseCharacter = selectedObject;
         if(selectedObject != null)
         {
-            // With a null selection, selectedBaseCharacter is cleared but the card is left as it
-            // was.
+            // With a null selection, selectedBaseCharacter is cleared and the button turned off,
+            // but the card is left as it was.
             CharacterInventoryItem baseCharacter = selectedObject.GetComponent<CharacterElement>().frameMaker.character;
 
             SetBaseCharacterCard( baseCharacter );
             SetMaterialItem( baseCharacter );
 
             ButtonisEnabled( CanLimitBreak() );
+        }
+        else
+        {
+            ButtonisEnabled( false );
         }
     }
 

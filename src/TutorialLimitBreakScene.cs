@@ -309,6 +309,10 @@ public class TutorialLimitBreakScene : BaseScene, IEvolutionEffect
 			this.SetMaterialItem(characterInventoryItem);
 			this.ButtonisEnabled(this.DetermineLimitBreakEnable());
 		}
+		else
+		{
+			this.ButtonisEnabled(false);
+		}
 	}
 
 	public void HideObject()
