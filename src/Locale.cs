@@ -161,6 +161,7 @@ public class Locale
 
             SetLocaleStringList ();
 			availableLocales = Configuration.Instance.AvailableLocales;
+			_locale = availableLocales [InitialLocaleIndex ()];
 				_localeString = InitialLocaleString ();
     }
 
