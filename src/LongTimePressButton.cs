@@ -11,6 +11,7 @@ public class LongTimePressButton : UIButton
 	private Vector2 pos;															// 입력 위치 저장(터치 했을 떄의 위치와 떼었을 때의 위치가 다르면 클릭으로 간주)
 	public float delayTime;															// 긴터치로 판단될 시간(초)
 	private bool isPress;															// 누르고 있을 때 체크
+	private bool isLongPressed;
 	private float pressTime = 0;													// 계산을 위한 시간 값
 
 	void Awake()
@@ -27,6 +28,7 @@ public class LongTimePressButton : UIButton
 		if (press)																	// 눌렀을 때
 		{
 			isPress = true;
+			isLongPressed = false;
 			pressTime = 0;															// 누르고 있는 시간을 0으로 초기화
 		}
 		else																		// 뗏을 때
@@ -40,10 +42,12 @@ public class LongTimePressButton : UIButton
 	protected override void OnClick()
 	{
 		// pos is only ever reset to zero in this class, so the distance test always passes. The
-		// click goes through only when the last hit collider is this one and the global
-		// buttonEnable flag is set; that flag is then cleared, which blocks further clicks.
+		// click goes through only when the last hit collider is this one, no long press fired
+		// during this hold, and the global buttonEnable flag is set; that flag is then cleared,
+		// which blocks further clicks.
 		if( UICamera.lastHit.collider == gameObject.collider 
 		   && Vector2.Distance(pos, Vector2.zero) < 50
+		   && !isLongPressed
 		   && SceneManager.Instance.buttonEnable)
 		{
 			SceneManager.Instance.buttonEnable = false;
@@ -68,6 +72,7 @@ public class LongTimePressButton : UIButton
 				isPress = false;
 				pressTime = 0;
 				pos = Vector2.zero;
+				isLongPressed = true;
 				Excute(LongTimePress);
 			}
 		}
