@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Spine;
 
 public class MainDeckSpineViewer : MonoBehaviour
@@ -42,7 +43,7 @@ public class MainDeckSpineViewer : MonoBehaviour
 		{
 			// Any difference from the current main deck rebuilds all skeletons. Otherwise existing
 			// ones are moved back off screen and the cycle restarts.
-			if(!currentParty.Equals(AccountManager.Instance.Account.party.GetMainDeck()))
+			if(!currentParty.SequenceEqual(AccountManager.Instance.Account.party.GetMainDeck()))
 			{
 				currentSkeletonIndex = 0;
 				camPos = Vector3.zero;
@@ -59,6 +60,11 @@ public class MainDeckSpineViewer : MonoBehaviour
 			}
 			else
 			{
+				skeletonAnimations[currentSkeletonIndex].state.End -= StartState;
+				skeletonAnimations[currentSkeletonIndex].UpdateLocal -= UpdateCameraPosition;
+				currentSkeletonIndex = 0;
+				camPos = Vector3.zero;
+				stat = 0;
 				foreach(GameObject o in skeletonObjects)
 				{
 					o.transform.localPosition = pos;
