@@ -58,8 +58,8 @@ public class MaterialItemElement : BaseElement
 		exist = baseElement.exist;
 		rank = baseElement.rank;
 
-		onClickDelegate = onClickDelegate;
-		onLongTimePressDelegate = onLongTimePressDelegate;
+		onClickDelegate = baseElement.onClickDelegate;
+		onLongTimePressDelegate = baseElement.onLongTimePressDelegate;
 		this.GetComponent<LongTimePressButton>().LongTimePress.Clear();
 		this.GetComponent<LongTimePressButton>().LongTimePress.Add(new EventDelegate(delegate
 		{
