@@ -97,6 +97,8 @@ public class MissonClear : MonoBehaviour
             return;
         }
 
+        currentMissionState = MISSIONSTATE.NONE;
+
         // The request is asynchronous. EndMissionSend is started right after it and polls
         // currentMissionState instead of being chained in this callback.
         CServer.Instance.Deck.GetDeck(0, r =>
