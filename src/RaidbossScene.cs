@@ -181,7 +181,7 @@ public class RaidbossScene : BaseScene {
 
             JsonData resultJson = res.json.FirstArrayData("result");
             // A missing or JSON-null participant field gives an empty list rather than an error.
-            if(CServer.Instance.Raidboss.jsonContainsKey(resultJson,"participant") && resultJson["participant"].GetJsonType() != JsonType.None){
+            if(CServer.Instance.Raidboss.jsonContainsKey(resultJson,"participant") && resultJson["participant"] != null && resultJson["participant"].GetJsonType() != JsonType.None){
                 JsonData participantJson = resultJson["participant"];
                 for(int i = 0; i < participantJson.Count; i++){
                     JsonData json = participantJson[i];
