@@ -26,13 +26,14 @@ public class RecursiveLocalize : UILocalize
 
     public string variableStringChanger(string getString)
     {
-        // For example, "a@x;b" replaces "@x;" with the text for "x". This relies on a ';'
-        // following the '@'.
+        // For example, "a@x;b" replaces "@x;" with the text for "x". An '@' with no ';' after it
+        // is left as it is.
         int startIndex = getString.IndexOf('@');
         string resultString = getString;
         if (startIndex >= 0)
         {
-            int endIndex = getString.IndexOf(';') - startIndex;
+            int endIndex = getString.IndexOf(';', startIndex) - startIndex;
+            if (endIndex < 0) return getString;
 
             string source = getString.Substring(startIndex, endIndex + endSignAdd);
             resultString = getString.Replace(source, Localization.Get(getString.Substring(startIndex + startSignSub, endIndex - endSignAdd)));
