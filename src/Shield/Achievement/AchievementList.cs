@@ -162,6 +162,7 @@ namespace Shield.Achievement
         {
             // Only the first pending element plays. After its reward popup is accepted,
             // CheckCompleteState runs again and picks up the next one.
+            isEffectPlaying = true;
             if (completedAchievementList[0].achievementData.isCleared)
             {
                 completedAchievementList[0].EnableAnimationState();
@@ -170,8 +171,8 @@ namespace Shield.Achievement
             }
 
             yield return null;
-            // isEffectPlaying is never set to true in this class, so the cleanup in OnDisable runs
-            // only if something else sets it.
+            // isEffectPlaying stays true while an effect plays, so the cleanup in OnDisable runs
+            // if the list is hidden mid-effect.
             isEffectPlaying = false;
         }
 

@@ -187,6 +187,7 @@ namespace Shield.Achievement
         /// </summary>
         public IEnumerator PlayBreakEffect()
         {
+            isEffectPlaying = true;
             if (completedAchievementList[0].achievementData.isCleared)
             {
                 completedAchievementList[0].EnableAnimationState();
@@ -196,8 +197,8 @@ namespace Shield.Achievement
                 }
             }
             yield return null;
-            // isEffectPlaying is never set to true in this class, so the OnDisable cleanup runs
-            // only if that happens elsewhere.
+            // isEffectPlaying stays true while an effect plays, so the OnDisable cleanup runs if
+            // the list is hidden mid-effect.
             isEffectPlaying = false;
         }
 
