@@ -102,6 +102,9 @@ namespace Shield.Tests
             string[] drawn = Drawn();
             Assert.Equal(drawn, Shown<Shield.Gacha.NormalGachaController>());
             Then(() => UnityEngine.StandIn.Runner.Tap("GachaEffector.Jump"), () => Find<Shield.Gacha.GachaGettingCharacter>() != null);
+            // The draw ended by itself: its skip button, which would show the result again, is gone.
+            var skip = (UnityEngine.GameObject)typeof(Shield.Gacha.GachaEffector).GetField("skipButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<Shield.Gacha.GachaEffector>());
+            Assert.False(skip.activeSelf);
             ResultShowsThenOkLeadsBack(drawn);
         }
 

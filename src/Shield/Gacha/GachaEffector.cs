@@ -125,6 +125,7 @@ namespace Shield.Gacha
 		
 		public void PopupGachaResult()
 		{
+			skipButton.SetActive( false );
 			youWaShock.SetActive( false );
 			gachaCard.SetActive( false );
 			touchScreen.SetActive( false );
