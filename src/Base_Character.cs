@@ -108,6 +108,8 @@ public class Base_Character : MonoBehaviour {
 	public int maxLimitBreakCount;
 
 	public int criticalRate;
+	// The part of criticalRate that the last chain calculation added (AddChainDamage).
+	public int chainCriticalBonus;
 
 	public CharacterType characterType;
 	public int characterTargetType;

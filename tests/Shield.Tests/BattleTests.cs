@@ -198,6 +198,26 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void ACriticalTypesChainBonusIsAddedToItsOwnCriticalRateNotOnTopOfTheLastAttacksBonus()
+        {
+            // The whole party made critical types with a rate of 50: a chain adds at most 100% of it.
+            int most = 0;
+            bool set = false;
+            Fight(false, new (string, string)[0], l =>
+            {
+                var party = GameData.Instance.player?.Where(p => p != null).Select(p => p.GetComponent<Base_Character>()).ToArray();
+                if (!set && GameData.Instance.isLoadComplete && Object.FindObjectOfType<Battle>() != null && party?.Length > 0)
+                {
+                    foreach (Base_Character c in party) { c.characterType = Base_Character.CharacterType.Critical; c.criticalRate = 50; }
+                    set = true;
+                }
+                if (set) most = System.Math.Max(most, party.Max(c => c.criticalRate));
+                return l.Contains("story/endMission");
+            });
+            Assert.InRange(most, 55, 100);
+        }
+
+        [Fact]
         public void PropertiesMultiplyDamageInTheirCycleAndTheDamageNumbersAgree()
         {
             var calc = new DamageCalculator();

@@ -14,9 +14,12 @@ namespace Shield.InGame.Core
             // Heal types use healChain and all others use powerChain.
             damageValue += damageValue * ((attackers.characterType != Base_Character.CharacterType.Heal) ? powerChain : healChain);
             breakDamageValue += breakDamageValue * breakChain;
-            // This changes the attacker's stored criticalRate, so the bonus adds up across
-            // repeated calculations.
-            attackers.criticalRate += (int)(criticalChain * attackers.criticalRate);
+            // This changes the attacker's stored criticalRate; the attacker's last chain bonus is
+            // taken off first, so it does not add up across calculations. Each attack makes a new
+            // calculator, so the bonus is kept on the character.
+            attackers.criticalRate -= attackers.chainCriticalBonus;
+            attackers.chainCriticalBonus = (int)(criticalChain * attackers.criticalRate);
+            attackers.criticalRate += attackers.chainCriticalBonus;
         }
     }
 }
