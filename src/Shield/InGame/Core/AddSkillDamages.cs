@@ -17,7 +17,7 @@ namespace Shield.InGame.Core
             // The skill bonuses add up. For example, a base of 100 with 0.2 attacker skill and 0.1
             // defender skill gives 130.
             damageValue += (damageValue * attackers.skillAttackDamage) + (damageValue * Defender.skillHitDamage);
-            breakDamageValue += (breakDamageValue * attackers.breakSkillAttackDamage) + (damageValue * Defender.breakSkillHitDamage);
+            breakDamageValue += (breakDamageValue * attackers.breakSkillAttackDamage) + (breakDamageValue * Defender.breakSkillHitDamage);
 
             if (ConditionChecker.CheckDynamicCondition(GameData.Instance.leaderSkill.condition))
             {
