@@ -83,15 +83,14 @@ namespace Shield.InGame.Core
         }
         /// <summary>
         /// The tens digit shows from 10 and the hundreds digit from 100. Below 10 both are hidden.
-        /// Between 10 and 99 the hundreds object keeps its earlier state.
+        /// Between 10 and 99 the hundreds object is hidden.
         /// </summary>
         void    TurnOnCipher()
         {
             if (currentNumber >= 10)
             {
                 positionObject[1].SetActive(true);
-                if (currentNumber >= 100)
-                    positionObject[2].SetActive(true);
+                positionObject[2].SetActive(currentNumber >= 100);
             }
             else
             {
