@@ -55,8 +55,7 @@ namespace Shield.InGame.Core
             if (10 <= number)
             {
                 positionObject[1].SetActive(true);
-                if (100 <= number)
-                    positionObject[2].SetActive(true);
+                positionObject[2].SetActive(100 <= number);
             }
             else
             {
