@@ -60,6 +60,7 @@ public class CameraShake : MonoBehaviour
 		{
 			shake = false;
 			time = 0;
+			range = 1.0f;
 
 			// Reset only when no CameraZoom is attached, so an active zoom keeps control of the
 			// camera position.
