@@ -57,9 +57,12 @@ namespace Shield.InGame.Item
                 }
                 else
                 {
-                    // Boxes share the same dropitem object, so each one sees the amount already
-                    // reduced by earlier shares.
+                    // dropitem.amount holds what is left to share out, so it is set to this box's
+                    // share while the box is made, then restored.
+                    int remaining = dropitem.amount;
+                    dropitem.amount = itemValue;
                     MakeItem(dropitem , stayTime);
+                    dropitem.amount = remaining;
                 }
             }
         }
