@@ -61,10 +61,11 @@ namespace Shield.InGame.Item
             dropEpisodeItemTable = new Dictionary<int, Dictionary<int, RewardData>>();
 
 
-            // Repeats full passes until every reward is placed. With extra rewards left and no
-            // non-boss slot free, or boss rewards left and no boss slot, this never ends.
+            // Repeats full passes until every reward is placed. Stops early when a pass finds no
+            // free slot for the rewards that are left.
             while (currentDropRewardIndex + currentBossRewardIndex != extraRewardLength + bossRewardLength)
             {
+                var slotFree = false;
                 for (var battleCount = 0; battleCount < GameData.Instance.enemyWaveData.Count; battleCount++)
                 {
                     Dictionary<int, RewardData> battleField = new Dictionary<int, RewardData>();
@@ -89,6 +90,7 @@ namespace Shield.InGame.Item
                             //보상그릇의 소비를 다 한 경우에는 패쓰
 							if(extraRewardLength == currentDropRewardIndex)
 								continue;
+							slotFree = true;
 							
 							//30%의 확률로 해당 자리에 보상을 배치함.
 							if (UnityEngine.Random.Range(0, 10) > 6)
@@ -102,6 +104,7 @@ namespace Shield.InGame.Item
                             //보상그릇의 소비를 다 한 경우에는 패쓰
 							if(bossRewardLength == currentBossRewardIndex)
 								continue;
+							slotFree = true;
 							
 							// Boss slots always take the next boss reward while any remain.
 							battleField.Add(slotIndex, rewards.bossRewards[currentBossRewardIndex]);
@@ -112,6 +115,8 @@ namespace Shield.InGame.Item
 					dropEpisodeItemTable.Remove(battleCount);
 					dropEpisodeItemTable.Add(battleCount, battleField);
 				}
+				if (!slotFree)
+					break;
 			}
         }
 
