@@ -337,6 +337,7 @@ public class LimitBreakScene : BaseScene, IEvolutionEffect
 
         for (int i = 0; i < tempMaterialList.Length; i++)
         {
+            if (tempMaterialList[i] == null) continue;
             MaterialInventoryItem tempMaterial = AccountManager.Instance.Account.inventory.FindMaterialByTemplateId(tempMaterialList[i].templateId);
 
             if( tempMaterial == null ) {

@@ -75,7 +75,7 @@ namespace Shield.Inventory
         public MaterialInventoryItem[] GetMaterialItemDataArray()
         {
             List<MaterialInventoryItem> itemList = new List<MaterialInventoryItem>();
-            itemList = materialItemArray.Select
+            itemList = materialItemArray.Where(material => material != null).Select
                 (material => new MaterialInventoryItem(AccountManager.Instance.Account.inventory.FindMaterialByTemplateId(material.templateId).itemId,
                 material.templateId,
                 material.count)).ToList();
