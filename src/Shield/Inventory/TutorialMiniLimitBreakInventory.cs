@@ -85,7 +85,7 @@ namespace Shield.Inventory
         {
             List<MaterialInventoryItem> tempArray = new List<MaterialInventoryItem>();
 
-			tempArray = materialItemArray.Select(material =>
+			tempArray = materialItemArray.Where(material => material != null && !string.IsNullOrEmpty(material.templateId)).Select(material =>
 				new MaterialInventoryItem(
 					AccountManager.Instance.Account.inventory.FindMaterialByTemplateId(material.templateId).itemId,
 					material.templateId,
