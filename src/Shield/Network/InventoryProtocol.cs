@@ -275,12 +275,9 @@ namespace Shield.Network
                 for (var i = 0; i < item.accessories.Length; i++)
                 {
                     if (item.accessories[i] == null || string.IsNullOrEmpty(item.accessories[i].accessoryId)) continue;
-                    // Throws if an equipped accessoryId is not in the accessory inventory, which
-                    // the caller's try/catch does not catch.
+                    // Slots whose accessoryId is not in the accessory inventory are left as they are.
+                    if (!AccountManager.Instance.Account.AccessoryInventory.ContainsKey(item.accessories[i].accessoryId)) continue;
                     item.accessories[i] = AccountManager.Instance.Account.AccessoryInventory[item.accessories[i].accessoryId];
-                    // Only the first non-empty slot of each character is relinked; the loop stops
-                    // after one replacement.
-                    break;
                 }
             }
         }
