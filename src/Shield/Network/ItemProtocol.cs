@@ -34,9 +34,12 @@ namespace Shield.Network
             {
                 if (!r.isError)
                 {
-                    JsonData _json = r.json.FirstArrayData("result");
-                    // Only the first result object is added, even when several items were sent.
-                    AccountManager.Instance.Account.inventory.Add(JsonMapper.ToObject<MaterialInventoryItem>(_json.ToJson()));
+                    JsonData _json = r.json["result"];
+                    // Every result object is added, one per created item.
+                    for (int i = 0; i < _json.Count; i++)
+                    {
+                        AccountManager.Instance.Account.inventory.Add(JsonMapper.ToObject<MaterialInventoryItem>(_json[i].ToJson()));
+                    }
                 }
                 else
                 {
