@@ -145,8 +145,8 @@ namespace Shield.Network {
                                 // The window is today's local calendar date stamped 00:00 to 23:59
                                 // and parsed back, e.g. "2024-05-01T00:00:00.000Z" to
                                 // "2024-05-01T23:59:00.000Z".
-                                questInfos[result.Count].startDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd") + "T00:00:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.FFF'Z'", System.Globalization.CultureInfo.InvariantCulture);
-                                questInfos[result.Count].endDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd") + "T23:59:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.FFF'Z'", System.Globalization.CultureInfo.InvariantCulture);
+                                questInfos[result.Count].startDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "T00:00:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.FFF'Z'", System.Globalization.CultureInfo.InvariantCulture);
+                                questInfos[result.Count].endDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "T23:59:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.FFF'Z'", System.Globalization.CultureInfo.InvariantCulture);
 								questInfos[result.Count].startQuest = new GetEventOpenListResponse.QuestInfo();
 								// The weekly entry always starts at part 9, chapter 1, stage 1.
 								questInfos[result.Count].startQuest.part = 9;
@@ -163,8 +163,8 @@ namespace Shield.Network {
 							questInfos = new GetEventOpenListResponse[1];
 							questInfos[0] = new GetEventOpenListResponse();
 							questInfos[0].eventType = "weekly";
-							questInfos[0].startDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd") + "T00:00:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.fff'Z'", System.Globalization.CultureInfo.InvariantCulture);
-							questInfos[0].endDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd") + "T23:59:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.fff'Z'", System.Globalization.CultureInfo.InvariantCulture);
+							questInfos[0].startDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "T00:00:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.fff'Z'", System.Globalization.CultureInfo.InvariantCulture);
+							questInfos[0].endDate = DateTime.ParseExact(DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "T23:59:00.000Z", "yyyy-MM-dd'T'HH:mm:ss.fff'Z'", System.Globalization.CultureInfo.InvariantCulture);
 							questInfos[0].startQuest = new GetEventOpenListResponse.QuestInfo();
 							questInfos[0].startQuest.part = 9;
 							questInfos[0].startQuest.chapter = 1;
