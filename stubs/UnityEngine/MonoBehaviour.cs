@@ -47,6 +47,15 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
+    // Waits on unscaled time, so timeScale 0 doesn't hold it: here the frames' unscaled clock.
+    public sealed class WaitForSecondsRealtime : IEnumerator
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float time) { until = Time.unscaledNow + time; }
+        public object Current => null;
+        public bool MoveNext() => Time.unscaledNow < until;
+        public void Reset() { }
+    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 

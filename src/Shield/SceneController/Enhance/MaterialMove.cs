@@ -111,7 +111,7 @@ namespace Shield.SceneController.Enhance
                 {
                     info.StartEnhanceSphereAnimation();
                 }
-                yield return new WaitForSeconds(1f / enhanceEffectInit.enhanceMaterialsCount);
+                yield return new WaitForSecondsRealtime(1f / enhanceEffectInit.enhanceMaterialsCount);
             }
         }
 

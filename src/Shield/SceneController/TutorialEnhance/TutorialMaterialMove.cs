@@ -142,7 +142,7 @@ namespace Shield.SceneController.TutorialEnhance
                 }
 
                 // With three materials the wait is about 0.33 s between them.
-                yield return new WaitForSeconds((float)1 / enhanceEffectInit.enhanceMaterialsCount);
+                yield return new WaitForSecondsRealtime((float)1 / enhanceEffectInit.enhanceMaterialsCount);
                 tempCount--;
             }
         }
