@@ -115,7 +115,7 @@ namespace Shield.Story
             {
                 if(previousEvent != null)
                 {
-                    previousEvent.SetActive(false);
+                    if (previousEvent != tweenObject) previousEvent.SetActive(false);
                     previousEvent = null;
                 }                
                 // The factor is set to 1 so the reverse scale always starts from fully covered.
