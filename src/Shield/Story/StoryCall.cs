@@ -57,6 +57,8 @@ namespace Shield.Story
 
 		private bool autoProcess;
 
+		private bool storyEnded;
+
 		private void Awake()
 		{
 			TableManager instance = TableManager.Instance;
@@ -106,7 +108,7 @@ namespace Shield.Story
 				ResetPage();
 				StoryEventDequeue();
 			}
-			else if (storyQueue == null || (storyQueue.Count == 0 && autoProcess))
+			else if (!startEvent && !storyEnded && (storyQueue == null || (storyQueue.Count == 0 && autoProcess)))
 			{
 				// Runs once the queue is drained and auto play is on, so the last event must allow
 				// auto processing or the scene waits for a tap.
@@ -225,6 +227,7 @@ namespace Shield.Story
 
 		public void SkipStory()
 		{
+			storyEnded = true;
 			// Pops this scene first so the back button stack no longer points at it after the
 			// scene change.
 			BackButtonManager.Instance.PopScene();
