@@ -317,10 +317,11 @@ namespace Shield.Test
             for (;;)
             {
                 xValue += this.transSpeed;
-                // Checked before applying, so the 180 step itself is never set. With transSpeed 10
-                // the last angle applied is start + 170.
+                // Once the step reaches 180 the angle is set to exactly start + 180 and the loop
+                // ends.
                 if (xValue >= 180f)
                 {
+                    transObject.transform.localEulerAngles = startAngle + (Vector3.right * 180f);
                     break;
                 }
                 transObject.transform.localEulerAngles = startAngle + (Vector3.right * xValue);
