@@ -34,8 +34,8 @@ public class Slicekensiro : MonoBehaviour {
 		vertices = new List<Vector3>();
 		foreach(Vector3 v in vertex) vertices.Add(v);
 		image = new Rect(0,0,imgWidth,imgHeight);
-		parent.transform.position -= Vector3.up * imgWidth * 0.5f;
-		parent.transform.position -= Vector3.right * imgHeight * 0.5f;
+		parent.transform.position -= Vector3.up * imgHeight * 0.5f;
+		parent.transform.position -= Vector3.right * imgWidth * 0.5f;
 	}
 
 	void Update()
