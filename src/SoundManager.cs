@@ -46,6 +46,9 @@ public class SoundManager : MonoBehaviour {
 	/// </summary>
 	void Awake()
 	{
+		if (instance == null) {
+			instance = this;
+		}
 		//色々作る
 		var go = new GameObject ("BGM Source");
 		go.transform.parent = this.gameObject.transform;
@@ -352,11 +355,12 @@ public class SoundManager : MonoBehaviour {
 	/// <param name="loop">loop againg.</param>
 	public void VoiceSoundEffectPlay(string voiceSoundPath, bool loop = false)
 	{
-		// Loop is set before Change; Stop inside Change resets loop only if the voice was playing.
+		// Loop is set again after Change, because Stop inside Change resets it if the voice was playing.
 		VoiceSESource.loop = loop;
 
 		AudioClip clip = ObjectLoader.Load<AudioClip> (voiceSoundPath);
 		Change(clip, SoundType.VoiceSE, Channel:0);
+		VoiceSESource.loop = loop;
 
 		VoiceSESource.enabled = false;
 		VoiceSESource.enabled = true;
@@ -372,6 +376,7 @@ public class SoundManager : MonoBehaviour {
 		VoiceSESource.loop = loop;
 		
 		Change(audioClip, SoundType.VoiceSE, Channel:0);
+		VoiceSESource.loop = loop;
 		VoiceSESource.enabled = false;
 		VoiceSESource.enabled = true;
 		Play (SoundType.VoiceSE);
