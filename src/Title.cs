@@ -422,6 +422,7 @@ public class Title : MonoBehaviour
                 platformLogin.Authenticate(CheckUserInfo, EnableScreenTouch);
                 return;
             }
+            CheckUserInfo();
         }
         else if (string.Compare(AccountManager.Instance.GetLoginType(), "apple", true) == 0)
         {
@@ -432,6 +433,7 @@ public class Title : MonoBehaviour
                 platformLogin.Authenticate(null, EnableScreenTouch);
                 return;
             }
+            CheckUserInfo();
         }
         else
         {
@@ -507,7 +509,7 @@ public class Title : MonoBehaviour
                      return;
                 }
 
-                // Error codes other than the ones listed are ignored, leaving touch disabled.
+                // Error codes other than the ones listed re-enable touch.
                 foreach (CError error in r.errors)
                 {
                     switch (error.code)
@@ -526,6 +528,9 @@ public class Title : MonoBehaviour
                                 ok: () => Application.LoadLevel(0),
                                 no: null
                                 );
+                            break;
+                        default:
+                            EnableScreenTouch();
                             break;
                     }
                 }
@@ -634,6 +639,7 @@ public class Title : MonoBehaviour
             else
             {
                 Debug.LogError(r.json.ToJson());
+                EnableScreenTouch();
             }
         });
     }

@@ -441,6 +441,17 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void AGooglePlayerSignedInAlreadyLogsInWithATouchBackAtTheTitle()
+        {
+            // The device change's dialog leads back to the title, where Google is signed in still.
+            string log = Run(GooglePopup, new[] { "DialogBase.Close" }, Settings, KeyTaps, new[] { "DialogBase.Close", "Title.OnTouchToPlay" });
+            string back = log.Substring(log.LastIndexOf("[Tap] Title.OnTouchToPlay"));
+            Assert.Contains("OnTouchToPlay() : Google", back);
+            Assert.Contains("user/login", back);
+            Assert.Contains("SceneManager.GoTo : BundleScene", back);
+        }
+
+        [Fact]
         public void AGoogleAccountLinkedToAnotherPlayerShowsItsDialogAndKeepsTheDeviceLogin()
         {
             Run(GooglePopup);
