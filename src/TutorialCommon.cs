@@ -153,7 +153,7 @@ public class TutorialCommon : MonoBehaviour
 		}
 		else
 		{
-			targetPos = BackBoard.GetComponent<BackBoard>().highlightPosition + Vector3.right*localX + Vector3.up*localY;
+			targetPos = BackBoard.GetComponent<BackBoard>().highlightPosition;
 			// Backboard highlight position is converted by subtracting 960 and 540, so a highlight
 			// at (1000, 600) becomes (40, 60) in this object's local space.
 			targetPos = new Vector3(targetPos.x - 960, targetPos.y - 540, targetPos.z);
@@ -203,8 +203,7 @@ public class TutorialCommon : MonoBehaviour
 		// DestroyLeadObject finds markers by this name, so two markers for the same target share a
 		// name and only one is found there.
 		leadObject.name = "LeadObject_" + targetName;
-		// The local X/Y offset is added for both target kinds, so with the backboard it is applied
-		// twice: once to targetPos and again here.
+		// The local X/Y offset is added here, once, for both target kinds.
 		leadObject.transform.localPosition = pos + Vector3.right*localX + Vector3.up*localY;
 		leadObject.transform.localEulerAngles = new Vector3(0, 0, angle);
 
