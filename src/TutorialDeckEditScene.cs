@@ -337,16 +337,16 @@ public class TutorialDeckEditScene : BaseScene {
 			return;
 		}
 
-        // The result is always written to deck 0, regardless of which page is selected.
-        this.editSceneCharacterInventoryItem.SaveParty(0, selectedDeck);
-		this.decks[0].InitDeck(selectedDeck);
-		this.decks[0].RefreshCostValue();
+        // The result is written to the deck on the selected page.
+        this.editSceneCharacterInventoryItem.SaveParty(deckPageSelect.select, selectedDeck);
+		this.decks[deckPageSelect.select].InitDeck(selectedDeck);
+		this.decks[deckPageSelect.select].RefreshCostValue();
 		deckEditInventory.gameObject.SetActive(false);
 	}
 
 	public void OpenInventory()
 	{
-        CharacterInventoryItem[] selectedDeck = this.editSceneCharacterInventoryItem.GetParty(0);
+        CharacterInventoryItem[] selectedDeck = this.editSceneCharacterInventoryItem.GetParty(deckPageSelect.select);
 		this.deckEditInventory.isMultiSelect = true;
 		this.deckEditInventory.existingThumbnailList = selectedDeck;
 		this.deckEditInventory.gameObject.SetActive(true);
