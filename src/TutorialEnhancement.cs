@@ -529,6 +529,13 @@ public class TutorialEnhancement : BaseScene, IEvolutionEffect
 				// retry.
 				this.ButtonisEnabled(true);
 				this.alphaZerominiInvenBlockingCover.SetActive(false);
+				if (this.currentTutorial == TutorialEnhancement.TutorialState.TUTORIAL13)
+				{
+					this.tutorialCommon.DestroyBackBoard();
+					this.currentTutorial = TutorialEnhancement.TutorialState.TUTORIAL12;
+					this.tutorialCommon.CreateBackBoard(new Vector3(1649f, 113f, 0f), 476, 198);
+					this.tutorialCommon.SetBackBoardAlpha(0.5f);
+				}
 			}
 		});
 	}
