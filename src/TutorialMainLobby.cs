@@ -20,6 +20,7 @@ public class TutorialMainLobby : MonoBehaviour {
 	int wait = 0;
 
 	TutorialCommon tutorialCommon;
+	EventDelegate warriorsTutorialDelegate;
 
 	[SerializeField]
 	GameObject WarriorsButton;
@@ -106,6 +107,7 @@ public class TutorialMainLobby : MonoBehaviour {
 	}
 
 	void InitTutorial() {
+		WarriorsButton.GetComponent<UIButton>().onClick.Remove(warriorsTutorialDelegate);
 
 		// The stored progress number is read directly as a TutorialState. BUNDLE, WEBVIEW and
 		// unlisted values show no guide.
@@ -289,7 +291,7 @@ public class TutorialMainLobby : MonoBehaviour {
 
 		// The handler is added without clearing, so the button's normal open-menu action still
 		// runs. The next step is delayed 0.3 s to let that menu appear.
-		WarriorsButton.GetComponent<UIButton>().onClick.Add(
+		WarriorsButton.GetComponent<UIButton>().onClick.Add(warriorsTutorialDelegate =
 			new EventDelegate(delegate() {
 				FinishTutorial();
 				tutorialCommon.CreateBackBoard(Vector3.zero, 0, 0);
@@ -331,7 +333,7 @@ public class TutorialMainLobby : MonoBehaviour {
 		tutorialCommon.CreateLeadObject(null, "leadobject:arrow:top:50:0:0");
 		tutorialCommon.SetBackBoardAlpha(0.5f);
 
-		WarriorsButton.GetComponent<UIButton>().onClick.Add(
+		WarriorsButton.GetComponent<UIButton>().onClick.Add(warriorsTutorialDelegate =
 			new EventDelegate(delegate() {
 				FinishTutorial();
 				tutorialCommon.CreateBackBoard(Vector3.zero, 0, 0);
@@ -370,7 +372,7 @@ public class TutorialMainLobby : MonoBehaviour {
 		tutorialCommon.CreateLeadObject(null, "leadobject:arrow:top:50:0:0");
 		tutorialCommon.SetBackBoardAlpha(0.5f);
 
-		WarriorsButton.GetComponent<UIButton>().onClick.Add(
+		WarriorsButton.GetComponent<UIButton>().onClick.Add(warriorsTutorialDelegate =
 			new EventDelegate(delegate() {
 				FinishTutorial();
 				tutorialCommon.CreateBackBoard(Vector3.zero, 0, 0);

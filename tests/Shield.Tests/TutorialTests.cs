@@ -54,6 +54,8 @@ namespace Shield.Tests
                 "tutorialprocess : ENHANCEMENT", "GoTo : TutorialEnhancement", "currentTutorial : TUTORIAL3", "tutorialprocess : LIMITBREAK", "GoTo : TutorialLimitBreak", "GoTo : TutorialPanel" })
                 Assert.True((at = log.IndexOf(line, at)) >= 0, line);
             foreach (string step in new[] { "DeckEdit", "Enhancement", "LimitBreak" }) Assert.Contains("Finish " + step + " Tutorial.", log);
+            // The warriors button's guide of an earlier step is gone at the next: the deck edit's runs once.
+            Assert.Equal(1, log.Split("DeckEdit2()").Length - 1);
             Assert.Contains("MeasureEvent: Tutorial Compleate", log);
             Assert.True(log.IndexOf("GoTo : LoadTitle") < log.LastIndexOf("GoTo : Lobby"));
             Assert.Equal(7, log.Split("tutorial/saveTutorialProgress").Length - 1); // steps 1 to 7, each saved
