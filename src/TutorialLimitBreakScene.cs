@@ -268,8 +268,8 @@ public class TutorialLimitBreakScene : BaseScene, IEvolutionEffect
 
 	public void EvolutionButton()
 	{
-		// An invisible cover blocks input while the request is pending. bmd removes it on error,
-		// and SetScreenTouchable or CardReset removes it after success.
+		// An invisible cover blocks input while the request is pending. OnLimitBreakResponse
+		// removes it on error, and SetScreenTouchable or CardReset removes it after success.
 		alphaZerominiInvenBlockingCover.SetActive(true);
 		this.ButtonisEnabled(false);
 		if(this.DetermineLimitBreakEnable())
@@ -279,7 +279,7 @@ public class TutorialLimitBreakScene : BaseScene, IEvolutionEffect
 			// after values.
 			this.preCharacterLimitBreakInfo = new CharacterLimitBreakInfo(characterInventoryItemByName.level, CharacterLimitBreak.getMaxLevel(characterInventoryItemByName.templateId, characterInventoryItemByName.limitBreakCount), characterInventoryItemByName.accessorySlot, CharacterLimitBreak.getMaxSlot(characterInventoryItemByName.templateId));
 			string name = this.selectedBaseCharacter.name;
-			CServer.Instance.Character.CharacterLimitBreak(name, this.miniInventory.GetMaterialItemDataArray(), new System.Action<CResponse>(this.bmd));
+			CServer.Instance.Character.CharacterLimitBreak(name, this.miniInventory.GetMaterialItemDataArray(), new System.Action<CResponse>(this.OnLimitBreakResponse));
 		}
 	}
 
@@ -450,7 +450,7 @@ public class TutorialLimitBreakScene : BaseScene, IEvolutionEffect
 	/// Server response handler for the limit-break request. On error, the buttons and input are
 	/// restored so the player can try again.
 	/// </summary>
-	private void bmd(CResponse r)
+	private void OnLimitBreakResponse(CResponse r)
 	{
 		if(!r.isError)
 		{
