@@ -36,7 +36,7 @@ public class DamageViewer : MonoBehaviour
 			return;
 		}
 		// Base scale 2.5 becomes 3.0 on advantage and 1.75 on disadvantage.
-		float num2 = 2.5f;
+		float scale = 2.5f;
 		// Setting fields on the prefab's component means every spawned copy starts with these
 		// values.
 		tempDam.stringColor = Color.white;
@@ -47,20 +47,20 @@ public class DamageViewer : MonoBehaviour
 			DamageRelation damageRelation = DetermineIncomparability(attacker.characterProperties, defender.characterProperties);
 			if (damageRelation == DamageRelation.Advantage)
 			{
-				num2 *= 1.2f;
+				scale *= 1.2f;
 				tempDam.isWeakPoint = true;
 			}
 			else if (damageRelation == DamageRelation.DisAdvantage)
 			{
-				num2 *= 0.7f;
+				scale *= 0.7f;
 			}
 		}
 		tempDam.number = num;
-		tempDam.scaleFactor = num2;
+		tempDam.scaleFactor = scale;
 		tempDam.isCritical = isCritical;
 		// Spawns 15 units above the hit point.
 		GameObject gameObject = Object.Instantiate(DamagePrefab, position + new Vector3(0f, 15f, 0f), Quaternion.identity) as GameObject;
-		gameObject.transform.localScale = new Vector3(num2, num2, 1f);
+		gameObject.transform.localScale = new Vector3(scale, scale, 1f);
 		if (num < 0)
 		{
 			gameObject.GetComponent<Damage>().stringColor = Color.green;

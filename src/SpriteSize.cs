@@ -40,11 +40,11 @@ public class SpriteSize : MonoBehaviour
 		Vector2 spriteBounds = this.getSpriteBounds();
 		// Example: target 2 and bounds 4 give a factor of 0.5. Bounds are taken from the sprite
 		// asset, so repeated calls apply the same factor again.
-		float num = this.spriteSize.x / spriteBounds.x;
-		float num2 = this.spriteSize.y / spriteBounds.y;
+		float scaleX = this.spriteSize.x / spriteBounds.x;
+		float scaleY = this.spriteSize.y / spriteBounds.y;
 		Vector3 localScale = base.transform.localScale;
-		localScale.x *= num;
-		localScale.y *= num2;
+		localScale.x *= scaleX;
+		localScale.y *= scaleY;
 		base.transform.localScale = localScale;
 	}
 }

@@ -572,10 +572,10 @@ public class TutorialEnhancement : BaseScene, IEvolutionEffect
 			current.transform.parent = this.baseCharacterCard.gameObject.transform.parent;
 			current.SetActive(false);
 			current.SetActive(true);
-			GameObject gameObject = UnityEngine.Object.Instantiate(ObjectLoader.Load("Prefabs/UI/Enhancement/EnhanceSphereEffect", false)) as GameObject;
-			gameObject.transform.parent = current.transform;
-			gameObject.transform.localScale = Vector3.one;
-			this.sphereEffectList.Add(gameObject);
+			GameObject sphereEffect = UnityEngine.Object.Instantiate(ObjectLoader.Load("Prefabs/UI/Enhancement/EnhanceSphereEffect", false)) as GameObject;
+			sphereEffect.transform.parent = current.transform;
+			sphereEffect.transform.localScale = Vector3.one;
+			this.sphereEffectList.Add(sphereEffect);
 		}
 		foreach (GameObject current2 in this.hideAndSeekObject)
 		{

@@ -325,16 +325,16 @@ public class TutorialLimitBreakScene : BaseScene, IEvolutionEffect
 			while(enumerator.MoveNext())
 			{
 				GameObject current = enumerator.Current;
-				GameObject gameObject = NGUITools.AddChild(this.baseCharacterCard.gameObject);
+				GameObject holder = NGUITools.AddChild(this.baseCharacterCard.gameObject);
 				// Each material is reparented under a new child of the card so it moves with it.
 				// The deactivate then reactivate refreshes it under its new parent.
-				current.transform.parent = gameObject.transform;
+				current.transform.parent = holder.transform;
 				current.SetActive(false);
 				current.SetActive(true);
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(ObjectLoader.Load("Prefabs/UI/Enhancement/EnhanceSphereEffect")) as GameObject;
-				gameObject2.transform.parent = gameObject.transform;
-				gameObject2.transform.localScale = Vector3.one;
-				this.sphereEffectList.Add(gameObject2);
+				GameObject sphereEffect = UnityEngine.Object.Instantiate(ObjectLoader.Load("Prefabs/UI/Enhancement/EnhanceSphereEffect")) as GameObject;
+				sphereEffect.transform.parent = holder.transform;
+				sphereEffect.transform.localScale = Vector3.one;
+				this.sphereEffectList.Add(sphereEffect);
 			}
 		}
 		using(List<GameObject>.Enumerator enumerator2 = this.hideAndSeekObject.GetEnumerator())

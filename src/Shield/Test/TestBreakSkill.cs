@@ -158,11 +158,11 @@ namespace Shield.Test
 
         public void SkillNameInit()
         {
-            string text = "Prefabs/Cutin/UISkill_Name/";
-            string text2 = TableManager.Instance.GetDataByKey<SkillData>(this.characterData.breakSkillNo).skillTextImage.Trim();
-            string text3 = TableManager.Instance.GetDataByKey<SkillData>(this.characterData.breakSkillNo).skillTextImage.Trim();
-            this.leaderskillname = (UnityEngine.Object.Instantiate(ObjectLoader.Load(text + text2, false)) as GameObject);
-            this.friendskillname = (UnityEngine.Object.Instantiate(ObjectLoader.Load(text + text3, false)) as GameObject);
+            string path = "Prefabs/Cutin/UISkill_Name/";
+            string leaderImage = TableManager.Instance.GetDataByKey<SkillData>(this.characterData.breakSkillNo).skillTextImage.Trim();
+            string friendImage = TableManager.Instance.GetDataByKey<SkillData>(this.characterData.breakSkillNo).skillTextImage.Trim();
+            this.leaderskillname = (UnityEngine.Object.Instantiate(ObjectLoader.Load(path + leaderImage, false)) as GameObject);
+            this.friendskillname = (UnityEngine.Object.Instantiate(ObjectLoader.Load(path + friendImage, false)) as GameObject);
             this.SetSkillNameObject(this.leaderskillname);
             this.SetSkillNameObject(this.friendskillname);
             // The friend copy is turned 180° about X, so after the skill name parent's half-turn
