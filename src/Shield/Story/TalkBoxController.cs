@@ -65,9 +65,7 @@ namespace Shield.Story
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			bool colorStart = false;
-			char[] array = CurrentText.ToCharArray();
-			char[] array2 = array;
-			foreach (char charData in array2)
+			foreach (char charData in CurrentText.ToCharArray())
 			{
 				stringBuilder.Append(charData);
 				if (charData == '[')
