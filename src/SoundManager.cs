@@ -355,11 +355,9 @@ public class SoundManager : MonoBehaviour {
 	/// <param name="loop">loop againg.</param>
 	public void VoiceSoundEffectPlay(string voiceSoundPath, bool loop = false)
 	{
-		// Loop is set again after Change, because Stop inside Change resets it if the voice was playing.
-		VoiceSESource.loop = loop;
-
 		AudioClip clip = ObjectLoader.Load<AudioClip> (voiceSoundPath);
 		Change(clip, SoundType.VoiceSE, Channel:0);
+		// Loop is set after Change, because Stop inside Change resets it if the voice was playing.
 		VoiceSESource.loop = loop;
 
 		VoiceSESource.enabled = false;
@@ -373,8 +371,6 @@ public class SoundManager : MonoBehaviour {
 	/// <param name="loop">If set to <c>true</c> loop.</param>
 	public void VoiceSoundEffectPlay(AudioClip audioClip, bool loop = false)
 	{
-		VoiceSESource.loop = loop;
-		
 		Change(audioClip, SoundType.VoiceSE, Channel:0);
 		VoiceSESource.loop = loop;
 		VoiceSESource.enabled = false;
