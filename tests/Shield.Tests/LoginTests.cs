@@ -124,21 +124,16 @@ namespace Shield.Tests
         }
 
         [Fact]
-        public void InformationListsTheServersNotices()
-        {
-            string log = Play.Run(ToInformation, l => l.Contains("GoTo : Information") && l.LastIndexOf("Loading complete") > l.IndexOf("GoTo : Information"));
-            Assert.Contains("common/getInformation", log);
-            Assert.NotNull(Object.FindObjectOfType<InformationElement>());
-        }
-
-        [Fact]
-        public void InformationShowsTheRowOfAFriendRequest()
+        public void InformationListsTheServersNoticesAndTheRowOfAFriendRequest()
         {
             GameServer.Game.FriendRequest = true;
             try
             {
-                Play.Run(ToInformation, l => l.Contains("GoTo : Information") && l.LastIndexOf("Loading complete") > l.IndexOf("GoTo : Information"));
+                string log = Play.Run(ToInformation, l => l.Contains("GoTo : Information") && l.LastIndexOf("Loading complete") > l.IndexOf("GoTo : Information"));
+                Assert.Contains("common/getInformation", log);
                 var scene = Object.FindObjectOfType<InformationScene>();
+                // The notices have rows of their own; the friend request shows on its fixed row.
+                Assert.NotEmpty((System.Collections.Generic.List<GameObject>)typeof(InformationScene).GetField("informationList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene));
                 var row = (GameObject)typeof(InformationScene).GetField("requestedFriend", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene);
                 Assert.True(row.activeSelf);
             }
