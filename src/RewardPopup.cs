@@ -38,9 +38,9 @@ public class RewardPopup : DialogBase
 
         // The template is switched on only while copies are made, so the copies start active and
         // the template stays hidden.
-        rewardItemTemplate.SetActive( true );
-        // An Exp reward returns here, leaving the template active and the grid empty.
+        // An Exp reward shows no item: the grid stays empty.
         if( reward.rewardType == CommonRewardType.Exp ) { return; }
+        rewardItemTemplate.SetActive( true );
         var resultItem = NGUITools.AddChild( grid.gameObject, rewardItemTemplate ).GetComponent< ResultItem >();
 	    resultItem.Init( reward, 0 );
         rewardItemTemplate.SetActive( false );
