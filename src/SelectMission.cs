@@ -23,8 +23,8 @@ public class SelectMission : BaseScene {
 
 	public enum TabType{ Normal,Event }
 	/// <summary>
-	/// Set to true before the stranger list request is sent, so in the code shown the companion
-	/// panel opens at once and the wait below never loops.
+	/// Set to true when the stranger list has come back; a mission picked before that opens the
+	/// companion panel only then.
 	/// </summary>
 	private bool getStrangerLIstComplate = false;
 	private bool selectmissionPushPop = false;
@@ -40,9 +40,9 @@ public class SelectMission : BaseScene {
 		// Must run in Awake, before the toggles start, because startsActive is read only when they
 		// start up.
 		SetToggleStartingState(SceneManager.Instance.selectMissionlInitialTab);
-		getStrangerLIstComplate = true;
 		CServer.Instance.Friend.GetStrangerFriendList(r => {
 			Debug.Log("Success get StrangerFriendList");
+			getStrangerLIstComplate = true;
 		});
 		
 	}

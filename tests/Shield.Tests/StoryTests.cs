@@ -61,6 +61,26 @@ namespace Shield.Tests
         }
 
         [Fact]
+        public void AMissionPickedBeforeTheStrangerListCameOpensTheCompanionsWhenItComes()
+        {
+            Play.Companion();
+            Play.Run(Play.NewAccount, frames: 1500);
+            // A request whose body never comes holds the server stand-in's one thread: the scene's
+            // stranger list is answered only once it is closed, after the pick.
+            using (var stall = new System.Net.Sockets.TcpClient("127.0.0.1", new System.Uri(Play.Server.Origin).Port))
+            {
+                stall.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("POST /stall HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Length: 1\r\n\r\n"));
+                foreach (string tap in Play.ToMission.Take(6))
+                {
+                    UnityEngine.StandIn.Runner.Tap(tap);
+                    for (int i = 0; i < 100; i++) UnityEngine.StandIn.Runner.Frame();
+                }
+            }
+            for (int i = 0; i < 600 && Object.FindObjectOfType<SelectFriend>() == null; i++) { UnityEngine.StandIn.Runner.Frame(); System.Threading.Thread.Sleep(1); }
+            Assert.NotEqual(0, Object.FindObjectOfType<SelectFriend>().rowCount);
+        }
+
+        [Fact]
         public void AnEmptyDeckShowsTheLeaderWarningAndSendsNothing()
         {
             Play.Companion();
