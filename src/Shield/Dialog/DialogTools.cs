@@ -170,15 +170,15 @@ namespace Shield.Dialog
 
             if (proceedToGo == true)
             {
-                // Any full inventory takes priority and opens the Character extension dialog, even
-                // when only accessories are full; selectOk is then never called.
+                // Any full inventory takes priority and opens its extension dialog, the character
+                // one when both are full; selectOk is then never called.
                 if (isCharInventoryFull || isAccInventoryFull)
                 {
                     new DialogTools(
                         "InventoryFull",
-                        "CardInventoryFull",
+                        isCharInventoryFull ? "CardInventoryFull" : "AccessoryInventoryFull",
                         DialogType.ExtendInventory,
-                        Inventory.InventoryType.Character);
+                        isCharInventoryFull ? Inventory.InventoryType.Character : Inventory.InventoryType.Accessory);
                 }
                 else
                 {
