@@ -36,10 +36,10 @@ public class RewardPopup : DialogBase
     public void SetRewards( RewardType rewardType, RewardData reward ) {
         SetRewarType( rewardType );
 
-        // The template is switched on only while copies are made, so the copies start active and
-        // the template stays hidden.
         // An Exp reward shows no item: the grid stays empty.
         if( reward.rewardType == CommonRewardType.Exp ) { return; }
+        // The template is switched on only while copies are made, so the copies start active and
+        // the template stays hidden.
         rewardItemTemplate.SetActive( true );
         var resultItem = NGUITools.AddChild( grid.gameObject, rewardItemTemplate ).GetComponent< ResultItem >();
 	    resultItem.Init( reward, 0 );
